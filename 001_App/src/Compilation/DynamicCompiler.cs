@@ -1,0 +1,122 @@
+using Microsoft.CSharp;
+using System;
+using System.CodeDom.Compiler;
+using System.Reflection;
+
+namespace Compilation
+{
+    public class DynamicCompiler
+    {
+        protected Assembly compiledAssembly;
+        protected CodeDomProvider codeProvider;
+        protected CompilerParameters compilerParameters;
+
+        public DynamicCompiler()
+        {
+            InitializeCompiler();
+        }
+
+        /// <summary>
+        /// Egy kis segítség a legszükségesebb assemblyk betöltéséhez.
+        /// </summary>
+        private void AddDefaultReferences()
+        {
+            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.zNsfxwYWo9(10126));
+            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.zNsfxwYWo9(10150));
+            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.zNsfxwYWo9(10184));
+        }
+
+        protected virtual void InitializeCompiler()
+        {
+            codeProvider = new CSharpCodeProvider();
+            compilerParameters = new System.CodeDom.Compiler.CompilerParameters();
+
+            AddDefaultReferences();
+
+            compilerParameters.GenerateExecutable = false;
+            compilerParameters.GenerateInMemory = true;
+        }
+
+        public virtual Assembly GetCompiledAssembly()
+        {
+            return compiledAssembly;
+        }
+
+        public MethodInfo FindMethod(Type type, String methodName)
+        {
+            MethodInfo mi = null;
+
+            foreach (MethodInfo menu_info in type.GetMethods())
+            {
+                if (menu_info.Name == methodName)
+                {
+                    return menu_info;
+                }
+                else { continue; }
+            }
+            return mi;
+        }
+
+        /// <summary>
+        /// This function searches for the wanted type.
+        /// </summary>
+        /// <param name="typeName">The wanted type Full Name.</param>
+        /// <returns>The found type or null.</returns>
+        public Type FindType(string typeName)
+        {
+            if (compiledAssembly == null)
+            {
+                return null;
+            }
+            Type type = compiledAssembly.GetType(typeName);
+
+            if (type == null)
+            {
+                foreach (Type candidate in compiledAssembly.GetTypes())
+                {
+                    if (candidate.FullName == typeName)
+                    {
+                        type = candidate;
+                    }
+                    else { continue; }
+                }
+            }
+            if (type == null)
+            {
+                Logging.Logger.LogDebug(Strings2.StringTable.zNsfxwYWo9(10236) + typeName);
+            }
+
+            return type;
+        }
+
+        /// <summary>
+        /// This function searches for the wanted method.
+        /// </summary>
+        /// <param name="typeName">The type full name.</param>
+        /// <param name="methodName">The method name.</param>
+        /// <returns>The wanted method or null.</returns>
+        public MethodInfo FindMethodByTypeName(String typeName, String methodName)
+        {
+            MethodInfo mi = null;
+
+            if (compiledAssembly != null)
+            {
+                Type type = FindType(typeName);
+                if (type == null)
+                {
+                    return mi;
+                }
+
+                foreach (MethodInfo menu_info in type.GetMethods())
+                {
+                    if (menu_info.Name == methodName)
+                    {
+                        return menu_info;
+                    }
+                    else { continue; }
+                }
+            }
+            return mi;
+        }
+    }
+}

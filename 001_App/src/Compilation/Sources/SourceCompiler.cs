@@ -1,0 +1,62 @@
+using Microsoft.CSharp;
+using System;
+using System.CodeDom.Compiler;
+using System.Reflection;
+using Compilation;
+
+namespace Compilation.Sources
+{
+    public class SourceCompiler : DynamicCompiler
+    {
+        public SourceCompiler() : this(null, null) { }
+
+        public SourceCompiler(String src, String[] assemblyes)
+        {
+            if (assemblyes != null && assemblyes.Length > 0)
+            {
+                foreach (String a in assemblyes)
+                {
+                    compilerParameters.ReferencedAssemblies.Add(a);
+                }
+            }
+            CompileFromSource(src);
+        }
+
+        public SourceCompiler(String src) : this(src, null) { }
+
+        public Assembly CompileFromFiles(String[] src)
+        {
+            CompilerResults results = codeProvider.CompileAssemblyFromFile(compilerParameters, src);
+            if (results.Errors.HasErrors)
+            {
+                throw new Exception(Strings2.StringTable.zNsfxwYWo9(10252));
+            }
+
+            compiledAssembly = results.CompiledAssembly;
+            return compiledAssembly;
+        }
+
+        public Assembly CompileFromSource(String src)
+        {
+            if (String.IsNullOrEmpty(src))
+            {
+                return null;
+            }
+
+            CompilerResults results = codeProvider.CompileAssemblyFromSource(compilerParameters, src);
+            if (results.Errors.HasErrors)
+            {
+                String errormsg = null;
+                foreach (CompilerError error in results.Errors)
+                {
+                    errormsg += error.ErrorText;
+                }
+
+                throw new Exception(Strings2.StringTable.zNsfxwYWo9(10252) + errormsg);
+            }
+
+            compiledAssembly = results.CompiledAssembly;
+            return compiledAssembly;
+        }
+    }
+}

@@ -1,0 +1,170 @@
+using Common2;
+using SizeFormatting;
+using Strings2;
+using System;
+using System.IO;
+
+namespace DriveStorage
+{
+    public class DriveEntry : ObservableObject
+    {
+        private string name;
+
+        private DriveType driveType;
+
+        private long totalSize;
+
+        private long freeSpace;
+
+        private string volumeLabel;
+
+        private string fileSystem;
+
+        private bool selected;
+
+        public string Name
+        {
+            get
+            {
+                return name;
+            }
+
+            set
+            {
+                name = value;
+            }
+        }
+
+        public DriveType GetDriveType()
+        {
+            return driveType;
+        }
+
+        public void SetDriveType(DriveType a)
+        {
+            driveType = a;
+        }
+
+        public long GetTotalSize()
+        {
+            return totalSize;
+        }
+
+        public void SetTotalSize(long a)
+        {
+            totalSize = a;
+        }
+
+        public long GetFreeSpace()
+        {
+            return freeSpace;
+        }
+
+        public void SetFreeSpace(long a)
+        {
+            freeSpace = a;
+        }
+
+        public string GetVolumeLabel()
+        {
+            return volumeLabel;
+        }
+
+        public void SetVolumeLabel(string a)
+        {
+            volumeLabel = a;
+        }
+
+        public string GetFileSystem()
+        {
+            return fileSystem;
+        }
+
+        public void SetFileSystem(string a)
+        {
+            fileSystem = a;
+        }
+
+        public string FullName
+        {
+            get
+            {
+                string a = GetVolumeLabel();
+                // An empty label falls back to a fixed text for Fixed and CDRom drives only; other
+                // drive types keep the empty label.
+                if (string.IsNullOrEmpty(a))
+                {
+                    switch (GetDriveType())
+                    {
+                        case DriveType.Fixed:
+                            a = StringTable.zNsfxwYWo9(6600);
+                            break;
+                        case DriveType.CDRom:
+                            a = StringTable.zNsfxwYWo9(6612);
+                            break;
+                    }
+                }
+                return string.Format(StringTable.zNsfxwYWo9(6630), a, Name.Replace(StringTable.zNsfxwYWo9(6652), ""));
+            }
+        }
+
+        public string FullSize
+        {
+            get
+            {
+                return string.Format(StringTable.zNsfxwYWo9(6658), ByteSizeFormatter.FormatSize((decimal)GetFreeSpace(), 1), ByteSizeFormatter.FormatSize((decimal)GetTotalSize(), 1));
+            }
+        }
+
+        public int SizeInfo
+        {
+            get
+            {
+                // Percent used, truncated toward zero: 12.7% free gives 12, so 88 is returned. The
+                // division is in double, so a total size of zero yields NaN or infinity before the
+                // cast.
+                var tmp = (double)GetFreeSpace() / (double)GetTotalSize() * 100;
+                return 100 - (int)tmp;
+            }
+        }
+
+        public string SizeColor
+        {
+            get
+            {
+                var colorStr = StringTable.zNsfxwYWo9(6682);
+                // Strictly above 90, so exactly 90 percent used keeps the default colour.
+                if (SizeInfo > 90)
+                {
+                    colorStr = StringTable.zNsfxwYWo9(6700);
+                }
+                return colorStr;
+            }
+        }
+
+        public bool Selected
+        {
+            get
+            {
+                return selected;
+            }
+
+            set
+            {
+                selected = value;
+            }
+        }
+
+        /// <summary>
+        /// The setters raise no change notification, and FullName, FullSize and SizeColor are
+        /// computed, so bindings refresh only when this is called after the values change.
+        /// </summary>
+        public void NotifyDisplayedProperties()
+        {
+            NotifyExpressionChanged<string>(() => Name);
+            NotifyExpressionChanged<string>(() => FullName);
+            NotifyExpressionChanged<string>(() => FullSize);
+            NotifyExpressionChanged<string>(() => SizeColor);
+        }
+    }
+}

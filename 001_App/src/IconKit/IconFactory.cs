@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using FZsdjlAVatDUcAGX5q;
+using IconCacheApp;
+using IconExtraction;
+using ne8CSkoauE6EjpkpPA;
+using OverlayKinds;
+using PFdESyakS829KV7kWi;
+using pkgUVwu0fJ3dUdEQyc;
+namespace IconKit
+{
+    /// <summary>
+    /// 提供多种格式图标处理相关的实用工具方法
+    /// 支持Icon文件读取、图片转图标、图标合并等功能
+    /// </summary>
+    public class IconFactory
+    {
+        /// <summary>
+        /// 从Icon文件中读取指定大小的图标
+        /// </summary>
+        private static List<IconImage> ReadImages(string file, List<int> sizes = null)
+        {
+            List<IconImage> list = null;
+            if (!File.Exists(file))
+                return list;
+
+            IconEntry iu = new IconEntry("0x2260");
+            iu.Read(file);
+
+            list = new List<IconImage>();
+            var ui = IconExtractor.GroupByWidth(iu);
+            if (sizes == null || sizes.Count==0)
+            {
+                list = ui.Select(item => item.Value).ToList();
+            }
+            else
+            {
+                foreach (var item in sizes)
+                {
+                    if (ui.Keys.Contains(item))
+                        list.Add(ui[item]);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// 读取Icon文件并生成带叠加图层的图标
+        /// </summary>
+        public static Icon FileToIcon(String fileName, OverlayIconKind iterator)
+        {
+            return BuildIconFile(fileName, iterator).ToIcon();
+        }
+
+        public static IconEntry BuildIconFile(String fileName, OverlayIconKind iterator)
+        {
+            List<int> sizes = new List<int>() { 256, 48, 32, 16 };
+
+            var icons = ReadImages(fileName, sizes);
+            var newIconUtil = new IconEntry(IconCache.GetIconName(iterator));
+            foreach (var icon in icons)
+            {
+                var bitmap = AddUnderline(icon.GetImage());
+                newIconUtil.AddImage(bitmap);
+            }
+
+            return newIconUtil;
+        }
+
+        public static IconEntry BuildIconFileFromImage(String picName, OverlayIconKind iterator)
+        {
+            var bitmap = new Bitmap(picName);
+            //resize drawing size
+            var sizes = new List<int>();
+            sizes.Add(256);
+            sizes.Add(48);
+            sizes.Add(32);
+            sizes.Add(16);
+
+            var bitmaps = new List<Bitmap>();
+            foreach (var size in sizes)
+            {
+                bitmaps.Add(new Bitmap(bitmap, new Size(size, size)));
+            }
+
+            var  newIconUtil = new IconEntry(IconCache.GetIconName(iterator));
+            foreach (var mBitmap in bitmaps)
+            {
+                var newBitmap = AddUnderline(mBitmap);
+                newIconUtil.AddImage(newBitmap);
+            }
+            newIconUtil.OrderBy(i => i.GetImage().Width);
+
+            return newIconUtil;
+        }
+
+        public static Icon ImageFileToIcon(String picName, OverlayIconKind iterator)
+        {
+            return BuildIconFileFromImage(picName, iterator).ToIcon();
+        }
+
+        public static Icon ImagesToIcon(List<String> pics, int iterator)
+        {
+            var newIconUtil = new IconEntry(IconCache.GetIconName((OverlayIconKind)iterator));
+            foreach (var mBitmap in pics.Select(p => new Bitmap(p)))
+            {
+                var newBitmap = AddUnderline(mBitmap);
+                newIconUtil.AddImage(newBitmap);
+            }
+            newIconUtil.OrderBy(i => i.GetImage().Width);
+
+            return newIconUtil.ToIcon();
+        }
+
+        /// <summary>
+        /// 将原图缩小一半绘制在透明画布的左下角，生成叠加图层
+        /// </summary>
+        private static Bitmap AddUnderline(Bitmap original)
+        {
+            //原始的宽度有时会变化，添加这段代码保证宽度不超过256
+            int rawSize = original.Width;
+            if (rawSize > 256)
+                rawSize = 256;
+
+            //Image size and resolution
+            int width = rawSize, height = rawSize;
+            //Create a bitmap object: this will hold the resulting image.
+            //The highest resolution for icon images
+            Bitmap textOverlay = new Bitmap(width, height);
+            //Create a graphics element to put on the picture
+            Graphics graphicsImage = Graphics.FromImage(textOverlay);
+
+            //Clear the overlay
+            graphicsImage.Clear(Color.Transparent);
+
+            //Draw the line
+            graphicsImage.DrawLine(new Pen(new SolidBrush(ColorTranslator.FromHtml("#009DF8"))), new PointF(0, 0), new PointF(0, 1));
+
+
+            //Draw graphics object on the original background 
+            graphicsImage.DrawImage(original, new Rectangle(0, rawSize / 2, (int)(rawSize / 2), (int)(rawSize / 2)));
+            graphicsImage.Save();
+            graphicsImage.Dispose();
+            //Return drawn on the original image
+            textOverlay.MakeTransparent(Color.Transparent);
+            return textOverlay;
+        }
+        /// <summary>
+        /// 将图标集文件转换为Icon文件
+        /// </summary>
+        public static void ConvertToIco(String pic ,String iconName=null)
+        {
+            IconCollection ic = new IconCollection();
+            ic.Read(pic);
+            ic.Save(iconName, CollectionFormat.IconV2);
+        }
+        /// <summary>
+        /// 将整个文件夹中的图片转换为Icon文件
+        /// </summary>
+        public static void BuildIconFromDirectory(String picDir,String iconName=null)
+        {
+            if (!Directory.Exists(picDir))
+                return;
+            if (String.IsNullOrEmpty(iconName))
+                iconName = Path.GetFileName(picDir);
+            SaveImagesAsIcon(Directory.GetFiles(picDir,"*.png").ToList(), iconName,"");
+        }
+
+        /// <summary>
+        /// 将多张图片合并保存为一个Icon文件
+        /// </summary>
+        public static void SaveImagesAsIcon(IEnumerable<String> pics, String iconName, string strTag="" )
+        {
+            IconEntry iu = new IconEntry(strTag);
+            iu.AddTag(strTag);
+            foreach (var pic in pics)
+            {
+                if (File.Exists(pic))
+                {
+                    Bitmap b = new Bitmap(pic);
+                    iu.AddImage(b);
+                }
+            }
+            if (String.IsNullOrEmpty(iconName))
+                iconName = "icon.ico";
+            var dir = Path.GetDirectoryName(iconName);
+            if(!String.IsNullOrEmpty(dir) && !Directory.Exists(dir))
+            {
+                Directory.CreateDirectory(dir);
+            }
+            iu.Save(iconName);
+        }
+
+        /// <summary>
+        /// 合并文件夹中的图标文件
+        /// </summary>
+        public static void MergeIconSetsFromDirectory(String picDir,String exeName=null,String format="*.icl")
+        {
+            if (!Directory.Exists(picDir))
+                return;
+            if (String.IsNullOrEmpty(exeName))
+                exeName = Path.GetFileName(picDir);
+            MergeIconSets(Directory.GetFiles(picDir, format), exeName);
+        }
+
+        public static void MergeIconSets(string[] iconlist, string exeName)
+        {
+            List<IconCollection> us = new List<IconCollection>();
+            foreach (var icon in iconlist)
+            {
+                if (File.Exists(icon))
+                {
+                    IconCollection iu = new IconCollection();
+                    iu.Read(icon);
+                    us.Add(iu);
+                }
+            }
+            IconCollection iconTotal = new IconCollection();
+            int i = 1;
+            foreach (var pu in us)
+            {
+                foreach (var item in pu)
+                {
+                    item.AddTag(i.ToString());
+                    i ++;
+                }
+                iconTotal.AddRange(pu);
+            }
+            if (String.IsNullOrEmpty(exeName))
+                exeName = "data.ico";
+            var exType = Path.GetExtension(exeName);
+            var iconType = CollectionFormat.IconV2;
+            if (exType.ToLower().Equals(".ico"))
+                iconType = CollectionFormat.IconV2;
+            else if (exType.ToLower().Equals(".exe"))
+                iconType = CollectionFormat.Exe;
+            else if (exType.ToLower().Equals(".bat"))
+                iconType = CollectionFormat.Bat;
+            else if (exType.ToLower().Equals(".icl"))
+                iconType = CollectionFormat.Icl;
+
+            iconTotal.Save(exeName, iconType);
+        }
+
+        public static void ConvertDirectoryToIconSet(String picDir, String exeName = null)
+        {
+            if (!Directory.Exists(picDir))
+                return;
+            if (String.IsNullOrEmpty(exeName))
+                exeName = Path.GetFileName(picDir);
+            ConvertFilesToIconSet(Directory.GetFiles(picDir, "*.ico"), exeName, null);
+        }
+
+        public static void ConvertFilesToIconSet(string[] iconlist, string exeName, Dictionary<string,string> nameDic=null)
+        {
+            IconCollection iu = new IconCollection();
+            foreach (var icon in iconlist)
+            {
+                var kkkk = Path.GetFileNameWithoutExtension(icon);
+                if (nameDic != null && nameDic.Keys.Contains(kkkk))
+                {
+                    kkkk = nameDic[kkkk];
+                }
+                IconEntry iut = new IconEntry(kkkk);
+                iut.Read(icon);
+                iut.AddTag(kkkk);
+                iu.Add(iut);
+            }
+            if (String.IsNullOrEmpty(exeName))
+                exeName = "data.ico";
+            var exType = Path.GetExtension(exeName);
+            var iconType = CollectionFormat.IconV2;
+            if (exType.ToLower().Equals(".ico"))
+                iconType = CollectionFormat.IconV2;
+            else if (exType.ToLower().Equals(".exe"))
+                iconType = CollectionFormat.Exe;
+            else if (exType.ToLower().Equals(".bat"))
+                iconType = CollectionFormat.Bat;
+            else if (exType.ToLower().Equals(".icl"))
+                iconType = CollectionFormat.Icl;
+
+            iu.Save(exeName, iconType);
+        }
+
+        public static void ExtractIconSet(String src, String target, Dictionary<string, string> nameDic = null)
+        {
+            if (!File.Exists(src))
+                return;
+            if (!Directory.Exists(target))
+                Directory.CreateDirectory(target);
+            IconCollection iu = new IconCollection();
+            iu.Read(src);
+            foreach (var item in iu)
+            {
+                var kkkk = item.GetTag();
+                if (nameDic != null && nameDic.Keys.Contains(kkkk))
+                {
+                    kkkk = nameDic[kkkk];
+                }
+                item.Save(Path.Combine(target, kkkk + ".ico"));
+            }
+        }
+    }
+}

@@ -1,0 +1,385 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Drawing;
+using System.IO;
+
+namespace ShellIcons {
+    public  class ShellIconProvider
+    {
+        public static readonly long NoIconIndex = -2L;
+        public static readonly long DirectoryIconIndex = -4L;
+        public static readonly long CharIconIndex = -8L;
+        public static readonly long ExecutableIconIndex = -16L;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static Icon QueryShellIcon(string pszPath, GM4bCYt2Xe0Gm5NBM1R.FileItemKind type, Display.ItemFlags uFlags, out long fileAttributes)
+        {
+            if (type == GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Directory)
+            {
+                fileAttributes = DirectoryIconIndex;
+            }
+            else
+            {
+                fileAttributes = NoIconIndex;
+            }
+
+            Interop.Device.DeviceEntry FileInformationObject = new Interop.Device.DeviceEntry();
+
+            int Result = (int)stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.ewvkxiQFQ2(pszPath, type, ref FileInformationObject, (uint)Marshal.SizeOf(FileInformationObject), uFlags);
+
+            Icon icon = null;
+            if (Result > 0)
+            {
+                icon = Icon.FromHandle(FileInformationObject.Handle).Clone() as Icon;
+                fileAttributes = FileInformationObject.Index;
+            }
+            ekg0KntP7Mn7QUXs7oV.IconHandleHelper.LemkYUhN3k(FileInformationObject.Handle);
+            return icon;
+        }
+
+
+        /// <summary>
+        /// Get the icon associated with a file
+        /// </summary>
+        /// <param name="path">File path</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetAssociatedIcon(string path)
+        {
+            return Icon.ExtractAssociatedIcon(path);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetFileIcon(string path, bool useSmallIcon = false)
+        {
+            long fileAttributes;
+          return  GetFileIconWithIndex(path, useSmallIcon, out fileAttributes);
+        }
+
+        /// <summary>
+        /// Get Specific file type icon(Normal file)
+        /// </summary>
+        /// <param name="path">File path</param>
+        /// <param name="useSmallIcon">Request the small icon</param>
+        /// <param name="fileAttributes">Icon index</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetFileIconWithIndex(string path, bool useSmallIcon, out long fileAttributes)
+        {
+            fileAttributes = NoIconIndex;
+            if (string.IsNullOrEmpty(path))
+            {
+                return null;
+            }
+
+            Display.ItemFlags uFlags = Display.ItemFlags.ICON | Display.ItemFlags.SHELLICONSIZE;
+
+            if (useSmallIcon)
+            {
+                uFlags |= Display.ItemFlags.SMALLICON;
+            }
+            else
+            {
+                uFlags |= Display.ItemFlags.LARGEICON;
+            }
+
+            System.IO.FileInfo fileInfo = new System.IO.FileInfo(path);
+            if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.zNsfxwYWo9(11430)))
+            {
+                uFlags |= Display.ItemFlags.EXETYPE;
+            }
+            else
+            {
+                //normal file
+                uFlags |= Display.ItemFlags.USEFILEATTRIBUTES;
+            }
+
+            Icon icon = QueryShellIcon(path, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Normal, uFlags, out fileAttributes);
+
+            if (fileAttributes == NoIconIndex)
+            {
+                if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.zNsfxwYWo9(11430)))
+                {
+                    fileAttributes = ExecutableIconIndex;
+                }
+            }
+
+            return icon;
+        }
+
+        /// <summary>
+        /// Get folder icon (Normal)
+        /// </summary>
+        /// <param name="useSmallIcon">Request the small icon</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetSystemDirectoryIcon(bool useSmallIcon)
+        {
+            long fileAttributes;
+            return GetSystemDirectoryIconWithIndex(useSmallIcon, out fileAttributes);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetDirectoryIcon(string folderPath, bool useSmallIcon)
+        {
+            long fileAttributes;
+            return GetDirectoryIconWithIndex(folderPath, useSmallIcon, out fileAttributes);
+        }
+        /// <summary>
+        /// Get folder icon (Normal)
+        /// </summary>
+        /// <param name="useSmallIcon">Request the small icon</param>
+        /// <param name="fileAttributes">Icon index</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetSystemDirectoryIconWithIndex(bool useSmallIcon, out long fileAttributes)
+        {
+            return GetDirectoryIconWithIndex(Environment.SystemDirectory, useSmallIcon, out fileAttributes);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetDirectoryIconWithIndex(string folderPath, bool useSmallIcon, out long fileAttributes)
+        {
+            fileAttributes = DirectoryIconIndex;
+            if (string.IsNullOrEmpty(folderPath))
+            {
+                return null;
+            }
+            Display.ItemFlags uFlags = Display.ItemFlags.ICON | Display.ItemFlags.SHELLICONSIZE;
+
+            if (useSmallIcon)
+            {
+                uFlags |= Display.ItemFlags.SMALLICON;
+            }
+            else
+            {
+                uFlags |= Display.ItemFlags.LARGEICON;
+            }
+
+            return QueryShellIcon(folderPath, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Directory,
+                             uFlags,
+                             out fileAttributes);
+        }
+
+        /// <summary>
+        /// Get Drive icon
+        /// </summary>
+        /// <param name="useSmallIcon">Request the small icon</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetDriveLetterIcon(char drive, bool useSmallIcon)
+        {
+            long fileAttributes;
+            return GetDriveIconWithIndex(drive, useSmallIcon, out fileAttributes);
+        }
+        /// <summary>
+        /// Check letter
+        /// </summary>
+        /// <param name="letter"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string FormatDriveLetter(char letter)
+        {
+            if (!((letter >= 'a' && letter <= 'z') || (letter >= 'A' && letter <= 'Z')))
+            {
+                throw new Exception(Strings2.StringTable.zNsfxwYWo9(11442));
+            }
+
+            return letter.ToString().ToUpper() + Strings2.StringTable.zNsfxwYWo9(7888);
+        }
+
+        /// <summary>
+        /// Get Drive icon
+        /// </summary>
+        /// <param name="useSmallIcon">Request the small icon</param>
+        /// <param name="fileAttributes">Icon index</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetDriveIconWithIndex(char drive, bool useSmallIcon, out long fileAttributes)
+        {
+            fileAttributes = CharIconIndex;
+            if (!((drive >= 'a' && drive <= 'z') || (drive >= 'A' && drive <= 'Z')))
+            {
+                return null;
+            }
+            string path = drive.ToString().ToUpper() + Strings2.StringTable.zNsfxwYWo9(7888);
+
+            Display.ItemFlags uFlags = Display.ItemFlags.USEFILEATTRIBUTES | Display.ItemFlags.ICON | Display.ItemFlags.SHELLICONSIZE;
+
+            if (useSmallIcon)
+            {
+                uFlags |= Display.ItemFlags.SMALLICON;
+            }
+            else
+            {
+                uFlags |= Display.ItemFlags.LARGEICON;
+            }
+
+            Icon icon = QueryShellIcon(path, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Normal,
+                                          uFlags,
+                                          out fileAttributes);
+
+            if (fileAttributes == NoIconIndex)
+            {
+                fileAttributes = CharIconIndex;
+            }
+
+            return icon;
+        }
+
+        /// <summary>
+        /// Get the icon registered for a file extension
+        /// </summary>
+        /// <param name="fName">File name or extension</param>
+        /// <param name="isUseFirstIcon">Use the large icon</param>
+        /// <returns>Icon image</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetRegisteredIcon(string fName, bool isUseFirstIcon = true)
+        {
+            if (fName == null || fName.Equals(string.Empty))
+            {
+                return null;
+            }
+
+            Microsoft.Win32.RegistryKey regKey = null;
+            string key = null;
+            string val = null;
+            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.zNsfxwYWo9(6652);
+            if (fName[0] == '.')
+            {
+                regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(fName);
+                if (regKey != null)
+                {
+                    key = regKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769)) as string;
+                    regKey.Close();
+                    regKey = Microsoft.Win32.Registry.ClassesRoot
+                        .OpenSubKey(key + Strings2.StringTable.zNsfxwYWo9(10572));
+                    if (regKey != null)
+                    {
+                        val = regKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769)) as string;
+                        regKey.Close();
+                    }
+                }
+                if (val == null)
+                {
+                    val = excludeNullKey + Strings2.StringTable.zNsfxwYWo9(11470);
+                }
+            }
+            else
+            {
+                val = excludeNullKey + Strings2.StringTable.zNsfxwYWo9(11500);
+            }
+            string[] parts = val.Split(',');
+            if (parts.Length != 2)
+            {
+                parts = new string[] { excludeNullKey + Strings2.StringTable.zNsfxwYWo9(10808), Strings2.StringTable.zNsfxwYWo9(6752) };
+            }
+            Icon icon = null;
+            try
+            {
+                int[] largeIcon = new int[1];
+                int[] smallIcon = new int[1];
+                stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.nBFk0ZbXto(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
+                icon = Icon.FromHandle(new IntPtr(isUseFirstIcon ? largeIcon[0] : smallIcon[0]));
+            }
+            catch
+            {
+                parts = new string[] { excludeNullKey + Strings2.StringTable.zNsfxwYWo9(10808), Strings2.StringTable.zNsfxwYWo9(6752) };
+
+                int[] largeIcon = new int[1];
+                int[] smallIcon = new int[1];
+                stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.nBFk0ZbXto(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
+                icon = Icon.FromHandle(new IntPtr(isUseFirstIcon ? largeIcon[0] : smallIcon[0]));
+            }
+            return icon;
+        }
+
+        /// <summary>
+        /// Get System icon
+        /// </summary>
+        /// <param name="iconOrdinal">Icon index in the default icon library</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Icon GetShellIcon(int iconOrdinal)
+        {
+            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.zNsfxwYWo9(6652);
+            bool original = false;
+            string[] parts = new string[] { excludeNullKey + Strings2.StringTable.zNsfxwYWo9(10808), iconOrdinal.ToString() };
+            int[] largeIcon = new int[1];
+            int[] smallIcon = new int[1];
+            stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.nBFk0ZbXto(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
+            return Icon.FromHandle(new IntPtr(original ? largeIcon[0] : smallIcon[0]));
+        }
+
+        /// <summary>
+        ///   Get file type
+        /// </summary>
+        /// <param name="ext">ext like .html .txt</param>
+        /// <returns>file type</returns>	
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetFileTypeName(string ext)
+        {
+            Microsoft.Win32.RegistryKey regKey = null;
+            Microsoft.Win32.RegistryKey fileExtKey = null;
+            string ret = Strings2.StringTable.zNsfxwYWo9(632);
+            try
+            {
+                regKey = Microsoft.Win32.Registry.ClassesRoot;
+                fileExtKey = regKey.OpenSubKey(ext);// ".html" etc
+                if (fileExtKey != null
+                    && (string)fileExtKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769), ext) != ext)
+                {
+                    fileExtKey = regKey.OpenSubKey((string)fileExtKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769), ext));
+                    ret = (string)fileExtKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769));
+                }
+                else
+                {
+                    ret = ext.Substring(ext.LastIndexOf('.') + 1).ToUpper() + Strings2.StringTable.zNsfxwYWo9(11530);
+                }
+                return ret;
+            }
+            finally
+            {
+                if (fileExtKey != null)
+                {
+                    fileExtKey.Close();
+                }
+                if (regKey != null)
+                {
+                    regKey.Close();
+                }
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetDisplayName(string ext)
+        {
+            string displayName = QueryDisplayName(ext, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Normal,
+                Display.ItemFlags.USEFILEATTRIBUTES | Display.ItemFlags.DISPLAYNAME | Display.ItemFlags.TYPENAME);
+            if (string.IsNullOrEmpty(displayName))
+            {
+                return "";
+            }
+
+            return displayName.Trim();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string QueryDisplayName(string path, GM4bCYt2Xe0Gm5NBM1R.FileItemKind fileAttribute, Display.ItemFlags flags)
+        {
+            try
+            {
+                Interop.Device.DeviceEntry shfi = new Interop.Device.DeviceEntry();
+                if ((int)stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.ewvkxiQFQ2(path, fileAttribute,
+                                                              ref shfi, 0,
+                                                              flags) > 0)
+                {
+                    return shfi.DisplayName;
+                }
+                return "";
+            }
+            catch
+            {
+                return "";
+            }
+        }
+    }
+}

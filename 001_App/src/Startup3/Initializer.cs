@@ -1,0 +1,6 @@
+namespace Startup3
+{
+    internal class Initializer
+    {
+    }
+}

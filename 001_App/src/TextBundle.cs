@@ -1,0 +1,1 @@
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.Threading.Tasks;namespace TextModels{public class TextBundle{private string text;private string[]tags;public string GetText(){return text;}public void SetText(string a){text=a;}public string[]GetTags(){return tags;}public void SetTags(string[]a){tags=a;}}}

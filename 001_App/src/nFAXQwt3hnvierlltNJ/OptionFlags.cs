@@ -1,0 +1,15 @@
+using System;
+using System.Xml.Serialization;
+
+namespace nFAXQwt3hnvierlltNJ
+{
+	/// <summary>
+	/// Only the zero value exists, so HasFlag(None) is always true.
+	/// </summary>
+	[Flags]
+	public enum OptionFlags
+	{
+		None=0
+	}
+
+}
