@@ -11,11 +11,11 @@ namespace AppStorage
         /// <summary>
         /// 工作目录
         /// </summary>
-        public static string ConfigFilePath = StringTable.zNsfxwYWo9(4104);
+        public static string ConfigFilePath = StringTable.GetString(4104);
 
-        public static string SettingsFileName = StringTable.zNsfxwYWo9(4124);
+        public static string SettingsFileName = StringTable.GetString(4124);
 
-        public static string ErrorLogName = StringTable.zNsfxwYWo9(4160);
+        public static string ErrorLogName = StringTable.GetString(4160);
 
         public static readonly string AppDataFolder;
 
@@ -27,8 +27,8 @@ namespace AppStorage
 		static AppPaths()
 		{
 			// Runs once before first use of AppPaths, so touching any member creates the folders.
-			DataSubfolderName = StringTable.zNsfxwYWo9(4192);
-			AppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.zNsfxwYWo9(3672));
+			DataSubfolderName = StringTable.GetString(4192);
+			AppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.GetString(3672));
 			DataFolder = Path.Combine(AppDataFolder, DataSubfolderName);
 			// Field initializers run before this body, so ConfigFilePath's initial value is taken
 			// as relative to the application's base directory.

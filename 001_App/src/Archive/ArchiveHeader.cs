@@ -20,7 +20,7 @@ namespace Archive
 		public uint Checksum;
 		public uint Created;
 		public uint Modified;
-		public jJuF4ttBwqcy4O5V9TJ.DeviceStatus Metadata;
+		public DeviceStatus Metadata;
 		public UInt32 Attributes;
 		/// <summary>
 		/// Copied inline as a fixed 22-byte field.

@@ -1,6 +1,6 @@
 namespace Behaviors
 {
-    using MgxheK7iDl7taykhsy;
+    using Behaviors;
     using System.Windows;
     using System.Windows.Controls;
     using Validation2;

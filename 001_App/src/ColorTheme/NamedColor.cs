@@ -47,7 +47,7 @@ namespace ColorTheme
         /// </summary>
         public override int GetHashCode()
         {
-            return (MethodBase.GetCurrentMethod().DeclaringType.FullName + StringTable.zNsfxwYWo9(6594) + Name).GetHashCode();
+            return (MethodBase.GetCurrentMethod().DeclaringType.FullName + StringTable.GetString(6594) + Name).GetHashCode();
         }
 
         public override bool Equals(object a)

@@ -21,9 +21,9 @@ namespace Compilation
         /// </summary>
         private void AddDefaultReferences()
         {
-            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.zNsfxwYWo9(10126));
-            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.zNsfxwYWo9(10150));
-            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.zNsfxwYWo9(10184));
+            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.GetString(10126));
+            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.GetString(10150));
+            compilerParameters.ReferencedAssemblies.Add(Strings2.StringTable.GetString(10184));
         }
 
         protected virtual void InitializeCompiler()
@@ -83,7 +83,7 @@ namespace Compilation
             }
             if (type == null)
             {
-                Logging.Logger.LogDebug(Strings2.StringTable.zNsfxwYWo9(10236) + typeName);
+                Logging.Logger.LogDebug(Strings2.StringTable.GetString(10236) + typeName);
             }
 
             return type;

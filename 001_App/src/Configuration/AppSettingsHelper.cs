@@ -55,7 +55,7 @@ namespace Configuration
 
             v.AppSettings.Settings.Add(key, value);
             v.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection(Strings2.StringTable.zNsfxwYWo9(10100));
+            ConfigurationManager.RefreshSection(Strings2.StringTable.GetString(10100));
         }
     }
 }

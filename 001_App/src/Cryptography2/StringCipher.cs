@@ -20,15 +20,15 @@ namespace Cryptography2
 
         static StringCipher()
         {
-            SetKeyAndIV(null, StringTable.zNsfxwYWo9(10742));
+            SetKeyAndIV(null, StringTable.GetString(10742));
         }
 
         private static void SetKeyAndIV(String key, String iv)
         {
             if (String.IsNullOrEmpty(key))
-                key = StringTable.zNsfxwYWo9(10686);
+                key = StringTable.GetString(10686);
             if (String.IsNullOrEmpty(iv))
-                iv = StringTable.zNsfxwYWo9(10714);
+                iv = StringTable.GetString(10714);
             keyBytes = Encoding.Unicode.GetBytes(key);
             ivBytes = Encoding.Unicode.GetBytes(iv);
         }

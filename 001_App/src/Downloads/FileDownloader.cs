@@ -163,7 +163,7 @@ namespace Downloads
             item.SetBytesTotal(e.TotalBytesToReceive);
             item.SetPercentComplete(e.ProgressPercentage);
             double seconds = (DateTime.Now - item.GetStartTime()).TotalSeconds;
-            item.SetSpeed(ByteSizeFormatter.FormatSize(Convert.ToDecimal(e.BytesReceived / seconds), 2) + Strings2.StringTable.zNsfxwYWo9(10266));
+            item.SetSpeed(ByteSizeFormatter.FormatSize(Convert.ToDecimal(e.BytesReceived / seconds), 2) + Strings2.StringTable.GetString(10266));
         }
 
         /// <summary>

@@ -97,14 +97,14 @@ namespace DriveStorage
                     switch (GetDriveType())
                     {
                         case DriveType.Fixed:
-                            a = StringTable.zNsfxwYWo9(6600);
+                            a = StringTable.GetString(6600);
                             break;
                         case DriveType.CDRom:
-                            a = StringTable.zNsfxwYWo9(6612);
+                            a = StringTable.GetString(6612);
                             break;
                     }
                 }
-                return string.Format(StringTable.zNsfxwYWo9(6630), a, Name.Replace(StringTable.zNsfxwYWo9(6652), ""));
+                return string.Format(StringTable.GetString(6630), a, Name.Replace(StringTable.GetString(6652), ""));
             }
         }
 
@@ -112,7 +112,7 @@ namespace DriveStorage
         {
             get
             {
-                return string.Format(StringTable.zNsfxwYWo9(6658), ByteSizeFormatter.FormatSize((decimal)GetFreeSpace(), 1), ByteSizeFormatter.FormatSize((decimal)GetTotalSize(), 1));
+                return string.Format(StringTable.GetString(6658), ByteSizeFormatter.FormatSize((decimal)GetFreeSpace(), 1), ByteSizeFormatter.FormatSize((decimal)GetTotalSize(), 1));
             }
         }
 
@@ -132,11 +132,11 @@ namespace DriveStorage
         {
             get
             {
-                var colorStr = StringTable.zNsfxwYWo9(6682);
+                var colorStr = StringTable.GetString(6682);
                 // Strictly above 90, so exactly 90 percent used keeps the default colour.
                 if (SizeInfo > 90)
                 {
-                    colorStr = StringTable.zNsfxwYWo9(6700);
+                    colorStr = StringTable.GetString(6700);
                 }
                 return colorStr;
             }

@@ -62,7 +62,7 @@ namespace DriveWatching {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetDrive(IntPtr lParam) {
             char a = DriveLetterFromMask(((DeviceBroadcastVolume)Marshal.PtrToStructure(lParam, typeof(DeviceBroadcastVolume))).UnitMask);
-            return string.Format(Strings2.StringTable.Get(10834), a);
+            return string.Format(Strings2.StringTable.GetString(10834), a);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -81,8 +81,8 @@ namespace DriveWatching {
                 index++;
             }
 
-            if (index < Strings2.StringTable.Get(10848).Length) {
-                return Strings2.StringTable.Get(10848)[index];
+            if (index < Strings2.StringTable.GetString(10848).Length) {
+                return Strings2.StringTable.GetString(10848)[index];
             }
 
             return '?';

@@ -10,10 +10,10 @@ namespace Encryption
         private static TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
 
         /// <summary>密钥字节数组</summary>
-        private static Byte[] keyBytes = Encoding.Unicode.GetBytes(StringTable.zNsfxwYWo9(10686));
+        private static Byte[] keyBytes = Encoding.Unicode.GetBytes(StringTable.GetString(10686));
 
         /// <summary>初始化向量</summary>
-        private static Byte[] ivBytes = Encoding.Unicode.GetBytes(StringTable.zNsfxwYWo9(10714));
+        private static Byte[] ivBytes = Encoding.Unicode.GetBytes(StringTable.GetString(10714));
 
         internal static String Encrypt(String sourceString)
         {

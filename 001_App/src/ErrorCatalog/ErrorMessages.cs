@@ -1,25 +1,25 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using LicenseErrors;
 using LicenseGate;
+using Results;
 using Strings2;
 
 namespace ErrorCatalog
 {
     public class ErrorMessages
     {
-        private static Dictionary<LicenseErrorCode, string> messages;
+        private static Dictionary<ResultCode, string> messages;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         static ErrorMessages()
         {
-            messages = new Dictionary<LicenseErrorCode, string>();
-            messages.Add(LicenseErrorCode.InvalidKey, StringTable.Get(3584));
-            messages.Add(LicenseErrorCode.UserMismatch, StringTable.Get(3598));
-            messages.Add(LicenseErrorCode.KeyMismatch, StringTable.Get(3610));
-            messages.Add(LicenseErrorCode.MachineMismatch, StringTable.Get(3622));
-            messages.Add(LicenseErrorCode.Expired, StringTable.Get(3634));
-            messages.Add(LicenseErrorCode.TrialExpired, StringTable.Get(3646));
+            messages = new Dictionary<ResultCode, string>();
+            messages.Add(ResultCode.Invalid, StringTable.GetString(3584));
+            messages.Add(ResultCode.UserMismatch, StringTable.GetString(3598));
+            messages.Add(ResultCode.KeyMismatch, StringTable.GetString(3610));
+            messages.Add(ResultCode.MachineMismatch, StringTable.GetString(3622));
+            messages.Add(ResultCode.Expired, StringTable.GetString(3634));
+            messages.Add(ResultCode.TrialExpired, StringTable.GetString(3646));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -28,10 +28,10 @@ namespace ErrorCatalog
             int num = 6;
             if (code <= num && code > 0)
             {
-                LicenseErrorCode key = (LicenseErrorCode)code;
+                ResultCode key = (ResultCode)code;
                 return messages[key];
             }
-            return StringTable.Get(3660);
+            return StringTable.GetString(3660);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

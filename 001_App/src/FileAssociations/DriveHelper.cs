@@ -10,6 +10,7 @@ using Strings2;
 using KeyTypes;
 using AppDataStorage;
 using RegistryAccess;
+using RegistryTypes;
 using ShellIcons;
 using NativeMethods;
 using Messaging2;
@@ -31,20 +32,20 @@ namespace FileAssociations
         {
             if (!File.Exists(iconFilePath))
             {
-                if (iconFilePath.Contains(StringTable.zNsfxwYWo9(5312)))
+                if (iconFilePath.Contains(StringTable.GetString(5312)))
                 {
-                    String filePath = iconFilePath.Remove(iconFilePath.IndexOf(StringTable.zNsfxwYWo9(5312)));
+                    String filePath = iconFilePath.Remove(iconFilePath.IndexOf(StringTable.GetString(5312)));
                     if (!File.Exists(filePath))
                     {
-                        throw new FileNotFoundException(StringTable.zNsfxwYWo9(10406) + iconFilePath);
+                        throw new FileNotFoundException(StringTable.GetString(10406) + iconFilePath);
                     }
                 }
                 else
                 {
-                    throw new FileNotFoundException(StringTable.zNsfxwYWo9(10422) + iconFilePath);
+                    throw new FileNotFoundException(StringTable.GetString(10422) + iconFilePath);
                 }
             }
-            String desktopIni = StringTable.zNsfxwYWo9(10444) + driveLetter + StringTable.zNsfxwYWo9(10572);
+            String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
             RegistryHelper.CreateKey(RegistryHive2.CurrentUser, desktopIni).SetValue(String.Empty, iconFilePath, RegistryValueKind.String);
             return true;
         }
@@ -63,10 +64,10 @@ namespace FileAssociations
             var kpv = GetValue(driveLetter);
             if (kpv != null)
             {
-                String filePath = kpv.Value.kWeygONmy8;
+                String filePath = kpv.Value.Name;
                 if (!File.Exists(filePath))
                 {
-                    filePath = Path.Combine(driveLetter.ToString() + StringTable.zNsfxwYWo9(7888), filePath);
+                    filePath = Path.Combine(driveLetter.ToString() + StringTable.GetString(7888), filePath);
                 }
                 if (File.Exists(filePath))
                 {
@@ -101,7 +102,7 @@ namespace FileAssociations
         public static bool DeleteDriveIconKey(char driveLetter)
         {
             bool rv = false;
-            String desktopIni = StringTable.zNsfxwYWo9(10444);
+            String desktopIni = StringTable.GetString(10444);
 
             if (RegistryHelper.KeyExists(RegistryHive2.CurrentUser, desktopIni + driveLetter))
             {
@@ -128,13 +129,13 @@ namespace FileAssociations
         private static NameAndCode? OwnersetAutorun(char driveLetter)
         {
             NameAndCode? kpv = null;
-            String desktopIni = StringTable.zNsfxwYWo9(10444) + driveLetter + StringTable.zNsfxwYWo9(10572);
+            String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
             if (RegistryHelper.KeyExists(RegistryHive2.CurrentUser, desktopIni))
             {
                 var v = RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni).GetValue(String.Empty);
                 if (v != null)
                 {
-                    kpv = new NameAndCode() { kWeygONmy8 = v.ToString(), Code = 0 };
+                    kpv = new NameAndCode() { Name = v.ToString(), Code = 0 };
                 }
             }
             return kpv;
@@ -159,7 +160,7 @@ namespace FileAssociations
 
         private static bool IsRemovableFixed(char driveLetter)
         {
-            string rootPath = String.Format(StringTable.zNsfxwYWo9(10600), driveLetter);
+            string rootPath = String.Format(StringTable.GetString(10600), driveLetter);
             uint ioctlStorageQueryProperty = 0x2D1400; //IOCTL_STORAGE_QUERY_PROPERTY
             var hFile = Win32Methods.CreateFile(rootPath,
                                 FileAccess.Read,
@@ -256,7 +257,7 @@ namespace FileAssociations
         public static List<SystemInventory> GetWmiDisks()
         {
             List<SystemInventory> rv = new List<SystemInventory>();
-            ManagementObjectSearcher driveSearcher = new ManagementObjectSearcher(new SelectQuery(StringTable.zNsfxwYWo9(10620)));
+            ManagementObjectSearcher driveSearcher = new ManagementObjectSearcher(new SelectQuery(StringTable.GetString(10620)));
 
             foreach (ManagementBaseObject mo in driveSearcher.Get())
             {

@@ -6,9 +6,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using ShellInterop;
-using wBAQiA18UrrgYS1AyuU;
-using ATGTQp1bc8DTUZekaXW;
-using Fsrvft1qydTVJedW6th;
 using Editors;
 
 namespace FileDialogs
@@ -130,7 +127,7 @@ namespace FileDialogs
         {
             // Without an owner the thread's active window is used, which can be IntPtr.Zero.
             IntPtr intPtr = (owner != null) ? owner.Handle : ShellNative.GetActiveWindow();
-            IFileDialogNative fileOpenDialog = (IFileDialogNative)new kT5B3a199BmoA6phN53.FileOpenDialogClass();
+            IFileDialogNative fileOpenDialog = (IFileDialogNative)new FileOpenDialogCoClass();
             try
             {
                 // Path is read here as the starting folder and only cleared afterwards. If it

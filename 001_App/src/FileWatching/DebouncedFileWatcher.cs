@@ -59,7 +59,7 @@ namespace FileWatching
         {
             // The named mutex guards pendingNames, because watcher events and the timer callback
             // run on different threads. OnTimerElapsed must use the same name.
-            Mutex mutex = new Mutex(false, StringTable.zNsfxwYWo9(3802));
+            Mutex mutex = new Mutex(false, StringTable.GetString(3802));
             mutex.WaitOne();
             if (!pendingNames.Contains(e.Name))
             {
@@ -76,7 +76,7 @@ namespace FileWatching
         private void OnTimerElapsed(object state)
         {
             List<string> list = new List<string>();
-            Mutex mutex = new Mutex(false, StringTable.zNsfxwYWo9(3802));
+            Mutex mutex = new Mutex(false, StringTable.GetString(3802));
             mutex.WaitOne();
             // The batch is copied and cleared under the lock. The handler then runs outside it,
             // and events arriving meanwhile start a new batch.

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using ShellInterop;
 
 namespace FolderPicker
 {
@@ -28,8 +29,8 @@ namespace FolderPicker
             void GetFileTypeIndex(out uint index);
             void Advise();
             void Unadvise();
-            void SetOptions([In] FolderPickerOptions options);
-            void GetOptions(out FolderPickerOptions options);
+            void SetOptions([In] ShellNative.FileDialogOptions options);
+            void GetOptions(out ShellNative.FileDialogOptions options);
             void SetDefaultFolder(IShellItem item);
             void SetFolder(IShellItem item);
             void GetFolder(out IShellItem item);
@@ -64,7 +65,7 @@ namespace FolderPicker
             /// The out string is marshalled as a wide string, and the interop marshaller frees its
             /// native buffer, so callers have nothing to release.
             /// </summary>
-            void GetDisplayName([In] ShellItemNameForm nameForm, [MarshalAs(UnmanagedType.LPWStr)] out string name);
+            void GetDisplayName([In] ShellNative.ShellItemDisplayType nameForm, [MarshalAs(UnmanagedType.LPWStr)] out string name);
             void GetAttributes();
             void Compare();
         }

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 using Editors;
+using ShellInterop;
 
 namespace FolderPicker
 {
@@ -84,7 +85,7 @@ namespace FolderPicker
                 }
                 // FOS_FORCEFILESYSTEM limits the choice to file-system folders, so
                 // SIGDN_FILESYSPATH below can produce a path.
-                fileOpenDialog.SetOptions(FolderPickerOptions.FOS_PICKFOLDERS | FolderPickerOptions.FOS_FORCEFILESYSTEM);
+                fileOpenDialog.SetOptions(ShellNative.FileDialogOptions.FOS_PICKFOLDERS | ShellNative.FileDialogOptions.FOS_FORCEFILESYSTEM);
                 uint num3 = fileOpenDialog.Show(intPtr);
                 // Show returns its HRESULT as a uint. This value maps to Cancel and any other
                 // nonzero value maps to Abort. In both cases selectedFolder keeps its earlier
@@ -101,7 +102,7 @@ namespace FolderPicker
                 // GetResult and GetDisplayName lack PreserveSig, so a failing HRESULT surfaces as
                 // a COMException rather than as a return code.
                 fileOpenDialog.GetResult(out shellItem);
-                shellItem.GetDisplayName(ShellItemNameForm.SIGDN_FILESYSPATH, out text);
+                shellItem.GetDisplayName(ShellNative.ShellItemDisplayType.FileSystemPath, out text);
                 this.SetSelectedFolder(text);
                 return DialogResult.OK;
             }

@@ -41,6 +41,17 @@ namespace IconFiles
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public IconFile(Stream stream)
+		{
+			this.iconType = 1;
+			this.imageCount = 1;
+			this.entries = new List<IconFile.IconEntry>();
+			MemoryStream memoryStream = new MemoryStream();
+			stream.CopyTo(memoryStream);
+			this.Load(memoryStream.ToArray());
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void Load(byte[] content)
 		{
 			this.reserved = BitConverter.ToUInt16(content, 0);
@@ -64,7 +75,15 @@ namespace IconFiles
 			{
 				return;
 			}
-			FileStream fileStream = new FileStream(path, FileMode.Create);
+			using (FileStream fileStream = new FileStream(path, FileMode.Create))
+			{
+				this.Save(fileStream);
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void Save(Stream fileStream)
+		{
 			byte[] bytes = BitConverter.GetBytes(this.reserved);
 			fileStream.Write(bytes, 0, bytes.Length);
 			bytes = BitConverter.GetBytes(this.iconType);
@@ -90,7 +109,6 @@ namespace IconFiles
 			{
 				fileStream.Write(this.entries[j].GetData(), 0, this.entries[j].GetData().Length);
 			}
-			fileStream.Close();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -112,11 +130,11 @@ namespace IconFiles
 			bitmap.Save(memoryStream, ImageFormat.Bmp);
 			IconFile.IconEntry entry = new IconFile.IconEntry();
 			memoryStream.Position = 14L;
-			entry.SetData(new byte[memoryStream.Length - 14L + 128L]);
+			entry.SetData(new byte[memoryStream.Length - 14L + (long)((area.Width + 31) / 32 * 4 * area.Height)]);
 			memoryStream.Read(entry.GetData(), 0, entry.GetData().Length);
 			entry.Width = (byte)area.Width;
 			entry.Height = (byte)area.Height;
-			byte[] bytes = BitConverter.GetBytes((uint)(entry.Height * 2));
+			byte[] bytes = BitConverter.GetBytes((uint)(area.Height * 2));
 			entry.GetData()[8] = bytes[0];
 			entry.GetData()[9] = bytes[1];
 			entry.GetData()[10] = bytes[2];
@@ -547,7 +565,7 @@ namespace IconFiles
 					offset += rowLength;
 					this.ReadPixelRow(this.bitmap, y - 1, row);
 				}
-				int maskLength = (int)(this.width / 8u);
+				int maskLength = (int)((this.width + 31u) / 32u * 4u);
 				if ((double)maskLength < (double)(this.width / 8u))
 				{
 					maskLength++;
@@ -688,7 +706,7 @@ namespace IconFiles
 						{
 							return;
 						}
-						target.SetPixel(l, y, Color.FromArgb((int)row[x + 2], (int)row[x + 1], (int)row[x]));
+						target.SetPixel(l, y, Color.FromArgb(0, (int)row[x + 2], (int)row[x + 1], (int)row[x]));
 						x += 3;
 					}
 					return;
@@ -699,7 +717,7 @@ namespace IconFiles
 						{
 							return;
 						}
-						target.SetPixel(k, y, Color.FromArgb((int)row[x + 2], (int)row[x + 1], (int)row[x]));
+						target.SetPixel(k, y, Color.FromArgb((int)row[x + 3], (int)row[x + 2], (int)row[x + 1], (int)row[x]));
 						x += 4;
 					}
 					return;
@@ -718,7 +736,7 @@ namespace IconFiles
 						break;
 					}
 					Color pixel = target.GetPixel(x, y);
-					if (!bitArray[i - i % 8 + 7 - i % 8])
+					if (this.bitCount != 32 && !bitArray[i - i % 8 + 7 - i % 8])
 					{
 						target.SetPixel(x, y, Color.FromArgb(255, (int)pixel.R, (int)pixel.G, (int)pixel.B));
 					}

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using FZsdjlAVatDUcAGX5q;
 using IconCacheApp;
 using IconExtraction;
-using ne8CSkoauE6EjpkpPA;
 using OverlayKinds;
-using PFdESyakS829KV7kWi;
-using pkgUVwu0fJ3dUdEQyc;
 namespace IconKit
 {
     /// <summary>
@@ -154,8 +150,8 @@ namespace IconKit
         public static void ConvertToIco(String pic ,String iconName=null)
         {
             IconCollection ic = new IconCollection();
-            ic.Read(pic);
-            ic.Save(iconName, CollectionFormat.IconV2);
+            ic.LoadFromFile(pic);
+            ic.SaveToFile(iconName, CollectionFormat.IconV2);
         }
         /// <summary>
         /// 将整个文件夹中的图片转换为Icon文件
@@ -214,7 +210,7 @@ namespace IconKit
                 if (File.Exists(icon))
                 {
                     IconCollection iu = new IconCollection();
-                    iu.Read(icon);
+                    iu.LoadFromFile(icon);
                     us.Add(iu);
                 }
             }
@@ -242,7 +238,7 @@ namespace IconKit
             else if (exType.ToLower().Equals(".icl"))
                 iconType = CollectionFormat.Icl;
 
-            iconTotal.Save(exeName, iconType);
+            iconTotal.SaveToFile(exeName, iconType);
         }
 
         public static void ConvertDirectoryToIconSet(String picDir, String exeName = null)
@@ -282,7 +278,7 @@ namespace IconKit
             else if (exType.ToLower().Equals(".icl"))
                 iconType = CollectionFormat.Icl;
 
-            iu.Save(exeName, iconType);
+            iu.SaveToFile(exeName, iconType);
         }
 
         public static void ExtractIconSet(String src, String target, Dictionary<string, string> nameDic = null)
@@ -292,7 +288,7 @@ namespace IconKit
             if (!Directory.Exists(target))
                 Directory.CreateDirectory(target);
             IconCollection iu = new IconCollection();
-            iu.Read(src);
+            iu.LoadFromFile(src);
             foreach (var item in iu)
             {
                 var kkkk = item.GetTag();

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Drawing;
-using pkgUVwu0fJ3dUdEQyc;
 using AppStorage;
 using IconExtraction;
-using FZsdjlAVatDUcAGX5q;
-using ckJajPspirtnng2PEUo;
-using ne8CSkoauE6EjpkpPA;
-using SdK1oy8jKRfewuXpB9h;
+using Strings2;
+using ResourceHelpers;
 using Settings;
 
 namespace IconLibrary
@@ -24,7 +21,7 @@ namespace IconLibrary
 		private static IconCollection iconList;
 
 		// 设置文件名
-		private static string configFileName = StringTable.Get(5336);
+		private static string configFileName = StringTable.GetString(5336);
 
 		static ShellIconStore()
 		{
@@ -64,7 +61,7 @@ namespace IconLibrary
 		/// <returns></returns>
 		private static string GetConfigFilePath()
 		{
-			var dir = Path.Combine(AppPaths.AppDataFolder, StringTable.Get(5378));
+			var dir = Path.Combine(AppPaths.AppDataFolder, StringTable.GetString(5378));
 			// Creating the folder here means every load and save has a folder to work in.
 			if (!Directory.Exists(dir))
 			{
@@ -102,7 +99,7 @@ namespace IconLibrary
 		/// <returns></returns>
 		public static IconEntry GetIconFromResource(string key)
 		{
-			var bytes = ResourceImages.GetResource<byte[]>(StringTable.Get(5396));
+			var bytes = ResourceImages.GetResource<byte[]>(StringTable.GetString(5396));
 			var ms = new MemoryStream();
 			ms.Write(bytes, 0, bytes.Length);
 			new IconCollection().LoadFromStream(ms);

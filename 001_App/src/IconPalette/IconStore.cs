@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using XHSpsD6BbGw9G1eog50;
 
 namespace IconPalette
 {
@@ -123,7 +122,7 @@ namespace IconPalette
         {
             try
             {
-                var items = StorageGateway.LoadAndDecryptFile<List<ItemGroup>>(
+                var items = StorageGateway.Load<List<ItemGroup>>(
                       Path.Combine(AppPaths.AppDataFolder, "OpenIconGroup.json"), SettingsManager.IsPortableMode);
 
                 // A null result is returned as is. Only an exception falls back to the defaults.
@@ -153,7 +152,7 @@ namespace IconPalette
         {
             try
             {
-                return StorageGateway.LoadAndDecryptFile<List<IconInfo>>(Path.Combine(AppPaths.AppDataFolder, "OpenIconColor.json"),
+                return StorageGateway.Load<List<IconInfo>>(Path.Combine(AppPaths.AppDataFolder, "OpenIconColor.json"),
                     SettingsManager.IsPortableMode);
             }
             catch (Exception ex)
@@ -203,70 +202,70 @@ namespace IconPalette
                {
                    Name = "苹果绿",
                    GropId = "Building",
-                   IconColor = ColorExtensions.ToArgbHex(Color.LawnGreen)
+                   IconColor = ColorHelper.ToArgbHex(Color.LawnGreen)
                });
             items.Add(
               new IconInfo
               {
                   Name = "黄色",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Yellow)
+                  IconColor = ColorHelper.ToArgbHex(Color.Yellow)
               });
             items.Add(
               new IconInfo
               {
                   Name = "橙红",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Tomato)
+                  IconColor = ColorHelper.ToArgbHex(Color.Tomato)
               });
             items.Add(
               new IconInfo
               {
                   Name = "蓝色",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Blue)
+                  IconColor = ColorHelper.ToArgbHex(Color.Blue)
               });
             items.Add(
               new IconInfo
               {
                   Name = "白色",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.White)
+                  IconColor = ColorHelper.ToArgbHex(Color.White)
               });
             items.Add(
               new IconInfo
               {
                   Name = "紫罗兰",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Violet)
+                  IconColor = ColorHelper.ToArgbHex(Color.Violet)
               });
             items.Add(
               new IconInfo
               {
                   Name = "暗灰",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Black)
+                  IconColor = ColorHelper.ToArgbHex(Color.Black)
               });
             items.Add(
               new IconInfo
               {
                   Name = "粉红",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Pink)
+                  IconColor = ColorHelper.ToArgbHex(Color.Pink)
               });
             items.Add(
               new IconInfo
               {
                   Name = "沙褐色",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.SandyBrown)
+                  IconColor = ColorHelper.ToArgbHex(Color.SandyBrown)
               });
             items.Add(
               new IconInfo
               {
                   Name = "宝石绿",
                   GropId = "Building",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Aquamarine)
+                  IconColor = ColorHelper.ToArgbHex(Color.Aquamarine)
               });
             // The name repeats the "Building" entry, but the colour is Red rather than Tomato, so
             // the Id differs.
@@ -275,35 +274,35 @@ namespace IconPalette
               {
                   Name = "橙红",
                   GropId = "yellow",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Red)
+                  IconColor = ColorHelper.ToArgbHex(Color.Red)
               });
             items.Add(
               new IconInfo
               {
                   Name = "苹果绿",
                   GropId = "yellow",
-                  IconColor = ColorExtensions.ToArgbHex(Color.LawnGreen)
+                  IconColor = ColorHelper.ToArgbHex(Color.LawnGreen)
               });
             items.Add(
               new IconInfo
               {
                   Name = "蓝色",
                   GropId = "yellow",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Blue)
+                  IconColor = ColorHelper.ToArgbHex(Color.Blue)
               });
             items.Add(
              new IconInfo
              {
                  Name = "紫罗兰",
                  GropId = "yellow",
-                 IconColor = ColorExtensions.ToArgbHex(Color.Violet)
+                 IconColor = ColorHelper.ToArgbHex(Color.Violet)
              });
             items.Add(
               new IconInfo
               {
                   Name = "透明色",
                   GropId = "Transparent",
-                  IconColor = ColorExtensions.ToArgbHex(Color.Transparent)
+                  IconColor = ColorHelper.ToArgbHex(Color.Transparent)
               });
 
             // Ids are derived from the colour value only, so equal colours get equal Ids.

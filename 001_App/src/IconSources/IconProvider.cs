@@ -24,7 +24,7 @@ namespace IconSources
         public static System.Windows.Media.ImageSource LoadIconSource(IconInfo icon)
         {
             // No base image is passed, so a colour-only icon is tinted from the default icon.
-            return ShellIcons2.ToImageSource(LoadIcon(icon, null));
+            return ShellIcons2.BitmapToImageSource(LoadIcon(icon, null));
         }
 
         public static System.Drawing.Bitmap GetLocalIcon(IconInfo icon)
@@ -33,7 +33,7 @@ namespace IconSources
             if (icon == null) return null;
             // The cached file is found by the icon Id under a fixed subfolder of the data folder;
             // a missing file yields null.
-            var filepath = Path.Combine(AppPaths.DataFolder, StringTable.Get(5286), icon.Id);
+            var filepath = Path.Combine(AppPaths.DataFolder, StringTable.GetString(5286), icon.Id);
             if (File.Exists(filepath))
                 bitmap = new Bitmap(filepath);
             return bitmap;
@@ -71,7 +71,7 @@ namespace IconSources
                 }
                 if (svg == null)
                 {
-                    svg = ShellIcons2.DefaultIcon();
+                    svg = ShellIcons2.DefaultIcon;
                 }
                 bitmap = ImageFilters.ToneBitmap(svg, col);
             }
@@ -107,7 +107,7 @@ namespace IconSources
             if (string.IsNullOrEmpty(path)) return null;
             // A file with this extension is loaded directly; any other path is treated as an icon
             // location.
-            if (System.IO.Path.GetExtension(path).ToLower() == StringTable.Get(5300))
+            if (System.IO.Path.GetExtension(path).ToLower() == StringTable.GetString(5300))
             {
                 return ShellIcons2.LoadIconFromFile(path, true);
             } 
@@ -128,7 +128,7 @@ namespace IconSources
         {
             // The last separator splits the path, so earlier separators stay in the file part:
             // text ending in the separator and 3 gives the trimmed text before it with Code 3.
-            var icoIndex = path.LastIndexOf(StringTable.Get(5312));
+            var icoIndex = path.LastIndexOf(StringTable.GetString(5312));
             if (icoIndex != -1)
             {
                 int y;

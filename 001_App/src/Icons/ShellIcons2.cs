@@ -115,7 +115,7 @@ namespace Icons {
             if (!modern) {
                 result = FindLegacyShellIconRef(target);
             } else {
-                string library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), StringTable.Get(10780));
+                string library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), StringTable.GetString(10780));
                 if (File.Exists(library)) {
                     NameAndCode entry;
                     entry = default(NameAndCode);
@@ -137,7 +137,7 @@ namespace Icons {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static NameAndCode? FindLegacyShellIconRef(IconTarget target) {
-            string library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), StringTable.Get(10808));
+            string library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), StringTable.GetString(10808));
             if (!File.Exists(library)) {
                 return null;
             }
@@ -161,7 +161,7 @@ namespace Icons {
             System.Drawing.Bitmap a = new System.Drawing.Bitmap(16, 16);
             System.Drawing.Graphics b = System.Drawing.Graphics.FromImage((System.Drawing.Image)a);
             b.Clear(System.Drawing.Color.Transparent);
-            b.DrawLine(new System.Drawing.Pen((System.Drawing.Brush)new System.Drawing.SolidBrush(System.Drawing.ColorTranslator.FromHtml(StringTable.Get(8928)))), new System.Drawing.PointF(0f, 0f), new System.Drawing.PointF(0f, 1f));
+            b.DrawLine(new System.Drawing.Pen((System.Drawing.Brush)new System.Drawing.SolidBrush(System.Drawing.ColorTranslator.FromHtml(StringTable.GetString(8928)))), new System.Drawing.PointF(0f, 0f), new System.Drawing.PointF(0f, 1f));
             b.Save();
             b.Dispose();
             a.MakeTransparent(System.Drawing.Color.Transparent);

@@ -84,7 +84,7 @@ namespace JsonStorage
             try
             {
                 string jsonPath = System.IO.Path.Combine(AppStorage.AppPaths.AppDataFolder,
-                    Strings2.StringTable.zNsfxwYWo9(7366), Strings2.StringTable.zNsfxwYWo9(7382));
+                    Strings2.StringTable.GetString(7366), Strings2.StringTable.GetString(7382));
                 /* check exist */
                 if (!System.IO.File.Exists(jsonPath))
                 {
@@ -92,7 +92,7 @@ namespace JsonStorage
                 }
 
                 var jsonObj = ParseJsonObject(jsonPath);
-                var section = jsonObj[Strings2.StringTable.zNsfxwYWo9(11544)];
+                var section = jsonObj[Strings2.StringTable.GetString(11544)];
                 return section.Value<string>(key);
             }
             catch (Exception e_a)

@@ -47,7 +47,7 @@ namespace LicenseCore
         [MethodImpl(MethodImplOptions.NoInlining)]
         public LicenseBase()
         {
-            SetDetail(StringTable.Get(3506));
+            SetDetail(StringTable.GetString(3506));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -208,7 +208,7 @@ namespace LicenseCore
             string[] array = StringEncryptor.Decrypt(AppKey.ToString()).Split(new char[] { ';' });
             if (array == null || array.Length < 8)
             {
-                throw new Exception(StringTable.Get(3518));
+                throw new Exception(StringTable.GetString(3518));
             }
             LicenseInfo licenseInfo = new LicenseInfo();
             licenseInfo.SetCustomerName(array[0]);

@@ -36,10 +36,10 @@ namespace LicenseGate
             license.ErrorMessage = StatusMessageTable.GetMessages()[Current.GetStatus()];
             if (!license.IsValid())
             {
-                DriveFileCopier.StoreValue(StringTable.Get(3540), "", true);
+                DriveFileCopier.StoreValue(StringTable.GetString(3540), "", true);
                 license.SetStatus(ResultCode.Invalid);
             }
-            SharedState.Default.SetValue<LicenseBase>(license, StringTable.Get(3556));
+            SharedState.Default.SetValue<LicenseBase>(license, StringTable.GetString(3556));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

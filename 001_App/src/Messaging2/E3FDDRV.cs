@@ -6,8 +6,9 @@ using System.Xml.Serialization;
 
 namespace Messaging2 {
     public struct Packet {
-        public nmdBG1tmgfou3riogwV.PacketHeader Header;
-        public vOQXhZt0o2MSc3kHCXi.PacketBody Body;
+        public PacketHeader Header;
+        public PacketBody Body;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
         public byte[] Data;
     }
 

@@ -1,10 +1,11 @@
 namespace Modes
 {
 	/// <summary>
-	/// Normal is 1; an unset RunMode holds 0, which is unnamed.
+	/// Normal is 1; Unknown is 0, the value an unset RunMode holds.
 	/// </summary>
 	public enum RunMode
 	{
+		Unknown=0,
 		Normal=1
 	}
 

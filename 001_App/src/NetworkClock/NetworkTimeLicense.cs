@@ -14,7 +14,7 @@ namespace NetworkClock
         public NetworkTimeLicense()
         {
             SetOffline(false);
-            SetUserName(string.Format(StringTable.Get(3234), StringTable.Get(3672), StringTable.Get(3702)));
+            SetUserName(string.Format(StringTable.GetString(3234), StringTable.GetString(3672), StringTable.GetString(3702)));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -92,7 +92,7 @@ namespace NetworkTime
         {
             // A missing header gives MinValue. Unparsable text makes Convert.ToDateTime throw
             // FormatException. A parsed value is also stored in cachedTime.
-            string text = WebFetcher.GetHeaderValue(StringTable.zNsfxwYWo9(3812) + StringTable.zNsfxwYWo9(3858), StringTable.zNsfxwYWo9(3900));
+            string text = WebFetcher.GetHeaderValue(StringTable.GetString(3812) + StringTable.GetString(3858), StringTable.GetString(3900));
             if (text == null)
             {
                 return DateTime.MinValue;
@@ -108,17 +108,17 @@ namespace NetworkTime
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static DateTime GetTimeFromPage()
         {
-            string xml = WebFetcher.DownloadString(StringTable.zNsfxwYWo9(3912));
+            string xml = WebFetcher.DownloadString(StringTable.GetString(3912));
             if (xml == null)
             {
                 return DateTime.MinValue;
             }
             // The named group below holds the timestamp text passed to FromTimestamp.
-            Regex regex = new Regex(StringTable.zNsfxwYWo9(4010));
+            Regex regex = new Regex(StringTable.GetString(4010));
             Match match = regex.Match(xml);
             if (match.Success)
             {
-                cachedTime = FromTimestamp(match.Groups[StringTable.zNsfxwYWo9(4064)].Value);
+                cachedTime = FromTimestamp(match.Groups[StringTable.GetString(4064)].Value);
                 return cachedTime;
             }
             return DateTime.MinValue;
@@ -160,7 +160,7 @@ namespace NetworkTime
             DateTime dateTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
             // A fixed suffix is appended, then the text is parsed as 100-nanosecond ticks.
             // Non-digit input makes long.Parse throw.
-            long ticks = long.Parse(timestamp + StringTable.zNsfxwYWo9(4086));
+            long ticks = long.Parse(timestamp + StringTable.GetString(4086));
             TimeSpan value = new TimeSpan(ticks);
             return dateTime.Add(value);
         }

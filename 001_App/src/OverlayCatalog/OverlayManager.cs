@@ -31,7 +31,7 @@ namespace OverlayCatalog
         static OverlayManager()
         {
             normalIconSize = new Size(20, 20);
-            overlaysFilePath = Path.Combine(AppPaths.AppDataFolder, StringTable.zNsfxwYWo9(7574));
+            overlaysFilePath = Path.Combine(AppPaths.AppDataFolder, StringTable.GetString(7574));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -46,27 +46,27 @@ namespace OverlayCatalog
                     new OverlayIcon
                     {
                         OverlayIconType = OverlayIconKind.Ok,
-                        OverlayName = StringTable.zNsfxwYWo9(7532)
+                        OverlayName = StringTable.GetString(7532)
                     },
                     new OverlayIcon
                     {
                         OverlayIconType = OverlayIconKind.Warning,
-                        OverlayName = StringTable.zNsfxwYWo9(7540)
+                        OverlayName = StringTable.GetString(7540)
                     },
                     new OverlayIcon
                     {
                         OverlayIconType = OverlayIconKind.Error,
-                        OverlayName = StringTable.zNsfxwYWo9(7550)
+                        OverlayName = StringTable.GetString(7550)
                     },
                     new OverlayIcon
                     {
                         OverlayIconType = OverlayIconKind.Information,
-                        OverlayName = StringTable.zNsfxwYWo9(7558)
+                        OverlayName = StringTable.GetString(7558)
                     },
                     new OverlayIcon
                     {
                         OverlayIconType = OverlayIconKind.Question,
-                        OverlayName = StringTable.zNsfxwYWo9(7566)
+                        OverlayName = StringTable.GetString(7566)
                     }
                 };
             }
@@ -145,7 +145,7 @@ namespace OverlayCatalog
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static List<OverlayIcon> ReadSavedOverlays()
         {
-            return StorageGateway.innmC8o3YB<List<OverlayIcon>>(overlaysFilePath, false);
+            return StorageGateway.Load<List<OverlayIcon>>(overlaysFilePath, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,6 +5,10 @@ namespace Placement
 	/// </summary>
 	public enum Alignment
 	{
-		Unspecified=0
+		Unspecified=0,
+		KB=1,
+		MB=2,
+		GB=3,
+		TB=4
 	}
 }

@@ -12,6 +12,7 @@ using Storage2;
 using FileWatching;
 using IconLibrary;
 using Logging;
+using CommonUtil.Properties;
 
 namespace RecentFiles
 {

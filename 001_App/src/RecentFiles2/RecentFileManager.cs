@@ -11,7 +11,7 @@ namespace RecentFiles2
     /// <summary>
     /// Process-wide store of recently used files, with one shared instance reached through Default.
     /// </summary>
-    public class RecentFileManager : FileBackedStore<Onuf8sZcZRpe9LPSoj1>
+    public class RecentFileManager : FileBackedStore<OverlayFileItem>
     {
         /// <summary>
         /// 本地文件历史管理器单例实例
@@ -69,7 +69,7 @@ namespace RecentFiles2
         /// 获取所有历史数据
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static List<Onuf8sZcZRpe9LPSoj1> GetRecentFiles()
+        public static List<OverlayFileItem> GetRecentFiles()
         {
             return Default.entries;
         }
@@ -90,7 +90,7 @@ namespace RecentFiles2
         /// </summary>
         /// <param name="items">历史数据集合</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ReplaceFiles(List<Onuf8sZcZRpe9LPSoj1> items)
+        public static void ReplaceFiles(List<OverlayFileItem> items)
         {
             Default.AddRange(items);
         }
@@ -114,7 +114,7 @@ namespace RecentFiles2
             // A null path throws here. The lookup matches only entries whose stored path is
             // already in lower case.
             path = path.ToLower();
-            Onuf8sZcZRpe9LPSoj1 entry = FindEntry(path);
+            OverlayFileItem entry = FindEntry(path);
 
             // True only when an entry exists and its kind also matches; the same path with a
             // different kind gives false.
@@ -129,11 +129,11 @@ namespace RecentFiles2
         /// <param name="path">本地文件路径</param>
         /// <param name="kind">文件类型</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Onuf8sZcZRpe9LPSoj1 CreateEntry(string path, OverlayIconKind kind)
+        public static OverlayFileItem CreateEntry(string path, OverlayIconKind kind)
         {
             // Path is stored exactly as given, while ContainsEntry lowercases the path it looks
             // up. SetTime is kept as a formatted local-time string.
-            return new Onuf8sZcZRpe9LPSoj1
+            return new OverlayFileItem
             {
                 Path = path,
                 SetTime = DateTime.Now.ToString("ˇu=m7>c=}6½0G<¬¨º"),

@@ -13,9 +13,9 @@ namespace ShellIcons {
         public static readonly long ExecutableIconIndex = -16L;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Icon QueryShellIcon(string pszPath, GM4bCYt2Xe0Gm5NBM1R.FileItemKind type, Display.ItemFlags uFlags, out long fileAttributes)
+        private static Icon QueryShellIcon(string pszPath, ShellInterop.FileItemKind type, Display.ItemFlags uFlags, out long fileAttributes)
         {
-            if (type == GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Directory)
+            if (type == ShellInterop.FileItemKind.Directory)
             {
                 fileAttributes = DirectoryIconIndex;
             }
@@ -26,7 +26,7 @@ namespace ShellIcons {
 
             Interop.Device.DeviceEntry FileInformationObject = new Interop.Device.DeviceEntry();
 
-            int Result = (int)stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.ewvkxiQFQ2(pszPath, type, ref FileInformationObject, (uint)Marshal.SizeOf(FileInformationObject), uFlags);
+            int Result = (int)ShellInterop.ShellMethods.SHGetFileInfo(pszPath, type, out FileInformationObject, (uint)Marshal.SizeOf(FileInformationObject), uFlags);
 
             Icon icon = null;
             if (Result > 0)
@@ -34,7 +34,7 @@ namespace ShellIcons {
                 icon = Icon.FromHandle(FileInformationObject.Handle).Clone() as Icon;
                 fileAttributes = FileInformationObject.Index;
             }
-            ekg0KntP7Mn7QUXs7oV.IconHandleHelper.LemkYUhN3k(FileInformationObject.Handle);
+            ShellInterop.ShellMethods.DestroyIcon(FileInformationObject.Handle);
             return icon;
         }
 
@@ -73,33 +73,33 @@ namespace ShellIcons {
                 return null;
             }
 
-            Display.ItemFlags uFlags = Display.ItemFlags.ICON | Display.ItemFlags.SHELLICONSIZE;
+            Display.ItemFlags uFlags = Display.ItemFlags.Icon | Display.ItemFlags.ShellIconSize;
 
             if (useSmallIcon)
             {
-                uFlags |= Display.ItemFlags.SMALLICON;
+                uFlags |= Display.ItemFlags.SmallIcon;
             }
             else
             {
-                uFlags |= Display.ItemFlags.LARGEICON;
+                uFlags |= Display.ItemFlags.LargeIcon;
             }
 
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(path);
-            if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.zNsfxwYWo9(11430)))
+            if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.GetString(11430)))
             {
-                uFlags |= Display.ItemFlags.EXETYPE;
+                uFlags |= Display.ItemFlags.ExeType;
             }
             else
             {
                 //normal file
-                uFlags |= Display.ItemFlags.USEFILEATTRIBUTES;
+                uFlags |= Display.ItemFlags.UseFileAttributes;
             }
 
-            Icon icon = QueryShellIcon(path, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Normal, uFlags, out fileAttributes);
+            Icon icon = QueryShellIcon(path, ShellInterop.FileItemKind.Normal, uFlags, out fileAttributes);
 
             if (fileAttributes == NoIconIndex)
             {
-                if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.zNsfxwYWo9(11430)))
+                if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.GetString(11430)))
                 {
                     fileAttributes = ExecutableIconIndex;
                 }
@@ -145,18 +145,18 @@ namespace ShellIcons {
             {
                 return null;
             }
-            Display.ItemFlags uFlags = Display.ItemFlags.ICON | Display.ItemFlags.SHELLICONSIZE;
+            Display.ItemFlags uFlags = Display.ItemFlags.Icon | Display.ItemFlags.ShellIconSize;
 
             if (useSmallIcon)
             {
-                uFlags |= Display.ItemFlags.SMALLICON;
+                uFlags |= Display.ItemFlags.SmallIcon;
             }
             else
             {
-                uFlags |= Display.ItemFlags.LARGEICON;
+                uFlags |= Display.ItemFlags.LargeIcon;
             }
 
-            return QueryShellIcon(folderPath, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Directory,
+            return QueryShellIcon(folderPath, ShellInterop.FileItemKind.Directory,
                              uFlags,
                              out fileAttributes);
         }
@@ -182,10 +182,10 @@ namespace ShellIcons {
         {
             if (!((letter >= 'a' && letter <= 'z') || (letter >= 'A' && letter <= 'Z')))
             {
-                throw new Exception(Strings2.StringTable.zNsfxwYWo9(11442));
+                throw new Exception(Strings2.StringTable.GetString(11442));
             }
 
-            return letter.ToString().ToUpper() + Strings2.StringTable.zNsfxwYWo9(7888);
+            return letter.ToString().ToUpper() + Strings2.StringTable.GetString(7888);
         }
 
         /// <summary>
@@ -202,20 +202,20 @@ namespace ShellIcons {
             {
                 return null;
             }
-            string path = drive.ToString().ToUpper() + Strings2.StringTable.zNsfxwYWo9(7888);
+            string path = drive.ToString().ToUpper() + Strings2.StringTable.GetString(7888);
 
-            Display.ItemFlags uFlags = Display.ItemFlags.USEFILEATTRIBUTES | Display.ItemFlags.ICON | Display.ItemFlags.SHELLICONSIZE;
+            Display.ItemFlags uFlags = Display.ItemFlags.UseFileAttributes | Display.ItemFlags.Icon | Display.ItemFlags.ShellIconSize;
 
             if (useSmallIcon)
             {
-                uFlags |= Display.ItemFlags.SMALLICON;
+                uFlags |= Display.ItemFlags.SmallIcon;
             }
             else
             {
-                uFlags |= Display.ItemFlags.LARGEICON;
+                uFlags |= Display.ItemFlags.LargeIcon;
             }
 
-            Icon icon = QueryShellIcon(path, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Normal,
+            Icon icon = QueryShellIcon(path, ShellInterop.FileItemKind.Normal,
                                           uFlags,
                                           out fileAttributes);
 
@@ -244,52 +244,52 @@ namespace ShellIcons {
             Microsoft.Win32.RegistryKey regKey = null;
             string key = null;
             string val = null;
-            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.zNsfxwYWo9(6652);
+            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.GetString(6652);
             if (fName[0] == '.')
             {
                 regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(fName);
                 if (regKey != null)
                 {
-                    key = regKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769)) as string;
+                    key = regKey.GetValue(Strings2.StringTable.GetString(2769)) as string;
                     regKey.Close();
                     regKey = Microsoft.Win32.Registry.ClassesRoot
-                        .OpenSubKey(key + Strings2.StringTable.zNsfxwYWo9(10572));
+                        .OpenSubKey(key + Strings2.StringTable.GetString(10572));
                     if (regKey != null)
                     {
-                        val = regKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769)) as string;
+                        val = regKey.GetValue(Strings2.StringTable.GetString(2769)) as string;
                         regKey.Close();
                     }
                 }
                 if (val == null)
                 {
-                    val = excludeNullKey + Strings2.StringTable.zNsfxwYWo9(11470);
+                    val = excludeNullKey + Strings2.StringTable.GetString(11470);
                 }
             }
             else
             {
-                val = excludeNullKey + Strings2.StringTable.zNsfxwYWo9(11500);
+                val = excludeNullKey + Strings2.StringTable.GetString(11500);
             }
             string[] parts = val.Split(',');
             if (parts.Length != 2)
             {
-                parts = new string[] { excludeNullKey + Strings2.StringTable.zNsfxwYWo9(10808), Strings2.StringTable.zNsfxwYWo9(6752) };
+                parts = new string[] { excludeNullKey + Strings2.StringTable.GetString(10808), Strings2.StringTable.GetString(6752) };
             }
             Icon icon = null;
             try
             {
-                int[] largeIcon = new int[1];
-                int[] smallIcon = new int[1];
-                stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.nBFk0ZbXto(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-                icon = Icon.FromHandle(new IntPtr(isUseFirstIcon ? largeIcon[0] : smallIcon[0]));
+                IntPtr[] largeIcon = new IntPtr[1];
+                IntPtr[] smallIcon = new IntPtr[1];
+                ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
+                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]);
             }
             catch
             {
-                parts = new string[] { excludeNullKey + Strings2.StringTable.zNsfxwYWo9(10808), Strings2.StringTable.zNsfxwYWo9(6752) };
+                parts = new string[] { excludeNullKey + Strings2.StringTable.GetString(10808), Strings2.StringTable.GetString(6752) };
 
-                int[] largeIcon = new int[1];
-                int[] smallIcon = new int[1];
-                stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.nBFk0ZbXto(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-                icon = Icon.FromHandle(new IntPtr(isUseFirstIcon ? largeIcon[0] : smallIcon[0]));
+                IntPtr[] largeIcon = new IntPtr[1];
+                IntPtr[] smallIcon = new IntPtr[1];
+                ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
+                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]);
             }
             return icon;
         }
@@ -302,13 +302,13 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Icon GetShellIcon(int iconOrdinal)
         {
-            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.zNsfxwYWo9(6652);
+            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.GetString(6652);
             bool original = false;
-            string[] parts = new string[] { excludeNullKey + Strings2.StringTable.zNsfxwYWo9(10808), iconOrdinal.ToString() };
-            int[] largeIcon = new int[1];
-            int[] smallIcon = new int[1];
-            stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.nBFk0ZbXto(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-            return Icon.FromHandle(new IntPtr(original ? largeIcon[0] : smallIcon[0]));
+            string[] parts = new string[] { excludeNullKey + Strings2.StringTable.GetString(10808), iconOrdinal.ToString() };
+            IntPtr[] largeIcon = new IntPtr[1];
+            IntPtr[] smallIcon = new IntPtr[1];
+            ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
+            return Icon.FromHandle(original ? largeIcon[0] : smallIcon[0]);
         }
 
         /// <summary>
@@ -321,20 +321,20 @@ namespace ShellIcons {
         {
             Microsoft.Win32.RegistryKey regKey = null;
             Microsoft.Win32.RegistryKey fileExtKey = null;
-            string ret = Strings2.StringTable.zNsfxwYWo9(632);
+            string ret = Strings2.StringTable.GetString(632);
             try
             {
                 regKey = Microsoft.Win32.Registry.ClassesRoot;
                 fileExtKey = regKey.OpenSubKey(ext);// ".html" etc
                 if (fileExtKey != null
-                    && (string)fileExtKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769), ext) != ext)
+                    && (string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769), ext) != ext)
                 {
-                    fileExtKey = regKey.OpenSubKey((string)fileExtKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769), ext));
-                    ret = (string)fileExtKey.GetValue(Strings2.StringTable.zNsfxwYWo9(2769));
+                    fileExtKey = regKey.OpenSubKey((string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769), ext));
+                    ret = (string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769));
                 }
                 else
                 {
-                    ret = ext.Substring(ext.LastIndexOf('.') + 1).ToUpper() + Strings2.StringTable.zNsfxwYWo9(11530);
+                    ret = ext.Substring(ext.LastIndexOf('.') + 1).ToUpper() + Strings2.StringTable.GetString(11530);
                 }
                 return ret;
             }
@@ -353,8 +353,8 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetDisplayName(string ext)
         {
-            string displayName = QueryDisplayName(ext, GM4bCYt2Xe0Gm5NBM1R.FileItemKind.Normal,
-                Display.ItemFlags.USEFILEATTRIBUTES | Display.ItemFlags.DISPLAYNAME | Display.ItemFlags.TYPENAME);
+            string displayName = QueryDisplayName(ext, ShellInterop.FileItemKind.Normal,
+                Display.ItemFlags.UseFileAttributes | Display.ItemFlags.DisplayName | Display.ItemFlags.TypeName);
             if (string.IsNullOrEmpty(displayName))
             {
                 return "";
@@ -363,13 +363,13 @@ namespace ShellIcons {
             return displayName.Trim();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string QueryDisplayName(string path, GM4bCYt2Xe0Gm5NBM1R.FileItemKind fileAttribute, Display.ItemFlags flags)
+        private static string QueryDisplayName(string path, ShellInterop.FileItemKind fileAttribute, Display.ItemFlags flags)
         {
             try
             {
                 Interop.Device.DeviceEntry shfi = new Interop.Device.DeviceEntry();
-                if ((int)stHoI31z77OK6AYSMZF.HBLHos1ro2eutaTLWRC.ewvkxiQFQ2(path, fileAttribute,
-                                                              ref shfi, 0,
+                if ((int)ShellInterop.ShellMethods.SHGetFileInfo(path, fileAttribute,
+                                                              out shfi, 0,
                                                               flags) > 0)
                 {
                     return shfi.DisplayName;

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;
-using wBAQiA18UrrgYS1AyuU;
 
 namespace ShellInterop
 {
@@ -66,6 +65,22 @@ namespace ShellInterop
             /// 0x80028000.
             /// </summary>
             DesktopAbsoluteParsing = -2147319808,
+            /// <summary>
+            /// SIGDN_FILESYSPATH, bit pattern 0x80058000: the item's file-system path.
+            /// </summary>
+            FileSystemPath = -2147123200,
+        }
+
+        /// <summary>
+        /// FILEOPENDIALOGOPTIONS (FOS_*) handed to IFileDialog.SetOptions.
+        /// </summary>
+        [Flags]
+        public enum FileDialogOptions : uint
+        {
+            FOS_PICKFOLDERS = 0x20,
+            FOS_FORCEFILESYSTEM = 0x40,
+            FOS_ALLOWMULTISELECT = 0x200,
+            FOS_NOTESTFILECREATE = 0x10000,
         }
         #endregion
 

@@ -36,23 +36,23 @@ namespace SizeFormatting
         {
             if (NumberByte < requarK)
             {
-                return Math.Round(NumberByte, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11574);
+                return Math.Round(NumberByte, decimalCountsInt) + Strings2.StringTable.GetString(11574);
             }
             else if (NumberByte < requarM)
             {
-                return Math.Round(NumberByte / requarK, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11580);
+                return Math.Round(NumberByte / requarK, decimalCountsInt) + Strings2.StringTable.GetString(11580);
             }
             else if (NumberByte < requarG)
             {
-                return Math.Round(NumberByte / requarM, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11588);
+                return Math.Round(NumberByte / requarM, decimalCountsInt) + Strings2.StringTable.GetString(11588);
             }
             else if (NumberByte < requarT)
             {
-                return Math.Round(NumberByte / requarG, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11596);
+                return Math.Round(NumberByte / requarG, decimalCountsInt) + Strings2.StringTable.GetString(11596);
             }
             else
             {
-                return Math.Round(NumberByte / requarT, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11604);
+                return Math.Round(NumberByte / requarT, decimalCountsInt) + Strings2.StringTable.GetString(11604);
             }
         }
 
@@ -69,17 +69,17 @@ namespace SizeFormatting
             switch (subFixIndex)
             {
                 case Placement.Alignment.Unspecified:
-                    return Math.Round(oldSize, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11574);
+                    return Math.Round(oldSize, decimalCountsInt) + Strings2.StringTable.GetString(11574);
                 case Placement.Alignment.KB:
-                    return Math.Round(oldSize / requarK, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11580);
+                    return Math.Round(oldSize / requarK, decimalCountsInt) + Strings2.StringTable.GetString(11580);
                 case Placement.Alignment.MB:
-                    return Math.Round(oldSize / requarM, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11588);
+                    return Math.Round(oldSize / requarM, decimalCountsInt) + Strings2.StringTable.GetString(11588);
                 case Placement.Alignment.GB:
-                    return Math.Round(oldSize / requarG, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11596);
+                    return Math.Round(oldSize / requarG, decimalCountsInt) + Strings2.StringTable.GetString(11596);
                 case Placement.Alignment.TB:
-                    return Math.Round(oldSize / requarT, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11604);
+                    return Math.Round(oldSize / requarT, decimalCountsInt) + Strings2.StringTable.GetString(11604);
                 default:
-                    return Math.Round(oldSize, decimalCountsInt) + Strings2.StringTable.zNsfxwYWo9(11574);
+                    return Math.Round(oldSize, decimalCountsInt) + Strings2.StringTable.GetString(11574);
             }
         }
     }

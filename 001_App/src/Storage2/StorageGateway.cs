@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using ccriTi6tBqMbFxgWWLA;
+using Storage2;
 using BinaryStorage;
 using JsonStorage;
 

@@ -17,7 +17,7 @@ namespace SystemInfo
         /// Read once when the type is first used; GetWmiReport appends the class name to it, so
         /// together they must form a complete query.
         /// </summary>
-        private static string sQuery = StringTable.Get(5220);
+        private static string sQuery = StringTable.GetString(5220);
 
         /// <summary>
         /// 得到Win32相关信息
@@ -26,7 +26,7 @@ namespace SystemInfo
         public static StringBuilder GetWmiReport(string Win32Type)
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendLine(StringTable.Get(4698) + Win32Type + StringTable.Get(4740));
+            builder.AppendLine(StringTable.GetString(4698) + Win32Type + StringTable.GetString(4740));
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(sQuery + Win32Type);
             // Each matching instance adds one line per property after the single header line; with
             // no matches only the header is returned.
@@ -45,7 +45,7 @@ namespace SystemInfo
             foreach (PropertyData _property in share.Properties)
             {
                 // A null property value concatenates as an empty string.
-                builder.AppendLine(StringTable.Get(4812) + _property.Name + StringTable.Get(4818) + _property.Value);
+                builder.AppendLine(StringTable.GetString(4812) + _property.Name + StringTable.GetString(4818) + _property.Value);
             }
         }
 
@@ -69,21 +69,21 @@ namespace SystemInfo
             Console.WriteLine(share.ClassPath);
             foreach (PropertyData _property in share.Properties)
             {
-                Console.WriteLine(StringTable.Get(4824) + _property.Name + StringTable.Get(4830) + _property.Value);
+                Console.WriteLine(StringTable.GetString(4824) + _property.Name + StringTable.GetString(4830) + _property.Value);
             }
         }
 
         public static List<string> GetPropertyPairs()
         {
             List<string> items = new List<string>();
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(StringTable.Get(4838));
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(StringTable.GetString(4838));
             // Two entries per instance in fixed order, so the list is always twice the instance
             // count; a null value adds a null entry rather than being skipped.
             foreach (ManagementObject share in searcher.Get())
             {
-                string s = StringTable.Get(4912);
+                string s = StringTable.GetString(4912);
                 items.Add(GetShare(share, s));
-                s = StringTable.Get(4938);
+                s = StringTable.GetString(4938);
                 items.Add(GetShare(share, s));
             }
             return items;
@@ -104,14 +104,14 @@ namespace SystemInfo
 
         public static string GetFirstPropertyValue()
         {
-            ManagementObjectSearcher mos = new ManagementObjectSearcher(StringTable.Get(4970),
-                StringTable.Get(4994));
+            ManagementObjectSearcher mos = new ManagementObjectSearcher(StringTable.GetString(4970),
+                StringTable.GetString(4994));
             foreach (ManagementObject mo in mos.Get())
             {
                 // A null value makes ToString throw, and the catch moves on to the next instance.
                 try
                 {
-                    return mo.GetPropertyValue(StringTable.Get(2770)).ToString();
+                    return mo.GetPropertyValue(StringTable.GetString(2770)).ToString();
                 }
                 catch { }
             }
@@ -121,13 +121,13 @@ namespace SystemInfo
         public static string GetCpuID()
         {
             string strCpuID = null;
-            using (ManagementObjectSearcher mos = new ManagementObjectSearcher(new SelectQuery(StringTable.Get(5066))))
+            using (ManagementObjectSearcher mos = new ManagementObjectSearcher(new SelectQuery(StringTable.GetString(5066))))
             {
                 // With several instances the last one wins; with none the result stays null.
                 foreach (ManagementObject mo in mos.Get())
                 {
                     using (mo)
-                        strCpuID = mo[StringTable.Get(5152)].ToString();
+                        strCpuID = mo[StringTable.GetString(5152)].ToString();
                 }
             }
             return strCpuID;
@@ -136,14 +136,14 @@ namespace SystemInfo
         public static string GetConcatenatedQueryValues()
         {
             string strcpu = null;
-            using (ManagementObjectSearcher mos = new ManagementObjectSearcher(new SelectQuery(StringTable.Get(5066))))
+            using (ManagementObjectSearcher mos = new ManagementObjectSearcher(new SelectQuery(StringTable.GetString(5066))))
             {
                 foreach (ManagementObject mo in mos.Get())
                 {
                     // Same query as GetCpuID; two values joined by a separator, and the last
                     // instance wins.
                     using (mo)
-                        strcpu = mo[StringTable.Get(5164)].ToString() + StringTable.Get(5202) + mo[StringTable.Get(5208)].ToString();
+                        strcpu = mo[StringTable.GetString(5164)].ToString() + StringTable.GetString(5202) + mo[StringTable.GetString(5208)].ToString();
                 }
             }
             return strcpu;

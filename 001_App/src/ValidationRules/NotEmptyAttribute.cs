@@ -17,7 +17,7 @@ namespace ValidationRules
             // The default message is filled in lazily, so an explicit message or resource name set
             // on the attribute takes precedence.
             if (ErrorMessage == null && ErrorMessageResourceName == null)
-                ErrorMessage = StringTable.Get(5266);
+                ErrorMessage = StringTable.GetString(5266);
             return base.FormatErrorMessage(name);
         }
 

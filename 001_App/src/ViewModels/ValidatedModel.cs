@@ -66,7 +66,7 @@ namespace ViewModels
         protected override void PropertyChangedCompleted(string columnName)
         {
             // A name equal to this string-table entry leaves IsValid unchanged.
-            if (columnName != StringTable.Get(5318))
+            if (columnName != StringTable.GetString(5318))
             {
                 // Valid only when Error is empty and the two counts from the base class are equal.
                 if (string.IsNullOrEmpty(Error) && GetInvalidPropertyCount() == GetValidatedPropertyCount())

@@ -5,7 +5,7 @@ namespace App.Update {
     /// </summary>
     [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptIn)]
     public class UpdateInfo {
-        private VZDZhu6e4xQy13HNP1G.DownloadType downloadType;
+        private Downloads.DownloadType downloadType;
 
         private Startup2.StartupMode downloadLevel;
 
@@ -26,7 +26,7 @@ namespace App.Update {
         private string note;
 
         [Newtonsoft.Json.JsonProperty(PropertyName="DownLoadType")]
-        public VZDZhu6e4xQy13HNP1G.DownloadType DownloadType {
+        public Downloads.DownloadType DownloadType {
             get {
                 return this.downloadType;
             }

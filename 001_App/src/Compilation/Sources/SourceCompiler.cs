@@ -29,7 +29,7 @@ namespace Compilation.Sources
             CompilerResults results = codeProvider.CompileAssemblyFromFile(compilerParameters, src);
             if (results.Errors.HasErrors)
             {
-                throw new Exception(Strings2.StringTable.zNsfxwYWo9(10252));
+                throw new Exception(Strings2.StringTable.GetString(10252));
             }
 
             compiledAssembly = results.CompiledAssembly;
@@ -52,7 +52,7 @@ namespace Compilation.Sources
                     errormsg += error.ErrorText;
                 }
 
-                throw new Exception(Strings2.StringTable.zNsfxwYWo9(10252) + errormsg);
+                throw new Exception(Strings2.StringTable.GetString(10252) + errormsg);
             }
 
             compiledAssembly = results.CompiledAssembly;

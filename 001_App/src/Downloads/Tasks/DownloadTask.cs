@@ -70,7 +70,7 @@ namespace Downloads.Tasks
 
         public String Percent
         {
-            get { return GetPercentComplete() + Strings2.StringTable.zNsfxwYWo9(10274); }
+            get { return GetPercentComplete() + Strings2.StringTable.GetString(10274); }
         }
     }
 }

@@ -1,0 +1,10 @@
+namespace Archive
+{
+	/// <summary>
+	/// STORAGE_BUS_TYPE: the bus a storage device is attached by.
+	/// </summary>
+	public enum DeviceStatus
+	{
+		BusTypeUsb = 7
+	}
+}

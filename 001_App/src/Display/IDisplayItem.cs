@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Display
+{
+    public interface IDisplayItem
+    {
+        string GetDisplayName();
+
+        List<string> GetSearchTerms();
+    }
+}

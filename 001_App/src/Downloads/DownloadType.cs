@@ -1,0 +1,6 @@
+namespace Downloads
+{
+    public enum DownloadType
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ItemStatuses
+{
+    public enum ItemStatus
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Notices
+{
+    public enum NoticeLevel
+    {
+    }
+}

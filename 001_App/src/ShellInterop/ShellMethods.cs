@@ -1,0 +1,40 @@
+using System;
+using System.Runtime.InteropServices;
+using Display;
+using Interop.Device;
+
+namespace ShellInterop
+{
+    /// <summary>
+    /// File attributes handed to SHGetFileInfo (FILE_ATTRIBUTE_*); they only count when
+    /// ItemFlags.UseFileAttributes is set.
+    /// </summary>
+    public enum FileItemKind : uint
+    {
+        Directory = 0x10,
+        Normal = 0x80
+    }
+
+    /// <summary>
+    /// Shell and icon-handle imports shared by the icon code.
+    /// </summary>
+    public static class ShellMethods
+    {
+        /// <summary>
+        /// Returns nonzero on success. An icon handle placed in entry.Handle belongs to the caller,
+        /// who frees it with DestroyIcon.
+        /// </summary>
+        [DllImport("shell32.dll", CharSet = CharSet.Auto)]
+        public static extern IntPtr SHGetFileInfo(string pszPath, FileItemKind dwFileAttributes, out DeviceEntry psfi, uint cbFileInfo, ItemFlags uFlags);
+
+        /// <summary>
+        /// Fills up to nIcons handles of each size, starting at nIconIndex (a negative index is a
+        /// resource id); the arrays are pointer-sized because icon handles are.
+        /// </summary>
+        [DllImport("shell32.dll", CharSet = CharSet.Auto)]
+        public static extern uint ExtractIconEx(string lpszFile, int nIconIndex, IntPtr[] phiconLarge, IntPtr[] phiconSmall, uint nIcons);
+
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool DestroyIcon(IntPtr hIcon);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Versions
+{
+    public enum VersionKind
+    {
+    }
+}
