@@ -9,7 +9,7 @@ work=$(mktemp -d)
 trap 'rm -rf "$work"' EXIT
 out=tests/CommonUtil.Tests/bin/Debug/net48
 set +e
-(cd "$work" && HOME="$work" XDG_CONFIG_HOME="$work/.config" xvfb-run -a mono "$runner" "$OLDPWD/$out/CommonUtil.Tests.dll" -noshadow -parallel none) | tee "$work/log.txt"
+(cd "$work" && PATH="$OLDPWD/stubs:$PATH" HOME="$work" XDG_CONFIG_HOME="$work/.config" xvfb-run -a mono "$runner" "$OLDPWD/$out/CommonUtil.Tests.dll" -noshadow -parallel none) | tee "$work/log.txt"
 rc=${PIPESTATUS[0]}
 set -e
 # The runner's summary: "=== TEST EXECUTION SUMMARY ===" then "<asm>  Total: N, Errors: E, Failed: F, Skipped: S, ..."

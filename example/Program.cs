@@ -1,17 +1,19 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using IconExtraction;
 using IconKit;
 
 // Turns a folder of .png files into one .ico and into an .icl library, then extracts the library
-// again into one .ico per icon. Usage: mono Example.exe [png-folder] [output-folder]
+// again into one .ico per icon. Usage: mono Example.exe [output-folder] [png-folder]
 class Program
 {
     static void Main(string[] args)
     {
-        string output = Path.GetFullPath(args.Length > 1 ? args[1] : "example-output");
-        string pngs = args.Length > 0 ? args[0] : Path.Combine(output, "png");
-        if (args.Length == 0)
+        string output = Path.GetFullPath(args.Length > 0 ? args[0] : "example-output");
+        string pngs = args.Length > 1 ? args[1] : Path.Combine(output, "png");
+        if (args.Length < 2)
         {
             // No folder given: draw three sample images to start from.
             Directory.CreateDirectory(pngs);
@@ -31,9 +33,13 @@ class Program
         string extracted = Path.Combine(output, "extracted");
         IconFactory.ExtractIconSet(icl, extracted);
 
-        foreach (string file in new[] { ico, icl })
-            Console.WriteLine("wrote {0} ({1} bytes)", file, new FileInfo(file).Length);
-        foreach (string file in Directory.GetFiles(extracted))
-            Console.WriteLine("extracted {0} ({1} bytes)", file, new FileInfo(file).Length);
+        // Each file read back: its icons by tag, with their image sizes.
+        foreach (string file in new[] { ico, icl }.Concat(Directory.GetFiles(extracted)))
+        {
+            var icons = new IconCollection();
+            icons.LoadFromFile(file);
+            Console.WriteLine("{0} ({1} bytes): {2}", file, new FileInfo(file).Length,
+                string.Join("; ", icons.Select(icon => icon.GetTag() + " = " + string.Join(", ", icon.Select(image => image.GetImage().Width + " px")))));
+        }
     }
 }

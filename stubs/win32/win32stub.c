@@ -9,12 +9,14 @@
  */
 #include <ctype.h>
 #include <errno.h>
+#include <limits.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
 #include <sys/stat.h>
+#include <sys/sysmacros.h>
 
 /* ---- libgdiplus (no headers installed: the few calls used, declared here) ---- */
 typedef void GpImage;
@@ -154,21 +156,28 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 /* ---- storage query (kernel32 CreateFile / DeviceIoControl) ---- */
 
 static int device_handle;   /* the one handle CreateFile gives: it only marks an opened path */
+static uint32_t bus_type;   /* STORAGE_BUS_TYPE of the path CreateFile opened last */
 
 /* Opens an existing path (file, folder or device node) for the storage query; a missing path gives
- * INVALID_HANDLE_VALUE (-1) with ERROR_FILE_NOT_FOUND (2). No CloseHandle is needed. */
+ * INVALID_HANDLE_VALUE (-1) with ERROR_FILE_NOT_FOUND (2). No CloseHandle is needed. The path's
+ * bus: USB (7) when its block device sits under a USB controller in sysfs, else SATA (11). */
 intptr_t CreateFile(const char *name, uint32_t access, uint32_t share, void *sa, uint32_t disposition, uint32_t flags, void *templ)
 {
     struct stat st;
+    char link[64], real[PATH_MAX];
+    dev_t dev;
     if (!name || stat(name, &st) != 0) { errno = 2; return -1; }
+    dev = S_ISBLK(st.st_mode) ? st.st_rdev : st.st_dev;
+    snprintf(link, sizeof link, "/sys/dev/block/%u:%u", major(dev), minor(dev));
+    bus_type = realpath(link, real) && strstr(real, "/usb") ? 7 : 11;
     return (intptr_t)&device_handle;
 }
 
 /* IOCTL_STORAGE_QUERY_PROPERTY, StorageDeviceProperty, PropertyStandardQuery: answers a
- * STORAGE_DEVICE_DESCRIPTOR of a fixed disk on a SATA bus (BusType 11), without vendor strings. */
+ * STORAGE_DEVICE_DESCRIPTOR with the opened path's BusType, without vendor strings. */
 int DeviceIoControl(intptr_t device, uint32_t code, void *in, uint32_t in_size, void *out, uint32_t out_size, uint32_t *returned, void *overlapped)
 {
-    uint32_t d[10] = { 40, 40, 0, 0, 0, 0, 0, 11, 0, 0 };  /* Version, Size, type/flags, 4 offsets, BusType, RawPropertiesLength */
+    uint32_t d[10] = { 40, 40, 0, 0, 0, 0, 0, bus_type, 0, 0 };  /* Version, Size, type/flags, 4 offsets, BusType, RawPropertiesLength */
     if (returned) *returned = 0;
     if (device != (intptr_t)&device_handle) { errno = 6; return 0; }
     if (code != 0x2D1400 || !in || in_size < 8 || ((uint32_t *)in)[0] != 0 || ((uint32_t *)in)[1] != 0) { errno = 1; return 0; }

@@ -38,6 +38,7 @@ namespace Configuration
                     if (i.ToLower() == key.ToLower())
                     {
                         has_key = true;
+                        key = i;
                         break;
                     }
                 }

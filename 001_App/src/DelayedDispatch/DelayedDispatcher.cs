@@ -30,9 +30,10 @@ namespace DelayedDispatch
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SleepThenInvoke(Dispatcher dispatcher, System.Action action, int delay)
         {
-            // Blocks a pool thread for delay ms, then queues the action without waiting for it.
+            // Blocks a pool thread for delay ms, then queues the action at Normal priority (the
+            // default) without waiting for it.
             Thread.Sleep(delay);
-            dispatcher.BeginInvoke(action);
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
     }
 }

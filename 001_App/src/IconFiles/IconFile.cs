@@ -545,7 +545,7 @@ namespace IconFiles
 				{
 					throw new InvalidDataException("Image dimensions exceed the available image data.");
 				}
-				int rowLength = (int)this.bitCount * (int)this.width / 8;
+				int rowLength = ((int)this.bitCount * (int)this.width + 31) / 32 * 4;
 				if ((double)rowLength < (double)((ulong)((int)this.bitCount * (int)this.width / 8)))
 				{
 					rowLength++;

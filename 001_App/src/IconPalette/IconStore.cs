@@ -170,7 +170,7 @@ namespace IconPalette
         public static List<IconInfo> PickFeaturedIcons()
         {
             // There are ten default "Building" colours, so this takes the first eight in
-            // declaration order, from LawnGreen to SandyBrown.
+            // declaration order, from LawnGreen to Pink.
             List<IconInfo> items = GetDefaultIcons().FindAll(item => item.GropId == "Building").Take(8).ToList();
             // These are the cached default instances, not copies. VipEffect stays true on them for
             // every later GetDefaultIcons caller, and on anything saved from them. The GropId

@@ -82,8 +82,18 @@ namespace Storage
                 {
                     throw ex;
                 };
-                Application.Current.Dispatcher.Invoke(action);
+                InvokeOnDispatcher(action);
             }
+        }
+
+        /// <summary>
+        /// Kept out of MyChanged so that only a failed reload loads WPF's Application: Mono,
+        /// which has no WPF, cannot compile a method that names it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void InvokeOnDispatcher(Action action)
+        {
+            Application.Current.Dispatcher.Invoke(action);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
