@@ -320,11 +320,13 @@ intptr_t SHGetFileInfo(const char *path, uint32_t attributes, SHFILEINFO *info, 
     return 1;
 }
 
-/* One icon from the file: the .ico itself (the index is not looked at), else a blank icon.
- * Fills the first large (32 px) and small (16 px) slot asked for and returns 1. */
+/* One icon from the file: an .ico gives its icon at index 0 only; any other existing file (a PE
+ * module, which the stand-in cannot read) gives a blank icon. Fills the first large (32 px) and
+ * small (16 px) slot asked for and returns 1; a missing file or other .ico index gives 0. */
 uint32_t ExtractIconEx(const char *file, int index, void **large, void **small, uint32_t count)
 {
-    if (!file || count == 0 || (!large && !small)) return 0;
+    struct stat st;
+    if (!file || count == 0 || (!large && !small) || stat(file, &st) != 0 || (ends_with_ico(file) && index != 0)) return 0;
     if (large) large[0] = make_icon(file, NULL, 32);
     if (small) small[0] = make_icon(file, NULL, 16);
     return 1;

@@ -141,7 +141,9 @@ namespace CommonUtil.Tests
             Assert.InRange(root.GetFreeSpace(), 1, root.GetTotalSize());
             Assert.Equal(GetString(6630), root.FullName);
             Assert.Equal(GetString(6658), root.FullSize);
-            Assert.False(DriveHelper.IsRemovableDrive('/'));
+            string device = string.Format(GetString(10600), '/');   // the path the storage query opens, made in the working folder
+            File.WriteAllText(device, "");
+            try { Assert.False(DriveHelper.IsRemovableDrive('/')); } finally { File.Delete(device); }
         }
 
         [Theory]

@@ -46,6 +46,7 @@ namespace CommonUtil.Tests
             Sample(16, Color.Green).Save(small);
 
             AssertOverlay(IconFactory.BuildIconFile(ico, OverlayIconKind.Warning).Select(i => i.GetImage()), 256, 48, 32, 16);
+            AssertOverlay(IconFactory.BuildIconFile(IconLibraryTests.WritePngIco(dir, "vista"), OverlayIconKind.Warning).Select(i => i.GetImage()), 256, 16);
             AssertOverlay(Images(IconFactory.FileToIcon(ico, OverlayIconKind.Warning)), 256, 48, 32, 16);
             AssertOverlay(IconFactory.BuildIconFileFromImage(png, OverlayIconKind.Ok).Select(i => i.GetImage()), 256, 48, 32, 16);
             AssertOverlay(Images(IconFactory.ImageFileToIcon(png, OverlayIconKind.Ok)), 256, 48, 32, 16);

@@ -89,6 +89,8 @@ namespace CommonUtil.Tests
             var group = new ItemGroup { GroupName = "G", Items = new ObservableCollection<ProgramItem> { new IconInfo() } };
             group.Items.Add(new IconInfo());
             Assert.Equal("G" + StringTable.GetString(6718) + "2" + StringTable.GetString(6726), group.DispalyGroupName);
+            group.GroupName = "H";
+            Assert.Equal("H" + StringTable.GetString(6718) + "2" + StringTable.GetString(6726), group.DispalyGroupName);
         }
 
         [Theory]

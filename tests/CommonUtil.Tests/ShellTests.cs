@@ -32,7 +32,8 @@ namespace CommonUtil.Tests
             Assert.Equal((32, 0), (other.Width, At(other).A));
             Icon drive = ShellIconProvider.GetDriveIconWithIndex('c', true, out index);
             Assert.Equal((16, 0L), (drive.Width, index));
-            Assert.Equal(16, ShellIconProvider.GetShellIcon(3).Width);
+            // The system icon library is a hidden-string path under Mono's empty system folder: no icon, as on Windows without it.
+            Assert.Throws<ArgumentException>(() => ShellIconProvider.GetShellIcon(3));
             Assert.NotNull(ShellIconProvider.GetAssociatedIcon(ico));
             Assert.Equal("TXT File", ShellIconProvider.GetDisplayName(Path.Combine(dir, "none.txt")));
             // Mono has no system directory, so the shell finds no folder there.

@@ -177,7 +177,7 @@ namespace CommonUtil.Tests
             foreach (var action in typed) { action.ExecuteWithParameter(2); action.Execute((object)3); action.Execute2(); }
             Assert.Equal(6, counter.Sum);
             Assert.Equal(sum + 6, staticSum);
-            Assert.True(plain.Concat(typed).All(a => a.IsAlive()) && plain[1].IsStatic());
+            Assert.True(plain.Concat(typed).All(a => a.IsAlive()) && plain[1].IsStatic() && typed[1].IsStatic() && !typed[0].IsStatic());
             Assert.Same(counter, plain[0].Target);
             Assert.Equal("StaticAdd", typed[1].GetMethodName());
             Assert.Throws<InvalidCastException>(() => typed[0].Execute("4"));

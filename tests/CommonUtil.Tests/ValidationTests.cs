@@ -34,6 +34,7 @@ namespace CommonUtil.Tests
             group.ValidationExceptionsChanged(0);
             group.GroupName = "";
             Assert.False(group.Validate());
+            Assert.Equal(StringTable.GetString(5266), group.Error);
 
             group.GroupName = "g";
             group.PropertyChanged += (s, e) => { };

@@ -98,7 +98,7 @@ namespace IconExtraction
             this.Clear();
             for (int i = 0; i < file.GetImageCount(); i++)
             {
-                // IconFile decodes DIB images only; an image it cannot decode (PNG) is left out.
+                // IconFile decodes DIB and PNG images; an image it cannot decode is left out.
                 Bitmap bitmap = file.GetImage(i);
                 if (bitmap != null)
                 {

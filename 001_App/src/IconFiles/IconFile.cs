@@ -114,8 +114,13 @@ namespace IconFiles
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public Bitmap GetImage(int index)
 		{
+			byte[] data = this.entries[index].GetData();
+			if (data.Length > 4 && data[0] == 0x89 && data[1] == 0x50 && data[2] == 0x4E && data[3] == 0x47)
+			{
+				return new Bitmap(new MemoryStream(data));
+			}
 			int offset = 0;
-			IconFile.DibDecoder decoder = new IconFile.DibDecoder(this.entries[index].GetData(), ref offset);
+			IconFile.DibDecoder decoder = new IconFile.DibDecoder(data, ref offset);
 			return decoder.GetBitmap();
 		}
 

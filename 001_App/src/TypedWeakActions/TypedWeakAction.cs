@@ -6,7 +6,7 @@ namespace TypedWeakActions
 {
     /// <summary>
     /// Same weak-reference scheme as WeakAction for one-argument callbacks. It keeps its own static
-    /// delegate, so GetMethodName and IsAlive are overridden to check it.
+    /// delegate, so GetMethodName, IsAlive and IsStatic are overridden to check it.
     /// </summary>
     public class TypedWeakAction<T> : WeakAction, Commands.ITargetedCommand
     {
@@ -30,6 +30,12 @@ namespace TypedWeakActions
                 return GetOwnerReference() == null || GetOwnerReference().IsAlive;
 
             return GetOwnerReference().IsAlive;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool IsStatic()
+        {
+            return typedAction != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

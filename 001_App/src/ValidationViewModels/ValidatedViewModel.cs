@@ -32,7 +32,7 @@ namespace ValidationViewModels
                 {
                     var propertyValue = propertyGetters[propertyName](this);
                     // Each failing attribute adds its message on its own line.
-                    string[] results = validators[propertyName].Where(v => v.IsValid(propertyValue) == false).Select(v => v.ErrorMessage).ToArray();
+                    string[] results = validators[propertyName].Where(v => v.IsValid(propertyValue) == false).Select(v => v.FormatErrorMessage(propertyName)).ToArray();
                     return string.Join(Environment.NewLine, results);
                 }
                 return string.Empty;
@@ -43,7 +43,7 @@ namespace ValidationViewModels
             get
             {
                 string[] results = validators.SelectMany(validator => validator.Value, (validator, attribute) => new { validator, attribute })
-                    .Where(@t => @t.attribute.IsValid(propertyGetters[@t.validator.Key](this)) == false).Select(@t => @t.attribute.ErrorMessage).ToArray();
+                    .Where(@t => @t.attribute.IsValid(propertyGetters[@t.validator.Key](this)) == false).Select(@t => @t.attribute.FormatErrorMessage(@t.validator.Key)).ToArray();
                 return string.Join(Environment.NewLine, results);
             }
         }

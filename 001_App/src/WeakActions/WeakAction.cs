@@ -29,7 +29,7 @@ namespace WeakActions
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void SetOwnerReference(WeakReference reference) { ownerReference = reference; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool IsStatic() { return staticAction != null; }
+        public virtual bool IsStatic() { return staticAction != null; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected WeakAction() { }
 
