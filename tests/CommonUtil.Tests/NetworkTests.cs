@@ -54,6 +54,8 @@ namespace CommonUtil.Tests
                         string path = context.Request.Url.AbsolutePath;
                         byte[] body = Encoding.UTF8.GetBytes(path + "\u00e9");
                         context.Response.Headers["X-Path"] = path;
+                        // Mono's listener, closed with a kept-alive connection open, sends a second empty answer on it.
+                        context.Response.KeepAlive = false;
                         context.Response.ContentLength64 = body.Length * chunks;
                         for (int c = 0; c < chunks; c++)
                         {
