@@ -1,6 +1,5 @@
 namespace Behaviors
 {
-    using Behaviors;
     using System.Windows;
     using System.Windows.Controls;
     using Validation2;

@@ -129,13 +129,7 @@ namespace IconExtraction
                 int offset = 6 + 16 * payloads[i].Count;
                 foreach (EntryImage image in payloads[i].Images)
                 {
-                    writer.Write(image.Width);
-                    writer.Write(image.Height);
-                    writer.Write(image.ColorCount);
-                    writer.Write(image.Reserved);
-                    writer.Write(image.Planes);
-                    writer.Write(image.BitCount);
-                    writer.Write(image.BytesInRes);
+                    image.WriteTo(writer);
                     writer.Write(offset);
                     offset += (int)image.BytesInRes;
                 }
@@ -172,7 +166,8 @@ namespace IconExtraction
                 for (int i = 0; i < payload.Count; i++)
                 {
                     reader.BaseStream.Position = 6 + 16 * i;
-                    EntryImage image = new EntryImage { Width = reader.ReadByte(), Height = reader.ReadByte(), ColorCount = reader.ReadByte(), Reserved = reader.ReadByte(), Planes = reader.ReadUInt16(), BitCount = reader.ReadUInt16(), BytesInRes = reader.ReadUInt32(), Id = (ushort)(blobs.Count + 1) };
+                    EntryImage image = EntryImage.ReadFrom(reader);
+                    image.Id = (ushort)(blobs.Count + 1);
                     reader.BaseStream.Position = reader.ReadUInt32();
                     blobs.Add(image.Id, new ResourceBlob { Data = reader.ReadBytes((int)image.BytesInRes) });
                     payload.Images[i] = image;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Storage2;
 using BinaryStorage;
 using JsonStorage;
 

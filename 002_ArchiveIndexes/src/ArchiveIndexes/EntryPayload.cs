@@ -31,7 +31,8 @@ namespace ArchiveIndexes
             this.Images = new EntryImage[this.Count];
             for (int i = 0; i < this.Images.Length; i++)
             {
-                this.Images[i] = new EntryImage { Width = reader.ReadByte(), Height = reader.ReadByte(), ColorCount = reader.ReadByte(), Reserved = reader.ReadByte(), Planes = reader.ReadUInt16(), BitCount = reader.ReadUInt16(), BytesInRes = reader.ReadUInt32(), Id = reader.ReadUInt16() };
+                this.Images[i] = EntryImage.ReadFrom(reader);
+                this.Images[i].Id = reader.ReadUInt16();
             }
         }
 
@@ -44,13 +45,7 @@ namespace ArchiveIndexes
             writer.Write(this.Count);
             foreach (EntryImage image in this.Images)
             {
-                writer.Write(image.Width);
-                writer.Write(image.Height);
-                writer.Write(image.ColorCount);
-                writer.Write(image.Reserved);
-                writer.Write(image.Planes);
-                writer.Write(image.BitCount);
-                writer.Write(image.BytesInRes);
+                image.WriteTo(writer);
                 writer.Write(image.Id);
             }
         }
@@ -70,5 +65,30 @@ namespace ArchiveIndexes
         public ushort BitCount;
         public uint BytesInRes;
         public ushort Id;
+
+        /// <summary>
+        /// Reads the fields a GRPICONDIRENTRY shares with an .ico's ICONDIRENTRY; the caller
+        /// reads the last field (the resource id or the image's offset).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static EntryImage ReadFrom(BinaryReader reader)
+        {
+            return new EntryImage { Width = reader.ReadByte(), Height = reader.ReadByte(), ColorCount = reader.ReadByte(), Reserved = reader.ReadByte(), Planes = reader.ReadUInt16(), BitCount = reader.ReadUInt16(), BytesInRes = reader.ReadUInt32() };
+        }
+
+        /// <summary>
+        /// Writes the fields ReadFrom reads; the caller writes the last field.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void WriteTo(BinaryWriter writer)
+        {
+            writer.Write(this.Width);
+            writer.Write(this.Height);
+            writer.Write(this.ColorCount);
+            writer.Write(this.Reserved);
+            writer.Write(this.Planes);
+            writer.Write(this.BitCount);
+            writer.Write(this.BytesInRes);
+        }
     }
 }
