@@ -49,6 +49,10 @@ namespace ResourceGroups
         {
             BinaryWriter writer = new BinaryWriter(stream);
             writer.Write(this.TypeCode);
+            if (this.TypeCode == 0)
+            {
+                return;
+            }
             writer.Write(this.ItemCount);
             writer.Write(this.DataOffset);
             foreach (ResourceItem item in this.Items)

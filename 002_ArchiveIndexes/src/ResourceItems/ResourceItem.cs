@@ -25,7 +25,7 @@ namespace ResourceItems
         [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
         public ushort GetId()
         {
-            if (this.RawId <= 0x8000)
+            if (this.RawId < 0x8000)
             {
                 return this.RawId;
             }
