@@ -159,7 +159,7 @@ static int device_handle;   /* the one handle CreateFile gives: it only marks an
 static uint32_t bus_type;   /* STORAGE_BUS_TYPE of the path CreateFile opened last */
 
 /* Opens an existing path (file, folder or device node) for the storage query; a missing path gives
- * INVALID_HANDLE_VALUE (-1) with ERROR_FILE_NOT_FOUND (2). No CloseHandle is needed. The path's
+ * INVALID_HANDLE_VALUE (-1) with ERROR_FILE_NOT_FOUND (2); CloseHandle takes the handle back. The path's
  * bus: USB (7) when its block device sits under a USB controller in sysfs, else SATA (11). */
 intptr_t CreateFile(const char *name, uint32_t access, uint32_t share, void *sa, uint32_t disposition, uint32_t flags, void *templ)
 {
@@ -185,6 +185,12 @@ int DeviceIoControl(intptr_t device, uint32_t code, void *in, uint32_t in_size, 
     if (out_size > sizeof d) out_size = sizeof d;
     memcpy(out, d, out_size);
     if (returned) *returned = out_size;
+    return 1;
+}
+
+int CloseHandle(intptr_t handle)
+{
+    if (handle != (intptr_t)&device_handle) { errno = 6; return 0; }   /* ERROR_INVALID_HANDLE */
     return 1;
 }
 

@@ -48,9 +48,10 @@ namespace CommonUtil.Tests
             AssertOverlay(IconFactory.BuildIconFile(ico, OverlayIconKind.Warning).Select(i => i.GetImage()), 256, 48, 32, 16);
             AssertOverlay(IconFactory.BuildIconFile(IconLibraryTests.WritePngIco(dir, "vista"), OverlayIconKind.Warning).Select(i => i.GetImage()), 256, 16);
             AssertOverlay(Images(IconFactory.FileToIcon(ico, OverlayIconKind.Warning)), 256, 48, 32, 16);
-            AssertOverlay(IconFactory.BuildIconFileFromImage(png, OverlayIconKind.Ok).Select(i => i.GetImage()), 256, 48, 32, 16);
-            AssertOverlay(Images(IconFactory.ImageFileToIcon(png, OverlayIconKind.Ok)), 256, 48, 32, 16);
-            AssertOverlay(Images(IconFactory.ImagesToIcon(new List<string> { small, png }, 1)), 16, 64);
+            AssertOverlay(IconFactory.BuildIconFileFromImage(png, OverlayIconKind.Ok).Select(i => i.GetImage()), 16, 32, 48, 256);
+            AssertOverlay(Images(IconFactory.ImageFileToIcon(png, OverlayIconKind.Ok)), 16, 32, 48, 256);
+            AssertOverlay(Images(IconFactory.ImagesToIcon(new List<string> { png, small }, 1)), 16, 64);
+            Assert.Empty(IconFactory.BuildIconFile(Path.Combine(dir, "none.ico"), OverlayIconKind.Ok));
         }
 
         [Fact]

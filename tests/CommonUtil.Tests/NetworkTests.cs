@@ -91,14 +91,14 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
-        public void NetworkTimeWithoutNetworkIsMinValue()
+        public void NetworkTimeWithoutNetworkIsMinValueOrNow()
         {
-            DateTime time;
+            DateTime time, before = DateTime.Now;
             Assert.False(NetworkTimeProvider.TryGetNetworkTime(out time));
             Assert.Equal(DateTime.MinValue, time);
             Assert.False(NetworkTimeProvider.lastQuerySucceeded);
-            Assert.Equal(DateTime.MinValue, NetworkTimeProvider.GetNetworkTimeOrNow());
-            Assert.Equal(DateTime.MinValue, NetworkTimeProvider.GetCachedTime());
+            Assert.InRange(NetworkTimeProvider.GetNetworkTimeOrNow(), before, DateTime.Now);
+            Assert.InRange(NetworkTimeProvider.GetCachedTime(), before, DateTime.Now);
         }
 
         [Theory]

@@ -29,7 +29,7 @@ namespace CommonUtil.Tests
             // portable mode (the default) stores the files encrypted
             Assert.DoesNotContain("yellow", File.ReadAllText(DataFile("OpenIconGroup.json")));
             var groups = IconStore.LoadGroups();
-            Assert.Equal(new[] { "Building", "Transparent", "yellow" }, groups.Select(g => g.GropId));
+            Assert.Equal(new[] { "Building", "yellow", "Transparent" }, groups.Select(g => g.GropId));
             Assert.All(groups, g => Assert.Equal(BitFlags.CommonIcon, g.GroupStyleType));
             var icons = IconStore.LoadIcons();
             Assert.Equal(15, icons.Count);

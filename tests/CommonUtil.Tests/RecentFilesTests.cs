@@ -67,6 +67,19 @@ namespace CommonUtil.Tests
         }
 
         [Fact]
+        public void AddsWhileTheWatcherReloadsAreKept()
+        {
+            var store = RecentFileManager.Default;
+            string dir = NewDir();
+            var paths = new List<string>();
+            for (int i = 0; i < 500; i++)
+                paths.Add(dir + i + ".lnk");
+            Reloads(store, () => paths.ForEach(path => store.Add(RecentFileManager.CreateEntry(path, "a.ico"))));
+            Assert.All(paths, path => Assert.True(store.Contains(path)));
+            Reloads(store, () => RecentFileManager.RemovePaths(paths));
+        }
+
+        [Fact]
         public void HistoryMatchesPathAndKind()
         {
             var store = History.Default;

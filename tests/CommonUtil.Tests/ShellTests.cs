@@ -81,15 +81,17 @@ namespace CommonUtil.Tests
                 using (var key = Registry.ClassesRoot.CreateSubKey(".t5a")) key.SetValue(value, "t5afile");
                 using (var key = Registry.ClassesRoot.CreateSubKey("t5afile")) key.SetValue(value, "T5A doc");
                 using (var key = Registry.ClassesRoot.CreateSubKey("t5afile" + GetString(10572))) key.SetValue(value, ico + ",0");
+                using (var key = Registry.ClassesRoot.CreateSubKey(".t5c")) key.SetValue(value, "t5cmissing");
                 Icon large = ShellIconProvider.GetRegisteredIcon(".t5a"), small = ShellIconProvider.GetRegisteredIcon(".t5a", false);
                 Assert.Equal((32, 16, Color.Red.ToArgb()), (large.Width, small.Width, At(large).ToArgb()));
                 Assert.Equal("T5A doc", ShellIconProvider.GetFileTypeName(".t5a"));
                 Assert.Equal("T5B" + GetString(11530), ShellIconProvider.GetFileTypeName("x.t5b"));
+                Assert.Equal(GetString(632), ShellIconProvider.GetFileTypeName(".t5c"));   // its class has no key
                 Assert.Null(ShellIconProvider.GetRegisteredIcon(""));
             }
             finally
             {
-                foreach (string name in new[] { ".t5a", "t5afile", "t5afile" + GetString(10572) })
+                foreach (string name in new[] { ".t5a", "t5afile", "t5afile" + GetString(10572), ".t5c" })
                     Registry.ClassesRoot.DeleteSubKeyTree(name, false);
             }
         }

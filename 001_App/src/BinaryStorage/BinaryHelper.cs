@@ -13,7 +13,7 @@ namespace BinaryStorage
         {
             T ret;
             ret = default(T);
-            using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 ret = (T)CreateFormatter().Deserialize(stream);
             }

@@ -82,8 +82,8 @@ namespace Downloads
         {
             try
             {
-                WebClient client = new WebClient();
-                client.DownloadFile(page, path);
+                using (WebClient client = new WebClient())
+                    client.DownloadFile(page, path);
             }
             catch (Exception)
             {
@@ -151,7 +151,8 @@ namespace Downloads
             }
             else
             {
-                client.DownloadFile(new Uri(url), path);
+                using (client)
+                    client.DownloadFile(new Uri(url), path);
             }
         }
 
@@ -163,7 +164,7 @@ namespace Downloads
             item.SetBytesTotal(e.TotalBytesToReceive);
             item.SetPercentComplete(e.ProgressPercentage);
             double seconds = (DateTime.Now - item.GetStartTime()).TotalSeconds;
-            item.SetSpeed(ByteSizeFormatter.FormatSize(Convert.ToDecimal(e.BytesReceived / seconds), 2) + Strings2.StringTable.GetString(10266));
+            item.SetSpeed(ByteSizeFormatter.FormatSize(Convert.ToDecimal(seconds > 0 ? e.BytesReceived / seconds : 0), 2) + Strings2.StringTable.GetString(10266));
         }
 
         /// <summary>
@@ -180,6 +181,7 @@ namespace Downloads
             {
                 downloadCompleted.Invoke(sender, new DownloadCompletedEventArgs(e.Error, e.Cancelled, e.UserState));
             }
+            ((WebClient)sender).Dispose();
         }
     }
 }

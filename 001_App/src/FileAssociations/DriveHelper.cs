@@ -46,7 +46,8 @@ namespace FileAssociations
                 }
             }
             String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
-            RegistryHelper.CreateKey(RegistryHive2.CurrentUser, desktopIni).SetValue(String.Empty, iconFilePath, RegistryValueKind.String);
+            using (var key = RegistryHelper.CreateKey(RegistryHive2.CurrentUser, desktopIni))
+                key.SetValue(String.Empty, iconFilePath, RegistryValueKind.String);
             return true;
         }
         public static void SetDriveIconPath(Char driveLetter, String iconFilePath)
@@ -106,7 +107,8 @@ namespace FileAssociations
 
             if (RegistryHelper.KeyExists(RegistryHive2.CurrentUser, desktopIni + driveLetter))
             {
-                RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni).DeleteSubKeyTree(driveLetter.ToString());
+                using (var key = RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni))
+                    key.DeleteSubKeyTree(driveLetter.ToString());
                 rv = true;
             }
             return rv;
@@ -132,7 +134,9 @@ namespace FileAssociations
             String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
             if (RegistryHelper.KeyExists(RegistryHive2.CurrentUser, desktopIni))
             {
-                var v = RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni).GetValue(String.Empty);
+                var key = RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni);
+                var v = key.GetValue(String.Empty);
+                key.Close();
                 if (v != null)
                 {
                     kpv = new NameAndCode() { Name = v.ToString(), Code = 0 };
@@ -182,6 +186,7 @@ namespace FileAssociations
                 Marshal.SizeOf(result),
                 out nBytesReturned,
                 IntPtr.Zero);
+            Win32Methods.CloseHandle(hFile);
             return result.Metadata == DeviceStatus.BusTypeUsb;
         }
 

@@ -144,6 +144,7 @@ namespace FileDialogs
                         {
                             fileOpenDialog.SetFolder(shellItem);
                         }
+                        Marshal.FreeCoTaskMem(intPtr2);
                     }
                 }
                 // Both results are cleared before showing, so after Cancel or Abort they are null

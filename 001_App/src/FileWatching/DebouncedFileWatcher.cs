@@ -66,6 +66,7 @@ namespace FileWatching
                 pendingNames.Add(e.Name);
             }
             mutex.ReleaseMutex();
+            mutex.Dispose();
             // Each event restarts the one-shot timer, so the handler runs only after
             // delayMilliseconds without events. With 1000 ms, events at 0, 400 and 900 ms give one
             // notice at about 1900 ms.
@@ -83,6 +84,7 @@ namespace FileWatching
             list.AddRange(pendingNames);
             pendingNames.Clear();
             mutex.ReleaseMutex();
+            mutex.Dispose();
             foreach (string item in list)
             {
                 // Each name is reported once per batch as Changed with an empty directory,

@@ -81,6 +81,7 @@ namespace FolderPicker
                         {
                             fileOpenDialog.SetFolder(shellItem);
                         }
+                        Marshal.FreeCoTaskMem(intPtr2);
                     }
                 }
                 // FOS_FORCEFILESYSTEM limits the choice to file-system folders, so

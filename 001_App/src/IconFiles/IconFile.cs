@@ -33,7 +33,7 @@ namespace IconFiles
 			this.iconType = 1;
 			this.imageCount = 1;
 			this.entries = new List<IconFile.IconEntry>();
-			FileStream fileStream = new FileStream(path, FileMode.Open);
+			FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
 			byte[] content = new byte[fileStream.Length];
 			fileStream.Read(content, 0, content.Length);
 			fileStream.Close();
@@ -133,6 +133,7 @@ namespace IconFiles
 			graphics.Dispose();
 			MemoryStream memoryStream = new MemoryStream();
 			bitmap.Save(memoryStream, ImageFormat.Bmp);
+			bitmap.Dispose();
 			IconFile.IconEntry entry = new IconFile.IconEntry();
 			memoryStream.Position = 14L;
 			entry.SetData(new byte[memoryStream.Length - 14L + (long)((area.Width + 31) / 32 * 4 * area.Height)]);

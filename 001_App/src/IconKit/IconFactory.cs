@@ -19,7 +19,7 @@ namespace IconKit
         /// </summary>
         private static List<IconImage> ReadImages(string file, List<int> sizes = null)
         {
-            List<IconImage> list = null;
+            List<IconImage> list = new List<IconImage>();
             if (!File.Exists(file))
                 return list;
 
@@ -81,14 +81,16 @@ namespace IconKit
             {
                 bitmaps.Add(new Bitmap(bitmap, new Size(size, size)));
             }
+            bitmap.Dispose();
 
             var  newIconUtil = new IconEntry(IconCache.GetIconName(iterator));
             foreach (var mBitmap in bitmaps)
             {
                 var newBitmap = AddUnderline(mBitmap);
                 newIconUtil.AddImage(newBitmap);
+                mBitmap.Dispose();
             }
-            newIconUtil.OrderBy(i => i.GetImage().Width);
+            newIconUtil.Sort((a, b) => a.GetImage().Width.CompareTo(b.GetImage().Width));
 
             return newIconUtil;
         }
@@ -105,8 +107,9 @@ namespace IconKit
             {
                 var newBitmap = AddUnderline(mBitmap);
                 newIconUtil.AddImage(newBitmap);
+                mBitmap.Dispose();
             }
-            newIconUtil.OrderBy(i => i.GetImage().Width);
+            newIconUtil.Sort((a, b) => a.GetImage().Width.CompareTo(b.GetImage().Width));
 
             return newIconUtil.ToIcon();
         }
@@ -133,7 +136,9 @@ namespace IconKit
             graphicsImage.Clear(Color.Transparent);
 
             //Draw the line
-            graphicsImage.DrawLine(new Pen(new SolidBrush(ColorTranslator.FromHtml("#009DF8"))), new PointF(0, 0), new PointF(0, 1));
+            using (var brush = new SolidBrush(ColorTranslator.FromHtml("#009DF8")))
+            using (var pen = new Pen(brush))
+                graphicsImage.DrawLine(pen, new PointF(0, 0), new PointF(0, 1));
 
 
             //Draw graphics object on the original background 
@@ -176,8 +181,8 @@ namespace IconKit
             {
                 if (File.Exists(pic))
                 {
-                    Bitmap b = new Bitmap(pic);
-                    iu.AddImage(b);
+                    using (Bitmap b = new Bitmap(pic))
+                        iu.AddImage(new Bitmap(b));
                 }
             }
             if (String.IsNullOrEmpty(iconName))

@@ -102,8 +102,9 @@ namespace IconLibrary
 			var bytes = ResourceImages.GetResource<byte[]>(StringTable.GetString(5396));
 			var ms = new MemoryStream();
 			ms.Write(bytes, 0, bytes.Length);
-			new IconCollection().LoadFromStream(ms);
-			return FindIcon(key);
+			var resourceIcons = new IconCollection();
+			resourceIcons.LoadFromStream(ms);
+			return resourceIcons.FirstOrDefault(item => item.GetKey().ToUpper() == key.ToUpper());
 		}
 		/// <summary>
 		/// 获得Icon类
@@ -113,6 +114,8 @@ namespace IconLibrary
 		public static IconEntry FindIcon(string iconKey)
 		{
 			// Keys match regardless of case, so "TXT" finds "txt". The first match wins.
+			if (iconList == null)
+				return null;
 			return iconList.FirstOrDefault(item => item.GetKey().ToUpper() == iconKey.ToUpper());
 		}
 		/// <summary>

@@ -128,9 +128,8 @@ namespace IconPalette
                 // A null result is returned as is. Only an exception falls back to the defaults.
                 if (items != null)
                 {
-                    // Groups are ordered by GropId with a culture-sensitive compare, not by
-                    // SortIndex. The default ids come out as Building, Transparent, yellow.
-                    items.Sort((a, b) => string.Compare(a.GropId, b.GropId));
+                    // Groups are ordered by SortIndex, as the defaults are numbered.
+                    items.Sort((a, b) => a.SortIndex.CompareTo(b.SortIndex));
                 }
 
                 return items;

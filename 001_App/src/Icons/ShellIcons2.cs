@@ -220,7 +220,9 @@ namespace Icons {
             if (b) {
                 o = IconExtractor.GetBitmap(IconExtractor.FromString(a));
             } else {
-                o = System.Drawing.Icon.ExtractAssociatedIcon(a).ToBitmap();
+                using (Icon c = System.Drawing.Icon.ExtractAssociatedIcon(a)) {
+                    o = c.ToBitmap();
+                }
             }
 
             return o;
@@ -236,7 +238,9 @@ namespace Icons {
         public static System.Windows.Media.ImageSource IconToImageSourceViaBitmap(Icon a) {
             // Same handle ownership as BitmapToImageSource: the GDI handle is released after the
             // copy.
-            IntPtr o = a.ToBitmap().GetHbitmap();
+            System.Drawing.Bitmap c = a.ToBitmap();
+            IntPtr o = c.GetHbitmap();
+            c.Dispose();
             System.Windows.Media.ImageSource b = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(o, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
             if (!DeleteObject(o)) {
                 throw new Win32Exception();

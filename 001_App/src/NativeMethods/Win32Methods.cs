@@ -80,6 +80,9 @@ namespace NativeMethods
         [DllImport("kernel32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
         public static extern bool DeviceIoControl(nint hDevice, uint dwIoControlCode, ref Packet lpInBuffer,
             int nInBufferSize, ref ArchiveHeader lpOutBuffer, int nOutBufferSize, out int lpBytesReturned, nint lpOverlapped);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        public static extern bool CloseHandle(nint hObject);
         #endregion
 
         #region 构造函数

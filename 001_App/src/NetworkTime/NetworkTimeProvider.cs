@@ -130,8 +130,7 @@ namespace NetworkTime
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime GetCachedTime()
         {
-            // default(DateTime) equals MinValue, so a failed fetch leaves nothing cached and the
-            // next call fetches again.
+            // A failed fetch caches the system time, so later calls return that.
             if (cachedTime == default(DateTime))
             {
                 cachedTime = GetNetworkTimeOrNow();
@@ -195,12 +194,15 @@ namespace NetworkTime
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime GetNetworkTimeOrNow()
         {
-            // Now is returned only when GetNetworkTime throws. A MinValue result is passed through
-            // unchanged.
+            // Now is returned when GetNetworkTime throws or gives MinValue.
             DateTime result = DateTime.Now;
             try
             {
                 result = GetNetworkTime();
+                if (result == DateTime.MinValue)
+                {
+                    result = DateTime.Now;
+                }
             }
             catch (Exception)
             {

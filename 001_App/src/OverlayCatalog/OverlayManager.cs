@@ -109,6 +109,7 @@ namespace OverlayCatalog
                 }
                 // The half-size crop is then scaled to the fixed 20x20 size.
                 item.NormalBitmap = new Bitmap(bitmap, normalIconSize);
+                bitmap.Dispose();
             }
             return list;
         }

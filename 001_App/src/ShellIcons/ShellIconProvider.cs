@@ -280,7 +280,9 @@ namespace ShellIcons {
                 IntPtr[] largeIcon = new IntPtr[1];
                 IntPtr[] smallIcon = new IntPtr[1];
                 ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]);
+                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
+                ShellInterop.ShellMethods.DestroyIcon(largeIcon[0]);
+                ShellInterop.ShellMethods.DestroyIcon(smallIcon[0]);
             }
             catch
             {
@@ -289,7 +291,9 @@ namespace ShellIcons {
                 IntPtr[] largeIcon = new IntPtr[1];
                 IntPtr[] smallIcon = new IntPtr[1];
                 ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]);
+                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
+                ShellInterop.ShellMethods.DestroyIcon(largeIcon[0]);
+                ShellInterop.ShellMethods.DestroyIcon(smallIcon[0]);
             }
             return icon;
         }
@@ -308,7 +312,10 @@ namespace ShellIcons {
             IntPtr[] largeIcon = new IntPtr[1];
             IntPtr[] smallIcon = new IntPtr[1];
             ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-            return Icon.FromHandle(original ? largeIcon[0] : smallIcon[0]);
+            Icon icon = Icon.FromHandle(original ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
+            ShellInterop.ShellMethods.DestroyIcon(largeIcon[0]);
+            ShellInterop.ShellMethods.DestroyIcon(smallIcon[0]);
+            return icon;
         }
 
         /// <summary>
@@ -329,8 +336,13 @@ namespace ShellIcons {
                 if (fileExtKey != null
                     && (string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769), ext) != ext)
                 {
-                    fileExtKey = regKey.OpenSubKey((string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769), ext));
-                    ret = (string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769));
+                    using (Microsoft.Win32.RegistryKey classKey = regKey.OpenSubKey((string)fileExtKey.GetValue(Strings2.StringTable.GetString(2769), ext)))
+                    {
+                        if (classKey != null)
+                        {
+                            ret = (string)classKey.GetValue(Strings2.StringTable.GetString(2769));
+                        }
+                    }
                 }
                 else
                 {

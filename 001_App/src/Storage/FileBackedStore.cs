@@ -13,7 +13,8 @@ namespace Storage
 {
     /// <summary>
     /// Keeps entries in a dictionary keyed by lower-cased Path and rewrites the whole file after
-    /// every change.
+    /// every change. The methods that touch the dictionary are synchronized, because the watcher
+    /// reloads it on another thread.
     /// </summary>
     public abstract class FileBackedStore<T> where T : FileItem
     {
@@ -96,7 +97,7 @@ namespace Storage
             Application.Current.Dispatcher.Invoke(action);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public T FindEntry(string path)
         {
             // Exact match only, so a path that is not lower-cased misses and yields null.
@@ -108,7 +109,7 @@ namespace Storage
             return default(T);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public void UpdatePath(T element, string newPath)
         {
             // The entry stays under its old path's key. Refresh rebuilds the keys from the saved
@@ -125,7 +126,7 @@ namespace Storage
             WriteToFile(elements);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public void Add(T element, bool isWriteToFile = true)
         {
             // A later element with the same lower-cased path replaces the earlier one.
@@ -143,7 +144,7 @@ namespace Storage
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public void AddRange(List<T> elements)
         {
             if (elements == null || elements.Count == 0)
@@ -160,7 +161,7 @@ namespace Storage
             WriteToFile(elements2);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public bool RemoveByKey(string path, bool isWriteToFile = true)
         {
             // Writes even when nothing was removed. Returns true only if the key was present.
@@ -174,7 +175,7 @@ namespace Storage
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public bool RemoveRange(List<string> paths)
         {
             bool flag = false;
@@ -207,7 +208,7 @@ namespace Storage
             StorageGateway.Save(values, filePath, false);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         private List<T> Refresh()
         {
             List<T> list = null;

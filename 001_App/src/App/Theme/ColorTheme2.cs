@@ -30,14 +30,13 @@ namespace App.Theme {
         }
 
         /// <summary>
-        /// The colors go into the shared Instance, which may not be this object, but the events are
-        /// raised on this object.
+        /// The colors go into this object, which then raises the change events.
         /// </summary>
         public void CopyColorsFrom(ColorTheme2 source) {
-            Instance.AlternationOddColor = source.AlternationOddColor;
-            Instance.AlternationEvenColor = source.AlternationEvenColor;
-            Instance.MouseOverColor = source.MouseOverColor;
-            Instance.MouseSelectedColor = source.MouseSelectedColor;
+            this.AlternationOddColor = source.AlternationOddColor;
+            this.AlternationEvenColor = source.AlternationEvenColor;
+            this.MouseOverColor = source.MouseOverColor;
+            this.MouseSelectedColor = source.MouseSelectedColor;
 
             this.NotifyColorsChanged();
         }
