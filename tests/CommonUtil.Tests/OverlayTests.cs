@@ -1,5 +1,5 @@
 using System.Linq;
-using DRsJDCZYRFROyB7DVUn;
+using OverlayFiles;
 using OverlayCatalog;
 using OverlayKinds;
 using OverlayStorage;

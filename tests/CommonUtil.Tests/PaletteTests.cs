@@ -7,7 +7,7 @@ using Appearance;
 using IconPalette;
 using Icons2;
 using ItemGroups;
-using LZO9N9sLC2Pk7q2NyeM;
+using ColorFormatting;
 using Programs;
 using ShellEnums;
 using Strings2;

@@ -84,7 +84,7 @@ namespace CommonUtil.Tests
         {
             var store = History.Default;
             string dir = NewDir();
-            Reloads(store, () => History.ReplaceFiles(new List<DRsJDCZYRFROyB7DVUn.OverlayFileItem> {
+            Reloads(store, () => History.ReplaceFiles(new List<OverlayFiles.OverlayFileItem> {
                 History.CreateEntry(dir + "A.txt", OverlayIconKind.Warning), History.CreateEntry(dir + "B.txt", OverlayIconKind.Ok) }));
             Assert.True(History.Exists(dir + "a.TXT", OverlayIconKind.Warning));
             Assert.False(History.Exists(dir + "A.txt", OverlayIconKind.Error));

@@ -17,7 +17,7 @@ using Cryptography2;
 using DateTimeExtensions;
 using EnumAttributes;
 using ItemGroups;
-using LZO9N9sLC2Pk7q2NyeM;
+using ColorFormatting;
 using Placement;
 using Serialization2;
 using ShortcutTypes;

@@ -2,7 +2,7 @@ using AppStorage;
 using Icons2;
 using ItemGroups;
 using Logging;
-using LZO9N9sLC2Pk7q2NyeM;
+using ColorFormatting;
 using Programs;
 using Settings;
 using ShellEnums;

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;
 
 using Messaging2;
-using nFAXQwt3hnvierlltNJ;
 using Archive;
 
 namespace NativeMethods

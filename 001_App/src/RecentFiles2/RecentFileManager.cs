@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Storage;
-using DRsJDCZYRFROyB7DVUn;
+using OverlayFiles;
 using OverlayKinds;
 using Storage2;
 

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using OverlayCatalog;
 using OverlayIcons.Items;
 
-namespace DRsJDCZYRFROyB7DVUn
+namespace OverlayFiles
 {
     /// <summary>
     /// Only the overlay kind is saved. The display name is looked up from it each time.

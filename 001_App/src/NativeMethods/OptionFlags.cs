@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-namespace nFAXQwt3hnvierlltNJ
+namespace NativeMethods
 {
 	/// <summary>
 	/// Only the zero value exists, so HasFlag(None) is always true.

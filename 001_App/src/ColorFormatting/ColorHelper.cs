@@ -2,7 +2,7 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using static Strings2.StringTable;
 
-namespace LZO9N9sLC2Pk7q2NyeM
+namespace ColorFormatting
 {
 	public class ColorHelper
 	{
