@@ -225,8 +225,8 @@ namespace AppDataStorage
             SHGetFileInfo(applicationDirectory, 0, out DeviceEntry entry, (uint) Marshal.SizeOf(typeof(DeviceEntry)), ItemFlags.IconLocation);
             return new KeyTypes.NameAndCode
             {
-                Name = entry.Path,
-                Code = entry.Index
+                Name = entry.DisplayName,
+                Code = entry.IconIndex
             };
         }
 

@@ -6,26 +6,26 @@ namespace Archive
 	public struct ArchiveHeader
 	{
 		public UInt32 Version;
-		public UInt32 Length;
-		public byte MajorVersion;
-		public byte MinorVersion;
+		public UInt32 Size;
+		public byte DeviceType;
+		public byte DeviceTypeModifier;
 		/// <summary>
 		/// Marshaled as one byte each, not a four-byte BOOL.
 		/// </summary>
 		[MarshalAs(UnmanagedType.U1)]
-		public bool IsCompressed;
+		public bool RemovableMedia;
 		[MarshalAs(UnmanagedType.U1)]
-		public bool IsEncrypted;
-		public uint Reserved;
-		public uint Checksum;
-		public uint Created;
-		public uint Modified;
-		public DeviceStatus Metadata;
-		public UInt32 Attributes;
+		public bool CommandQueueing;
+		public uint VendorIdOffset;
+		public uint ProductIdOffset;
+		public uint ProductRevisionOffset;
+		public uint SerialNumberOffset;
+		public DeviceStatus BusType;
+		public UInt32 RawPropertiesLength;
 		/// <summary>
 		/// Copied inline as a fixed 22-byte field.
 		/// </summary>
 		[MarshalAs( UnmanagedType.ByValArray, SizeConst=22)]
-		public byte[] Signature;
+		public byte[] RawDeviceProperties;
 	}
 }

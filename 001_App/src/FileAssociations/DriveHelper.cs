@@ -174,8 +174,8 @@ namespace FileAssociations
                                 0,
                                 IntPtr.Zero);
             Packet query = new Packet();
-            query.Header = PacketHeader.StorageDeviceProperty;
-            query.Body = PacketBody.PropertyStandardQuery;
+            query.PropertyId = PacketHeader.StorageDeviceProperty;
+            query.QueryType = PacketBody.PropertyStandardQuery;
 
             int nBytesReturned = 0;
             ArchiveHeader result = new ArchiveHeader();
@@ -187,7 +187,7 @@ namespace FileAssociations
                 out nBytesReturned,
                 IntPtr.Zero);
             Win32Methods.CloseHandle(hFile);
-            return result.Metadata == DeviceStatus.BusTypeUsb;
+            return result.BusType == DeviceStatus.BusTypeUsb;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace ShellIcons {
             if (Result > 0)
             {
                 icon = Icon.FromHandle(FileInformationObject.Handle).Clone() as Icon;
-                fileAttributes = FileInformationObject.Index;
+                fileAttributes = FileInformationObject.IconIndex;
             }
             ShellInterop.ShellMethods.DestroyIcon(FileInformationObject.Handle);
             return icon;
@@ -384,7 +384,7 @@ namespace ShellIcons {
                                                               out shfi, 0,
                                                               flags) > 0)
                 {
-                    return shfi.DisplayName;
+                    return shfi.TypeName;
                 }
                 return "";
             }

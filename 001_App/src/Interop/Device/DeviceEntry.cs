@@ -1,18 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using System.ComponentModel;
-using System.Windows;
-using System.Xml.Serialization;
 
-namespace Messaging2 {
-    public struct Packet {
-        public PacketHeader Header;
-        public PacketBody Body;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
-        public byte[] Data;
-    }
-
-}
 namespace Interop.Device
 {
 	/// <summary>
@@ -22,17 +10,17 @@ namespace Interop.Device
 	public struct DeviceEntry
 	{
 		public IntPtr Handle;
-		public int Index;
-		public UInt32 Flags;
+		public int IconIndex;
+		public UInt32 Attributes;
 
 		/// <summary>
 		/// Inline fixed buffer of 260 characters, terminator included.
 		/// </summary>
 		[MarshalAs(UnmanagedType.ByValTStr,  SizeConst = 260)]
-		 public string Path;
+		 public string DisplayName;
 
 		[MarshalAs(UnmanagedType.ByValTStr,  SizeConst = 80)]
-		public string DisplayName;
+		public string TypeName;
 	}
 
 }

@@ -1,0 +1,15 @@
+using System;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+using System.Windows;
+using System.Xml.Serialization;
+
+namespace Messaging2 {
+    public struct Packet {
+        public PacketHeader PropertyId;
+        public PacketBody QueryType;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
+        public byte[] AdditionalParameters;
+    }
+
+}
