@@ -14,7 +14,6 @@ using FileAssociations;
 using KeyTypes;
 using Microsoft.Win32;
 using RegistryAccess;
-using RegistryTypes;
 using ShortcutTypes;
 using Xunit;
 using static Strings2.StringTable;
@@ -82,7 +81,7 @@ namespace CommonUtil.Tests
                     Assert.True(DriveHelper.SetDefaultIconPath('r', location));
                 else
                     Assert.Equal(GetString(message) + location, Assert.Throws<FileNotFoundException>(() => DriveHelper.SetDefaultIconPath('r', location)).Message);
-                Assert.Equal(message == 0, RegistryHelper.KeyExists(RegistryHive2.CurrentUser, key));
+                Assert.Equal(message == 0, RegistryHelper.KeyExists(RegistryHive.CurrentUser, key));
             }
             finally
             {
@@ -216,7 +215,7 @@ namespace CommonUtil.Tests
                     foreach (bool show in new[] { true, false })
                     {
                         Assert.True(DesktopShortcutFinder.SetShortcutEnabled(kind, show));
-                        Assert.Equal(GetString(show ? 8648 : 6734), RegistryHelper.GetValue(RegistryHive2.CurrentUser, GetString(8082), GetString(names[(int)kind])));
+                        Assert.Equal(GetString(show ? 8648 : 6734), RegistryHelper.GetValue(RegistryHive.CurrentUser, GetString(8082), GetString(names[(int)kind])));
                     }
             }
             finally

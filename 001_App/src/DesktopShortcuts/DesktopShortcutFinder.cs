@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using RegistryTypes;
+using Microsoft.Win32;
 using ShortcutTypes;
 using EnumAttributes;
 using static RegistryAccess.RegistryHelper;
@@ -34,7 +34,7 @@ namespace DesktopShortcuts
 			// The icon's value is set to one of two strings depending on enabled; the method
 			// returns true in every case.
 			var data = enabled ? GetString(8648) : GetString(6734);
-			SetValue2(RegistryHive2.CurrentUser, RegistryKeyPath, valueName, data);
+			SetValue2(RegistryHive.CurrentUser, RegistryKeyPath, valueName, data);
 			return true;
 		}
 
@@ -45,7 +45,7 @@ namespace DesktopShortcuts
 			foreach (var entry in ShortcutValueNames)
 			{
 				var valueName = entry.Value;
-				var value = GetValue(RegistryHive2.CurrentUser, RegistryKeyPath, valueName);
+				var value = GetValue(RegistryHive.CurrentUser, RegistryKeyPath, valueName);
 				// An icon counts as visible when its value matches this string. The Recycle Bin
 				// also counts when its value is absent.
 				if (value != GetString(8656) &&

@@ -10,7 +10,6 @@ using Strings2;
 using KeyTypes;
 using AppDataStorage;
 using RegistryAccess;
-using RegistryTypes;
 using ShellIcons;
 using NativeMethods;
 using Messaging2;
@@ -46,7 +45,7 @@ namespace FileAssociations
                 }
             }
             String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
-            using (var key = RegistryHelper.CreateKey(RegistryHive2.CurrentUser, desktopIni))
+            using (var key = RegistryHelper.CreateKey(RegistryHive.CurrentUser, desktopIni))
                 key.SetValue(String.Empty, iconFilePath, RegistryValueKind.String);
             return true;
         }
@@ -105,9 +104,9 @@ namespace FileAssociations
             bool rv = false;
             String desktopIni = StringTable.GetString(10444);
 
-            if (RegistryHelper.KeyExists(RegistryHive2.CurrentUser, desktopIni + driveLetter))
+            if (RegistryHelper.KeyExists(RegistryHive.CurrentUser, desktopIni + driveLetter))
             {
-                using (var key = RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni))
+                using (var key = RegistryHelper.OpenWritableKey(RegistryHive.CurrentUser, desktopIni))
                     key.DeleteSubKeyTree(driveLetter.ToString());
                 rv = true;
             }
@@ -132,9 +131,9 @@ namespace FileAssociations
         {
             NameAndCode? kpv = null;
             String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
-            if (RegistryHelper.KeyExists(RegistryHive2.CurrentUser, desktopIni))
+            if (RegistryHelper.KeyExists(RegistryHive.CurrentUser, desktopIni))
             {
-                var key = RegistryHelper.OpenWritableKey(RegistryHive2.CurrentUser, desktopIni);
+                var key = RegistryHelper.OpenWritableKey(RegistryHive.CurrentUser, desktopIni);
                 var v = key.GetValue(String.Empty);
                 key.Close();
                 if (v != null)

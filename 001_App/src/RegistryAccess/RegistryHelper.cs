@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using RegistryTypes;
 
 namespace RegistryAccess
 {
@@ -8,20 +7,20 @@ namespace RegistryAccess
 	/// </summary>
 	public static class RegistryHelper
 	{
-		private static RegistryKey Root(RegistryHive2 hive)
+		private static RegistryKey Root(RegistryHive hive)
 		{
-			return RegistryKey.OpenBaseKey((RegistryHive)hive, RegistryView.Default);
+			return RegistryKey.OpenBaseKey(hive, RegistryView.Default);
 		}
 
 		/// <summary>
 		/// Opens the key for writing, creating it and any missing parents first.
 		/// </summary>
-		public static RegistryKey CreateKey(RegistryHive2 hive, string path)
+		public static RegistryKey CreateKey(RegistryHive hive, string path)
 		{
 			return Root(hive).CreateSubKey(path);
 		}
 
-		public static bool KeyExists(RegistryHive2 hive, string path)
+		public static bool KeyExists(RegistryHive hive, string path)
 		{
 			using (RegistryKey key = Root(hive).OpenSubKey(path))
 			{
@@ -32,7 +31,7 @@ namespace RegistryAccess
 		/// <summary>
 		/// Null when the key does not exist.
 		/// </summary>
-		public static RegistryKey OpenWritableKey(RegistryHive2 hive, string path)
+		public static RegistryKey OpenWritableKey(RegistryHive hive, string path)
 		{
 			return Root(hive).OpenSubKey(path, true);
 		}
@@ -40,7 +39,7 @@ namespace RegistryAccess
 		/// <summary>
 		/// Writes a string value, creating the key when it is missing.
 		/// </summary>
-		public static void SetValue2(RegistryHive2 hive, string path, string name, string value)
+		public static void SetValue2(RegistryHive hive, string path, string name, string value)
 		{
 			using (RegistryKey key = CreateKey(hive, path))
 			{
@@ -52,7 +51,7 @@ namespace RegistryAccess
 		/// The value as text (a DWORD reads as its decimal digits); null when the key or the value
 		/// is missing.
 		/// </summary>
-		public static string GetValue(RegistryHive2 hive, string path, string name)
+		public static string GetValue(RegistryHive hive, string path, string name)
 		{
 			using (RegistryKey key = Root(hive).OpenSubKey(path))
 			{
