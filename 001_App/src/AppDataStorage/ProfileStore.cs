@@ -222,7 +222,7 @@ namespace AppDataStorage
         {
             // Name is the icon file the shell reports for the path and Code is the icon index
             // within that file.
-            SHGetFileInfo(applicationDirectory, 0, out DeviceEntry entry, (uint) Marshal.SizeOf(typeof(DeviceEntry)), ItemFlags.IconLocation);
+            SHGetFileInfo(applicationDirectory, 0, out ShellFileInfo entry, (uint) Marshal.SizeOf(typeof(ShellFileInfo)), ItemFlags.IconLocation);
             return new KeyTypes.NameAndCode
             {
                 Name = entry.DisplayName,

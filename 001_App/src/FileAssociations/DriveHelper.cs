@@ -172,12 +172,12 @@ namespace FileAssociations
                                 FileMode.Open,
                                 0,
                                 IntPtr.Zero);
-            Packet query = new Packet();
-            query.PropertyId = PacketHeader.StorageDeviceProperty;
-            query.QueryType = PacketBody.PropertyStandardQuery;
+            StoragePropertyQuery query = new StoragePropertyQuery();
+            query.PropertyId = StoragePropertyId.StorageDeviceProperty;
+            query.QueryType = StorageQueryType.PropertyStandardQuery;
 
             int nBytesReturned = 0;
-            ArchiveHeader result = new ArchiveHeader();
+            StorageDeviceDescriptor result = new StorageDeviceDescriptor();
             Win32Methods.DeviceIoControl(hFile, ioctlStorageQueryProperty,
                 ref query,
                 Marshal.SizeOf(query),
@@ -186,7 +186,7 @@ namespace FileAssociations
                 out nBytesReturned,
                 IntPtr.Zero);
             Win32Methods.CloseHandle(hFile);
-            return result.BusType == DeviceStatus.BusTypeUsb;
+            return result.BusType == StorageBusType.BusTypeUsb;
         }
 
         /// <summary>

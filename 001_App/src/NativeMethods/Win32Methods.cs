@@ -77,8 +77,8 @@ namespace NativeMethods
         /// <param name="lpOverlapped"></param>
         /// <returns></returns>
         [DllImport("kernel32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
-        public static extern bool DeviceIoControl(nint hDevice, uint dwIoControlCode, ref Packet lpInBuffer,
-            int nInBufferSize, ref ArchiveHeader lpOutBuffer, int nOutBufferSize, out int lpBytesReturned, nint lpOverlapped);
+        public static extern bool DeviceIoControl(nint hDevice, uint dwIoControlCode, ref StoragePropertyQuery lpInBuffer,
+            int nInBufferSize, ref StorageDeviceDescriptor lpOutBuffer, int nOutBufferSize, out int lpBytesReturned, nint lpOverlapped);
 
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool CloseHandle(nint hObject);

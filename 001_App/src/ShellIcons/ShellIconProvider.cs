@@ -13,9 +13,9 @@ namespace ShellIcons {
         public static readonly long ExecutableIconIndex = -16L;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Icon QueryShellIcon(string pszPath, ShellInterop.FileItemKind type, Display.ItemFlags uFlags, out long fileAttributes)
+        private static Icon QueryShellIcon(string pszPath, FileAttributes type, Display.ItemFlags uFlags, out long fileAttributes)
         {
-            if (type == ShellInterop.FileItemKind.Directory)
+            if (type == FileAttributes.Directory)
             {
                 fileAttributes = DirectoryIconIndex;
             }
@@ -24,7 +24,7 @@ namespace ShellIcons {
                 fileAttributes = NoIconIndex;
             }
 
-            Interop.Device.DeviceEntry FileInformationObject = new Interop.Device.DeviceEntry();
+            Interop.Device.ShellFileInfo FileInformationObject = new Interop.Device.ShellFileInfo();
 
             int Result = (int)ShellInterop.ShellMethods.SHGetFileInfo(pszPath, type, out FileInformationObject, (uint)Marshal.SizeOf(FileInformationObject), uFlags);
 
@@ -95,7 +95,7 @@ namespace ShellIcons {
                 uFlags |= Display.ItemFlags.UseFileAttributes;
             }
 
-            Icon icon = QueryShellIcon(path, ShellInterop.FileItemKind.Normal, uFlags, out fileAttributes);
+            Icon icon = QueryShellIcon(path, FileAttributes.Normal, uFlags, out fileAttributes);
 
             if (fileAttributes == NoIconIndex)
             {
@@ -156,7 +156,7 @@ namespace ShellIcons {
                 uFlags |= Display.ItemFlags.LargeIcon;
             }
 
-            return QueryShellIcon(folderPath, ShellInterop.FileItemKind.Directory,
+            return QueryShellIcon(folderPath, FileAttributes.Directory,
                              uFlags,
                              out fileAttributes);
         }
@@ -215,7 +215,7 @@ namespace ShellIcons {
                 uFlags |= Display.ItemFlags.LargeIcon;
             }
 
-            Icon icon = QueryShellIcon(path, ShellInterop.FileItemKind.Normal,
+            Icon icon = QueryShellIcon(path, FileAttributes.Normal,
                                           uFlags,
                                           out fileAttributes);
 
@@ -365,7 +365,7 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetDisplayName(string ext)
         {
-            string displayName = QueryDisplayName(ext, ShellInterop.FileItemKind.Normal,
+            string displayName = QueryDisplayName(ext, FileAttributes.Normal,
                 Display.ItemFlags.UseFileAttributes | Display.ItemFlags.DisplayName | Display.ItemFlags.TypeName);
             if (string.IsNullOrEmpty(displayName))
             {
@@ -375,11 +375,11 @@ namespace ShellIcons {
             return displayName.Trim();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string QueryDisplayName(string path, ShellInterop.FileItemKind fileAttribute, Display.ItemFlags flags)
+        private static string QueryDisplayName(string path, FileAttributes fileAttribute, Display.ItemFlags flags)
         {
             try
             {
-                Interop.Device.DeviceEntry shfi = new Interop.Device.DeviceEntry();
+                Interop.Device.ShellFileInfo shfi = new Interop.Device.ShellFileInfo();
                 if ((int)ShellInterop.ShellMethods.SHGetFileInfo(path, fileAttribute,
                                                               out shfi, 0,
                                                               flags) > 0)

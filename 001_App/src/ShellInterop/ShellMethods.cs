@@ -1,20 +1,11 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 using Display;
 using Interop.Device;
 
 namespace ShellInterop
 {
-    /// <summary>
-    /// File attributes handed to SHGetFileInfo (FILE_ATTRIBUTE_*); they only count when
-    /// ItemFlags.UseFileAttributes is set.
-    /// </summary>
-    public enum FileItemKind : uint
-    {
-        Directory = 0x10,
-        Normal = 0x80
-    }
-
     /// <summary>
     /// Shell and icon-handle imports shared by the icon code.
     /// </summary>
@@ -23,9 +14,10 @@ namespace ShellInterop
         /// <summary>
         /// Returns nonzero on success. An icon handle placed in entry.Handle belongs to the caller,
         /// who frees it with DestroyIcon.
+        /// dwFileAttributes only count when ItemFlags.UseFileAttributes is set.
         /// </summary>
         [DllImport("shell32.dll", CharSet = CharSet.Auto)]
-        public static extern IntPtr SHGetFileInfo(string pszPath, FileItemKind dwFileAttributes, out DeviceEntry psfi, uint cbFileInfo, ItemFlags uFlags);
+        public static extern IntPtr SHGetFileInfo(string pszPath, FileAttributes dwFileAttributes, out ShellFileInfo psfi, uint cbFileInfo, ItemFlags uFlags);
 
         /// <summary>
         /// Fills up to nIcons handles of each size, starting at nIconIndex (a negative index is a

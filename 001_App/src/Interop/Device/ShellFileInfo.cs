@@ -7,7 +7,7 @@ namespace Interop.Device
 	/// CharSet.Auto means Unicode on current Windows, two bytes per string character.
 	/// </summary>
 	[StructLayout( LayoutKind.Sequential, CharSet = CharSet.Auto)]
-	public struct DeviceEntry
+	public struct ShellFileInfo
 	{
 		public IntPtr Handle;
 		public int IconIndex;

@@ -5,9 +5,9 @@ using System.Windows;
 using System.Xml.Serialization;
 
 namespace Messaging2 {
-    public struct Packet {
-        public PacketHeader PropertyId;
-        public PacketBody QueryType;
+    public struct StoragePropertyQuery {
+        public StoragePropertyId PropertyId;
+        public StorageQueryType QueryType;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 1)]
         public byte[] AdditionalParameters;
     }

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Archive
 {
-	public struct ArchiveHeader
+	public struct StorageDeviceDescriptor
 	{
 		public UInt32 Version;
 		public UInt32 Size;
@@ -20,7 +20,7 @@ namespace Archive
 		public uint ProductIdOffset;
 		public uint ProductRevisionOffset;
 		public uint SerialNumberOffset;
-		public DeviceStatus BusType;
+		public StorageBusType BusType;
 		public UInt32 RawPropertiesLength;
 		/// <summary>
 		/// Copied inline as a fixed 22-byte field.
