@@ -103,13 +103,13 @@ namespace IconExtraction
         private void ReadModule(Stream stream)
         {
             FileHeader dos = new FileHeader(stream);
-            stream.Seek(dos.Checksum, SeekOrigin.Begin);
+            stream.Seek(dos.NewHeaderOffset, SeekOrigin.Begin);
             ExtendedHeader header = new ExtendedHeader(stream);
-            if (header.Slot01 != 0x454E)
+            if (header.Magic != 0x454E)
             {
                 return;
             }
-            stream.Seek(dos.Checksum + header.Slot17, SeekOrigin.Begin);
+            stream.Seek(dos.NewHeaderOffset + header.ResourceTableOffset, SeekOrigin.Begin);
             ArchiveIndex index = new ArchiveIndex(stream);
             // Names are counted strings in the name table, which follows the type records.
             int namesStart = 2 + index.Groups.Sum(group => 8 + 12 * group.Items.Length) + 2;
@@ -119,8 +119,8 @@ namespace IconExtraction
             for (int i = 0; i < payloads.Count; i++)
             {
                 bool hasId = (items[i].RawId & 0x8000) != 0;
-                int name = items[i].RawId - namesStart;
-                string tag = hasId ? items[i].GetId().ToString() : Encoding.GetEncoding(0x4e3).GetString(index.NameBlob, name + 1, index.NameBlob[name]);
+                int nameOffset = items[i].RawId - namesStart;
+                string tag = hasId ? items[i].GetId().ToString() : Encoding.GetEncoding(0x4e3).GetString(index.NameBlob, nameOffset + 1, index.NameBlob[nameOffset]);
                 MemoryStream ico = new MemoryStream();
                 BinaryWriter writer = new BinaryWriter(ico);
                 writer.Write((ushort)0);
@@ -216,26 +216,26 @@ namespace IconExtraction
                 new ResourceGroup { TypeCode = (ushort)(0x8000 | (int)RecordKind.GroupIcon), ItemCount = (ushort)payloads.Count, Items = items.Skip(blobs.Count).ToArray() }
             };
 
-            // MZ header: e_magic, e_cparhdr, e_lfarlc, e_lfanew (the NE header's offset).
-            FileHeader dos = new FileHeader { Word01 = 0x5A4D, Word05 = 4, Word13 = 0x40, Checksum = 0x40 };
+            // MZ header, then the NE header at its offset.
+            FileHeader dos = new FileHeader { Magic = 0x5A4D, HeaderParagraphs = 4, RelocationTableOffset = 0x40, NewHeaderOffset = 0x40 };
             int tables = tableEnd - 0x40;
             ExtendedHeader header = new ExtendedHeader
             {
-                Slot01 = 0x454E, // "NE"
-                Slot02 = 5,
-                Slot04 = (ushort)(tables + 1), // entry table and its size
-                Slot05 = 1,
-                Slot07 = (ushort)(format == CollectionFormat.Icl ? 0x8000 : 0), // a library module
-                Slot15 = 1, // non-resident name table size
-                Slot16 = 0x40, // segment table (no segments)
-                Slot17 = 0x40, // resource table
-                Slot18 = (ushort)tables, // resident names, then module and imported names
-                Slot19 = (ushort)(tables + 1),
-                Slot20 = (ushort)(tables + 1),
-                Slot21 = (uint)(tableEnd + 2), // non-resident names (file offset)
-                Slot23 = (ushort)shift, // alignment shift
-                Slot25 = 2, // Windows
-                Slot30 = 0x030A // expected Windows version
+                Magic = 0x454E, // "NE"
+                LinkerVersion = 5,
+                EntryTableOffset = (ushort)(tables + 1),
+                EntryTableSize = 1,
+                Flags = (ushort)(format == CollectionFormat.Icl ? 0x8000 : 0), // a library module
+                NonResidentNameTableSize = 1,
+                SegmentTableOffset = 0x40, // no segments
+                ResourceTableOffset = 0x40,
+                ResidentNameTableOffset = (ushort)tables, // resident names, then module and imported names
+                ModuleReferenceTableOffset = (ushort)(tables + 1),
+                ImportedNameTableOffset = (ushort)(tables + 1),
+                NonResidentNameTableOffset = (uint)(tableEnd + 2), // a file offset
+                AlignmentShift = (ushort)shift,
+                TargetOs = 2, // Windows
+                ExpectedWindowsVersion = 0x030A
             };
             dos.WriteTo(stream);
             header.WriteTo(stream);

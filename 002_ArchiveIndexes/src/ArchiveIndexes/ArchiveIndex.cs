@@ -16,7 +16,7 @@ namespace ArchiveIndexes
     {
         public ushort SectorShift;
         public ResourceGroup[] Groups;
-        public ushort NameBlobSize;
+        public ushort EndTypes;
         public byte[] NameBlob;
         public byte Terminator;
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -51,7 +51,7 @@ namespace ArchiveIndexes
                 list.Add(item);
             }
             this.Groups = list.ToArray();
-            this.NameBlobSize = 0;
+            this.EndTypes = 0;
             this.NameBlob = new byte[0];
             byte length = reader.ReadByte();
             while (length != 0)
@@ -75,7 +75,7 @@ namespace ArchiveIndexes
             {
                 group.WriteTo(stream);
             }
-            writer.Write(this.NameBlobSize);
+            writer.Write(this.EndTypes);
             writer.Write(this.NameBlob);
             writer.Write(this.Terminator);
         }

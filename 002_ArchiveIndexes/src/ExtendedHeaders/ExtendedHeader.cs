@@ -11,36 +11,36 @@ namespace ExtendedHeaders
     [StructLayout(LayoutKind.Sequential, Pack = 2), Metadata.AuthorAttribute("Doe, Jane")]
     internal unsafe struct ExtendedHeader
     {
-        public ushort Slot01;
-        public sbyte Slot02;
-        public sbyte Slot03;
-        public ushort Slot04;
-        public ushort Slot05;
-        public uint Slot06;
-        public ushort Slot07;
-        public ushort Slot08;
-        public ushort Slot09;
-        public ushort Slot10;
-        public uint Slot11;
-        public uint Slot12;
-        public ushort Slot13;
-        public ushort Slot14;
-        public ushort Slot15;
-        public ushort Slot16;
-        public ushort Slot17;
-        public ushort Slot18;
-        public ushort Slot19;
-        public ushort Slot20;
-        public uint Slot21;
-        public ushort Slot22;
-        public ushort Slot23;
-        public ushort Slot24;
-        public byte Slot25;
-        public byte Slot26;
-        public ushort Slot27;
-        public ushort Slot28;
-        public ushort Slot29;
-        public ushort Slot30;
+        public ushort Magic;
+        public sbyte LinkerVersion;
+        public sbyte LinkerRevision;
+        public ushort EntryTableOffset;
+        public ushort EntryTableSize;
+        public uint Crc;
+        public ushort Flags;
+        public ushort AutoDataSegment;
+        public ushort HeapSize;
+        public ushort StackSize;
+        public uint InitialCsIp;
+        public uint InitialSsSp;
+        public ushort SegmentCount;
+        public ushort ModuleReferenceCount;
+        public ushort NonResidentNameTableSize;
+        public ushort SegmentTableOffset;
+        public ushort ResourceTableOffset;
+        public ushort ResidentNameTableOffset;
+        public ushort ModuleReferenceTableOffset;
+        public ushort ImportedNameTableOffset;
+        public uint NonResidentNameTableOffset;
+        public ushort MovableEntryCount;
+        public ushort AlignmentShift;
+        public ushort ResourceSegmentCount;
+        public byte TargetOs;
+        public byte OtherFlags;
+        public ushort ReturnThunksOffset;
+        public ushort SegmentReferenceThunksOffset;
+        public ushort SwapArea;
+        public ushort ExpectedWindowsVersion;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ExtendedHeader(Stream stream)
         {

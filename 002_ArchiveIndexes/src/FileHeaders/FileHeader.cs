@@ -24,25 +24,25 @@ namespace FileHeaders
         }
 
 
-        public ushort Word01;
-        public ushort Word02;
-        public ushort Word03;
-        public ushort Word04;
-        public ushort Word05;
-        public ushort Word06;
-        public ushort Word07;
-        public ushort Word08;
-        public ushort Word09;
-        public ushort Word10;
-        public ushort Word11;
-        public ushort Word12;
-        public ushort Word13;
-        public ushort Word14;
-        public FileHeader.ExtraBlockA BlockA;
-        public ushort Word15;
-        public ushort Word16;
-        public FileHeader.ExtraBlockB BlockB;
-        public uint Checksum;
+        public ushort Magic;
+        public ushort BytesOnLastPage;
+        public ushort PageCount;
+        public ushort RelocationCount;
+        public ushort HeaderParagraphs;
+        public ushort MinExtraParagraphs;
+        public ushort MaxExtraParagraphs;
+        public ushort InitialSs;
+        public ushort InitialSp;
+        public ushort Checksum;
+        public ushort InitialIp;
+        public ushort InitialCs;
+        public ushort RelocationTableOffset;
+        public ushort OverlayNumber;
+        public FileHeader.ExtraBlockA Reserved;
+        public ushort OemId;
+        public ushort OemInfo;
+        public FileHeader.ExtraBlockB Reserved2;
+        public uint NewHeaderOffset;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FileHeader(Stream stream)

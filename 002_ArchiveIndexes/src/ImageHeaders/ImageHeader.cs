@@ -11,17 +11,17 @@ namespace ImageHeaders
     [StructLayout(LayoutKind.Sequential, Pack = 2), Metadata.AuthorAttribute("Doe, Jane")]
     public unsafe struct ImageHeader
     {
-        public uint Value01;
-        public uint Value02;
-        public uint Value03;
-        public ushort Value04;
-        public ushort Value05;
-        public ImageDescriptor Descriptor;
-        public uint Value06;
-        public int Value07;
-        public int Value08;
-        public uint Value09;
-        public uint Value10;
+        public uint Size;
+        public uint Width;
+        public uint Height;
+        public ushort Planes;
+        public ushort BitCount;
+        public ImageDescriptor Compression;
+        public uint SizeImage;
+        public int XPelsPerMeter;
+        public int YPelsPerMeter;
+        public uint ClrUsed;
+        public uint ClrImportant;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ImageHeader(Stream stream)
         {

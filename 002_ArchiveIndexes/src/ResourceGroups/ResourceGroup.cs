@@ -12,7 +12,7 @@ namespace ResourceGroups
     {
         public ushort TypeCode;
         public ushort ItemCount;
-        public uint DataOffset;
+        public uint Reserved;
         public ResourceItem[] Items;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ResourceGroup(Stream stream)
@@ -35,7 +35,7 @@ namespace ResourceGroups
             if (this.TypeCode != 0)
             {
                 this.ItemCount = reader.ReadUInt16();
-                this.DataOffset = reader.ReadUInt32();
+                this.Reserved = reader.ReadUInt32();
                 this.Items = new ResourceItem[this.ItemCount];
                 for (int i = 0; i < this.Items.Length; i++)
                 {
@@ -54,7 +54,7 @@ namespace ResourceGroups
                 return;
             }
             writer.Write(this.ItemCount);
-            writer.Write(this.DataOffset);
+            writer.Write(this.Reserved);
             foreach (ResourceItem item in this.Items)
             {
                 item.WriteTo(stream);

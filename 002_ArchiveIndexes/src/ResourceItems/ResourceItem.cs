@@ -13,8 +13,8 @@ namespace ResourceItems
         public ushort Size;
         public ushort KindCode;
         public ushort RawId;
-        public ushort Extra1;
-        public ushort Extra2;
+        public ushort Handle;
+        public ushort Usage;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ResourceItem(Stream stream)
         {
@@ -29,7 +29,7 @@ namespace ResourceItems
             {
                 return this.RawId;
             }
-            return (ushort) (this.RawId & -32769);
+            return (ushort) (this.RawId & 0x7FFF);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
