@@ -76,7 +76,7 @@ namespace CommonUtil.Tests
 
         private static UpdateInfo Item(string site, string dir, string name)
         {
-            return new UpdateInfo { DownloadUrl = site + name, ExtraInfo = Path.Combine(dir, name) };
+            return new UpdateInfo { DownloadUrl = site + name, LocalPath = Path.Combine(dir, name) };
         }
 
         [Fact]
@@ -148,8 +148,8 @@ namespace CommonUtil.Tests
             Assert.All(updates, t => Assert.Contains(t, done));
             foreach (UpdateInfo item in items)
             {
-                string part = "/" + Path.GetFileName(item.ExtraInfo) + "\u00e9";
-                Assert.Equal(string.Concat(Enumerable.Repeat(part, 3)), File.ReadAllText(item.ExtraInfo));
+                string part = "/" + Path.GetFileName(item.LocalPath) + "\u00e9";
+                Assert.Equal(string.Concat(Enumerable.Repeat(part, 3)), File.ReadAllText(item.LocalPath));
             }
         }
 
@@ -166,14 +166,14 @@ namespace CommonUtil.Tests
         [Fact]
         public void UpdateInfoJsonUsesTheFixedNames()
         {
-            var item = new UpdateInfo { DownloadLevel = StartupMode.AutoRun, FileName = "f", FileVersion = "1.2", DownloadUrl = "u", Description = "d", ExtraInfo = "x", CheckUpdate = false };
+            var item = new UpdateInfo { DownloadLevel = StartupMode.AutoRun, FileName = "f", FileVersion = "1.2", DownloadUrl = "u", Description = "d", LocalPath = "x", CheckUpdate = false };
             JObject json = JObject.Parse(JsonHelper.SerializeToJson(item));
             Assert.Equal(new[] { "DownLoadType", "DownLoadLeve1", "FileName", "FileVersion", "DownLoadUrl", "Description" }, json.Properties().Select(p => p.Name));
             UpdateInfo back = JsonHelper.DeserializeJson<UpdateInfo>(json.ToString());
             Assert.Equal(StartupMode.AutoRun, back.DownloadLevel);
             Assert.Equal("1.2", back.FileVersion);
             Assert.True(back.CheckUpdate);
-            Assert.Null(back.ExtraInfo);
+            Assert.Null(back.LocalPath);
         }
 
         [Theory]

@@ -174,7 +174,7 @@ namespace CommonUtil.Tests
             var plain = new[] { new WeakAction(counter, counter.Hit), new WeakAction(null, StaticHit) };
             var typed = new[] { new TypedWeakAction<int>(counter, counter.Add), new TypedWeakAction<int>(null, StaticAdd) };
             foreach (var action in plain) action.Execute();
-            foreach (var action in typed) { action.ExecuteWithParameter(2); action.Execute((object)3); action.Execute2(); }
+            foreach (var action in typed) { action.ExecuteWithParameter(2); action.Execute((object)3); action.ExecuteWithDefault(); }
             Assert.Equal(6, counter.Sum);
             Assert.Equal(sum + 6, staticSum);
             Assert.True(plain.Concat(typed).All(a => a.IsAlive()) && plain[1].IsStatic() && typed[1].IsStatic() && !typed[0].IsStatic());

@@ -19,14 +19,14 @@ namespace CommonUtil.Tests
             Assert.Equal(SortIndexMessage, group["SortIndex"]);
             Assert.Equal(string.Empty, group["HotKey"]);
             Assert.Equal(2, group.GetValidatedPropertyCount());
-            Assert.Equal(0, group.GetInvalidPropertyCount()); // counts the properties whose rules pass
+            Assert.Equal(0, group.GetValidPropertyCount()); // counts the properties whose rules pass
             Assert.False(group.Validate());
 
             group.SetPropertyValue("GroupName", "g");
             group.SortIndex = 1;
             Assert.Equal(string.Empty, group["GroupName"]);
             Assert.Equal(string.Empty, group.Error);
-            Assert.Equal(2, group.GetInvalidPropertyCount());
+            Assert.Equal(2, group.GetValidPropertyCount());
             Assert.True(group.Validate());
 
             group.ValidationExceptionsChanged(1); // a binding's conversion error, told by ValidationErrorBehavior

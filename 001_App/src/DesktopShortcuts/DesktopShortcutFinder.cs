@@ -34,7 +34,7 @@ namespace DesktopShortcuts
 			// The icon's value is set to one of two strings depending on enabled; the method
 			// returns true in every case.
 			var data = enabled ? GetString(8648) : GetString(6734);
-			SetValue2(RegistryHive.CurrentUser, RegistryKeyPath, valueName, data);
+			SetValue(RegistryHive.CurrentUser, RegistryKeyPath, valueName, data);
 			return true;
 		}
 

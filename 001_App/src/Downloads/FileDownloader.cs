@@ -141,7 +141,7 @@ namespace Downloads
             item.SetStartTime(DateTime.Now);
             WebClient client = new WebClient();
             String url = item.GetSource().DownloadUrl;
-            String path = item.GetSource().ExtraInfo;
+            String path = item.GetSource().LocalPath;
 
             if (item.IsAsync())
             {

@@ -11,10 +11,10 @@ namespace JsonStorage
         /// JSON file to class
         /// </summary>
         public static T LoadJson<T>(string srcFilePath,
-            bool base64 = false) where T : class
+            bool encrypted = false) where T : class
         {
             string jsonString = FileIO.FileHelper.ReadAllText(srcFilePath);
-            if (base64)
+            if (encrypted)
             {
                 jsonString = Cryptography2.StringCipher.Decrypt(jsonString);
             }
@@ -22,14 +22,14 @@ namespace JsonStorage
         }
 
         public static void SaveJson(object src, string desFilePath,
-            bool base64 = false)
+            bool encrypted = false)
         {
-            string srcJSON = SerializeToJson(src, false);
-            if (base64)
+            string json = SerializeToJson(src, false);
+            if (encrypted)
             {
-                srcJSON = Cryptography2.StringCipher.Encrypt(srcJSON);
+                json = Cryptography2.StringCipher.Encrypt(json);
             }
-            FileIO.FileHelper.WriteToFile(desFilePath, srcJSON, false, null, false);
+            FileIO.FileHelper.WriteToFile(desFilePath, json, false, null, false);
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace JsonStorage
             }
 
             Newtonsoft.Json.Formatting f = Formatting.None;
-            if (Host.Diagnostics.DiagnosticsProbe.IsSuppressed())
+            if (System.Diagnostics.Debugger.IsAttached)
             {
                 f = Newtonsoft.Json.Formatting.Indented;
             }
@@ -58,8 +58,7 @@ namespace JsonStorage
 
         public static T DeserializeJson<T>(string src)
         {
-            T retObject = JsonConvert.DeserializeObject<T>(src);
-            return retObject;
+            return JsonConvert.DeserializeObject<T>(src);
         }
 
 
@@ -71,12 +70,11 @@ namespace JsonStorage
             return s.Deserialize(new JsonTextReader(sr), typeof(T)) as T;
         }
 
-        public static JObject ParseJsonObject(string src)
+        public static JObject ParseJsonObject(string filePath)
         {
-            string utf8_d = FileIO.FileHelper.ReadAllText(src);
+            string json = FileIO.FileHelper.ReadAllText(filePath);
 
-            JObject o2_oJ = (JObject)JsonConvert.DeserializeObject(utf8_d);
-            return o2_oJ;
+            return (JObject)JsonConvert.DeserializeObject(json);
         }
 
         public static string ReadSetting(string key)
@@ -95,9 +93,9 @@ namespace JsonStorage
                 var section = jsonObj[Strings2.StringTable.GetString(11544)];
                 return section.Value<string>(key);
             }
-            catch (Exception e_a)
+            catch (Exception ex)
             {
-                Logging.Logger.LogException(e_a, null);
+                Logging.Logger.LogException(ex, null);
                 return null;
             }
         }

@@ -39,7 +39,7 @@ namespace RegistryAccess
 		/// <summary>
 		/// Writes a string value, creating the key when it is missing.
 		/// </summary>
-		public static void SetValue2(RegistryHive hive, string path, string name, string value)
+		public static void SetValue(RegistryHive hive, string path, string name, string value)
 		{
 			using (RegistryKey key = CreateKey(hive, path))
 			{

@@ -15,7 +15,7 @@ namespace Settings
     public class SettingsManager
     {
         /// <summary>
-        /// This flag is passed as the caseSensitive argument of StorageGateway on both load and
+        /// This flag is passed as the encrypt argument of StorageGateway on both load and
         /// save, so changing it changes how the config file is read and written.
         /// </summary>
         public static bool IsPortableMode = true;

@@ -13,15 +13,15 @@ namespace ShellIcons {
         public static readonly long ExecutableIconIndex = -16L;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Icon QueryShellIcon(string pszPath, FileAttributes type, Display.ItemFlags uFlags, out long fileAttributes)
+        private static Icon QueryShellIcon(string pszPath, FileAttributes type, Display.ItemFlags uFlags, out long iconIndex)
         {
             if (type == FileAttributes.Directory)
             {
-                fileAttributes = DirectoryIconIndex;
+                iconIndex = DirectoryIconIndex;
             }
             else
             {
-                fileAttributes = NoIconIndex;
+                iconIndex = NoIconIndex;
             }
 
             Interop.Device.ShellFileInfo FileInformationObject = new Interop.Device.ShellFileInfo();
@@ -32,7 +32,7 @@ namespace ShellIcons {
             if (Result > 0)
             {
                 icon = Icon.FromHandle(FileInformationObject.Handle).Clone() as Icon;
-                fileAttributes = FileInformationObject.IconIndex;
+                iconIndex = FileInformationObject.IconIndex;
             }
             ShellInterop.ShellMethods.DestroyIcon(FileInformationObject.Handle);
             return icon;
@@ -53,8 +53,8 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Icon GetFileIcon(string path, bool useSmallIcon = false)
         {
-            long fileAttributes;
-          return  GetFileIconWithIndex(path, useSmallIcon, out fileAttributes);
+            long iconIndex;
+          return  GetFileIconWithIndex(path, useSmallIcon, out iconIndex);
         }
 
         /// <summary>
@@ -62,12 +62,12 @@ namespace ShellIcons {
         /// </summary>
         /// <param name="path">File path</param>
         /// <param name="useSmallIcon">Request the small icon</param>
-        /// <param name="fileAttributes">Icon index</param>
+        /// <param name="iconIndex">Icon index</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Icon GetFileIconWithIndex(string path, bool useSmallIcon, out long fileAttributes)
+        public static Icon GetFileIconWithIndex(string path, bool useSmallIcon, out long iconIndex)
         {
-            fileAttributes = NoIconIndex;
+            iconIndex = NoIconIndex;
             if (string.IsNullOrEmpty(path))
             {
                 return null;
@@ -95,13 +95,13 @@ namespace ShellIcons {
                 uFlags |= Display.ItemFlags.UseFileAttributes;
             }
 
-            Icon icon = QueryShellIcon(path, FileAttributes.Normal, uFlags, out fileAttributes);
+            Icon icon = QueryShellIcon(path, FileAttributes.Normal, uFlags, out iconIndex);
 
-            if (fileAttributes == NoIconIndex)
+            if (iconIndex == NoIconIndex)
             {
                 if (fileInfo.Name.ToUpper().EndsWith(Strings2.StringTable.GetString(11430)))
                 {
-                    fileAttributes = ExecutableIconIndex;
+                    iconIndex = ExecutableIconIndex;
                 }
             }
 
@@ -116,31 +116,31 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Icon GetSystemDirectoryIcon(bool useSmallIcon)
         {
-            long fileAttributes;
-            return GetSystemDirectoryIconWithIndex(useSmallIcon, out fileAttributes);
+            long iconIndex;
+            return GetSystemDirectoryIconWithIndex(useSmallIcon, out iconIndex);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Icon GetDirectoryIcon(string folderPath, bool useSmallIcon)
         {
-            long fileAttributes;
-            return GetDirectoryIconWithIndex(folderPath, useSmallIcon, out fileAttributes);
+            long iconIndex;
+            return GetDirectoryIconWithIndex(folderPath, useSmallIcon, out iconIndex);
         }
         /// <summary>
         /// Get folder icon (Normal)
         /// </summary>
         /// <param name="useSmallIcon">Request the small icon</param>
-        /// <param name="fileAttributes">Icon index</param>
+        /// <param name="iconIndex">Icon index</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Icon GetSystemDirectoryIconWithIndex(bool useSmallIcon, out long fileAttributes)
+        public static Icon GetSystemDirectoryIconWithIndex(bool useSmallIcon, out long iconIndex)
         {
-            return GetDirectoryIconWithIndex(Environment.SystemDirectory, useSmallIcon, out fileAttributes);
+            return GetDirectoryIconWithIndex(Environment.SystemDirectory, useSmallIcon, out iconIndex);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Icon GetDirectoryIconWithIndex(string folderPath, bool useSmallIcon, out long fileAttributes)
+        public static Icon GetDirectoryIconWithIndex(string folderPath, bool useSmallIcon, out long iconIndex)
         {
-            fileAttributes = DirectoryIconIndex;
+            iconIndex = DirectoryIconIndex;
             if (string.IsNullOrEmpty(folderPath))
             {
                 return null;
@@ -158,7 +158,7 @@ namespace ShellIcons {
 
             return QueryShellIcon(folderPath, FileAttributes.Directory,
                              uFlags,
-                             out fileAttributes);
+                             out iconIndex);
         }
 
         /// <summary>
@@ -169,8 +169,8 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Icon GetDriveLetterIcon(char drive, bool useSmallIcon)
         {
-            long fileAttributes;
-            return GetDriveIconWithIndex(drive, useSmallIcon, out fileAttributes);
+            long iconIndex;
+            return GetDriveIconWithIndex(drive, useSmallIcon, out iconIndex);
         }
         /// <summary>
         /// Check letter
@@ -192,12 +192,12 @@ namespace ShellIcons {
         /// Get Drive icon
         /// </summary>
         /// <param name="useSmallIcon">Request the small icon</param>
-        /// <param name="fileAttributes">Icon index</param>
+        /// <param name="iconIndex">Icon index</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Icon GetDriveIconWithIndex(char drive, bool useSmallIcon, out long fileAttributes)
+        public static Icon GetDriveIconWithIndex(char drive, bool useSmallIcon, out long iconIndex)
         {
-            fileAttributes = CharIconIndex;
+            iconIndex = CharIconIndex;
             if (!((drive >= 'a' && drive <= 'z') || (drive >= 'A' && drive <= 'Z')))
             {
                 return null;
@@ -217,11 +217,11 @@ namespace ShellIcons {
 
             Icon icon = QueryShellIcon(path, FileAttributes.Normal,
                                           uFlags,
-                                          out fileAttributes);
+                                          out iconIndex);
 
-            if (fileAttributes == NoIconIndex)
+            if (iconIndex == NoIconIndex)
             {
-                fileAttributes = CharIconIndex;
+                iconIndex = CharIconIndex;
             }
 
             return icon;
@@ -231,10 +231,10 @@ namespace ShellIcons {
         /// Get the icon registered for a file extension
         /// </summary>
         /// <param name="fName">File name or extension</param>
-        /// <param name="isUseFirstIcon">Use the large icon</param>
+        /// <param name="useLargeIcon">Use the large icon</param>
         /// <returns>Icon image</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Icon GetRegisteredIcon(string fName, bool isUseFirstIcon = true)
+        public static Icon GetRegisteredIcon(string fName, bool useLargeIcon = true)
         {
             if (fName == null || fName.Equals(string.Empty))
             {
@@ -244,7 +244,7 @@ namespace ShellIcons {
             Microsoft.Win32.RegistryKey regKey = null;
             string key = null;
             string val = null;
-            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.GetString(6652);
+            string systemDirectory = Environment.SystemDirectory + Strings2.StringTable.GetString(6652);
             if (fName[0] == '.')
             {
                 regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(fName);
@@ -262,17 +262,17 @@ namespace ShellIcons {
                 }
                 if (val == null)
                 {
-                    val = excludeNullKey + Strings2.StringTable.GetString(11470);
+                    val = systemDirectory + Strings2.StringTable.GetString(11470);
                 }
             }
             else
             {
-                val = excludeNullKey + Strings2.StringTable.GetString(11500);
+                val = systemDirectory + Strings2.StringTable.GetString(11500);
             }
             string[] parts = val.Split(',');
             if (parts.Length != 2)
             {
-                parts = new string[] { excludeNullKey + Strings2.StringTable.GetString(10808), Strings2.StringTable.GetString(6752) };
+                parts = new string[] { systemDirectory + Strings2.StringTable.GetString(10808), Strings2.StringTable.GetString(6752) };
             }
             Icon icon = null;
             try
@@ -280,18 +280,18 @@ namespace ShellIcons {
                 IntPtr[] largeIcon = new IntPtr[1];
                 IntPtr[] smallIcon = new IntPtr[1];
                 ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
+                icon = Icon.FromHandle(useLargeIcon ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
                 ShellInterop.ShellMethods.DestroyIcon(largeIcon[0]);
                 ShellInterop.ShellMethods.DestroyIcon(smallIcon[0]);
             }
             catch
             {
-                parts = new string[] { excludeNullKey + Strings2.StringTable.GetString(10808), Strings2.StringTable.GetString(6752) };
+                parts = new string[] { systemDirectory + Strings2.StringTable.GetString(10808), Strings2.StringTable.GetString(6752) };
 
                 IntPtr[] largeIcon = new IntPtr[1];
                 IntPtr[] smallIcon = new IntPtr[1];
                 ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-                icon = Icon.FromHandle(isUseFirstIcon ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
+                icon = Icon.FromHandle(useLargeIcon ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
                 ShellInterop.ShellMethods.DestroyIcon(largeIcon[0]);
                 ShellInterop.ShellMethods.DestroyIcon(smallIcon[0]);
             }
@@ -306,13 +306,12 @@ namespace ShellIcons {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Icon GetShellIcon(int iconOrdinal)
         {
-            string excludeNullKey = Environment.SystemDirectory + Strings2.StringTable.GetString(6652);
-            bool original = false;
-            string[] parts = new string[] { excludeNullKey + Strings2.StringTable.GetString(10808), iconOrdinal.ToString() };
+            string systemDirectory = Environment.SystemDirectory + Strings2.StringTable.GetString(6652);
+            string[] parts = new string[] { systemDirectory + Strings2.StringTable.GetString(10808), iconOrdinal.ToString() };
             IntPtr[] largeIcon = new IntPtr[1];
             IntPtr[] smallIcon = new IntPtr[1];
             ShellInterop.ShellMethods.ExtractIconEx(parts[0], int.Parse(parts[1]), largeIcon, smallIcon, 1);
-            Icon icon = Icon.FromHandle(original ? largeIcon[0] : smallIcon[0]).Clone() as Icon;
+            Icon icon = Icon.FromHandle(smallIcon[0]).Clone() as Icon;
             ShellInterop.ShellMethods.DestroyIcon(largeIcon[0]);
             ShellInterop.ShellMethods.DestroyIcon(smallIcon[0]);
             return icon;

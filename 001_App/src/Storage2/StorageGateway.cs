@@ -16,12 +16,12 @@ namespace Storage2
         /// </summary>
         /// <param name="value">序列化对象</param>
         /// <param name="path">序列化路径</param>
-        /// <param name="caseSensitive">是否大小写敏感</param>
+        /// <param name="encrypt">是否加密</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Save(
             object value,
             string path,
-            bool caseSensitive = false)
+            bool encrypt = false)
         {
             // A null value writes nothing, so the existing file is left unchanged.
             if (value == null)
@@ -33,8 +33,8 @@ namespace Storage2
             {
                 case StorageMode.Json:
 
-                    // caseSensitive is used only on the JSON path; the binary path ignores it.
-                    JsonHelper.SaveJson(value, path, caseSensitive);
+                    // encrypt is used only on the JSON path; the binary path ignores it.
+                    JsonHelper.SaveJson(value, path, encrypt);
 
                     break;
 
@@ -52,10 +52,10 @@ namespace Storage2
         /// 从指定路径中反序列化对象
         /// </summary>
         /// <param name="path">序列化路径</param>
-        /// <param name="caseSensitive">是否大小写敏感，默认false</param>
+        /// <param name="encrypt">是否加密，默认false</param>
         /// <returns>反序列化得到的对象</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static V Load<V>(string path, bool caseSensitive = false) where V : class
+        public static V Load<V>(string path, bool encrypt = false) where V : class
         {
             // For any mode not handled below, the result stays null.
             V result = default(V);
@@ -64,7 +64,7 @@ namespace Storage2
             {
                 case StorageMode.Json:
 
-                    result = JsonHelper.LoadJson<V>(path, caseSensitive);
+                    result = JsonHelper.LoadJson<V>(path, encrypt);
 
                     break;
 

@@ -56,7 +56,7 @@ namespace TypedWeakActions
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Execute2()
+        public void ExecuteWithDefault()
         {
             // Runs with default(T): null for reference types, zero for numeric types.
             ExecuteWithParameter(default(T));

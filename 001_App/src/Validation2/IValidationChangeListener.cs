@@ -5,6 +5,6 @@ namespace Validation2
 		/// <summary>
 		/// Called with an integer each time the validation exceptions change.
 		/// </summary>
-		void ValidationExceptionsChanged(int number);
+		void ValidationExceptionsChanged(int count);
 	}
 }

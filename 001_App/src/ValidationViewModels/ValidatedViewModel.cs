@@ -43,7 +43,7 @@ namespace ValidationViewModels
             get
             {
                 string[] results = validators.SelectMany(validator => validator.Value, (validator, attribute) => new { validator, attribute })
-                    .Where(@t => @t.attribute.IsValid(propertyGetters[@t.validator.Key](this)) == false).Select(@t => @t.attribute.FormatErrorMessage(@t.validator.Key)).ToArray();
+                    .Where(t => t.attribute.IsValid(propertyGetters[t.validator.Key](this)) == false).Select(t => t.attribute.FormatErrorMessage(t.validator.Key)).ToArray();
                 return string.Join(Environment.NewLine, results);
             }
         }
@@ -59,11 +59,11 @@ namespace ValidationViewModels
         /// <summary>
         /// The value is a running count, not a flag, and replaces the stored count.
         /// </summary>
-        public void ValidationExceptionsChanged(int anyValidationExceptions)
+        public void ValidationExceptionsChanged(int count)
         {
-            SetValidationExceptionCount(anyValidationExceptions);
+            SetValidationExceptionCount(count);
         }
-        public int GetInvalidPropertyCount()
+        public int GetValidPropertyCount()
         {
             return validators.Count(v => v.Value.All(attribute => attribute.IsValid(propertyGetters[v.Key](this)))) - GetValidationExceptionCount();
         }

@@ -69,7 +69,7 @@ namespace ViewModels
             if (columnName != StringTable.GetString(5318))
             {
                 // Valid only when Error is empty and the two counts from the base class are equal.
-                if (string.IsNullOrEmpty(Error) && GetInvalidPropertyCount() == GetValidatedPropertyCount())
+                if (string.IsNullOrEmpty(Error) && GetValidPropertyCount() == GetValidatedPropertyCount())
                 {
                     IsValid = true;
                 }

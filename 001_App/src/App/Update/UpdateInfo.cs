@@ -17,7 +17,7 @@ namespace App.Update {
 
         private string description;
 
-        private string extraInfo;
+        private string localPath;
 
         private bool checkUpdate;
 
@@ -93,12 +93,12 @@ namespace App.Update {
         /// OptIn already excludes this property; the attribute only makes the exclusion explicit.
         /// </summary>
         [Newtonsoft.Json.JsonIgnore()]
-        public string ExtraInfo {
+        public string LocalPath {
             get {
-                return this.extraInfo;
+                return this.localPath;
             }
             set {
-                this.extraInfo = value;
+                this.localPath = value;
             }
         }
 
