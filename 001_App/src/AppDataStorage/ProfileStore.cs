@@ -32,11 +32,11 @@ namespace AppDataStorage
         public static string GetOrCreateHiddenDirectory()
         {
             // Data subfolder beside the executable; it is created hidden only when absent.
-            string iniPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DataSubfolderName);
-			if (!Directory.Exists(iniPath)) {
+            string dataDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DataSubfolderName);
+			if (!Directory.Exists(dataDirectory)) {
 				try {
 					// 创建的文件夹有隐藏属性                    
-					Directory.CreateDirectory(iniPath).Attributes |= FileAttributes.Hidden;
+					Directory.CreateDirectory(dataDirectory).Attributes |= FileAttributes.Hidden;
 				}
 				catch (UnauthorizedAccessException) {
 					// Access denial is rethrown unchanged so callers can tell it apart from other
@@ -47,7 +47,7 @@ namespace AppDataStorage
 					throw new ApplicationException(GetString(7834), ex);
 				}
 			}
-			return iniPath;
+			return dataDirectory;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -95,7 +95,7 @@ namespace AppDataStorage
                         // A code that is not a number or overflows Int32 throws here and leaves
                         // the result null.
                         int num = Convert.ToInt32(parts[1]);
-                        expectedInfo = (KeyTypes.NameAndCode?)new KeyTypes.NameAndCode
+                        expectedInfo = new KeyTypes.NameAndCode
                         {
                             Name = text,
                             Code = num
@@ -112,11 +112,11 @@ namespace AppDataStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static KeyTypes.NameAndCode? ReadEntryFromFolder(string applicationDirectory)
+        public static KeyTypes.NameAndCode? ReadEntryFromFolder(string folderPath)
         {
             KeyTypes.NameAndCode? expectedInfo = null;
 
-            string iniPath = Path.Combine(applicationDirectory, GetString(7952));
+            string iniPath = Path.Combine(folderPath, GetString(7952));
             const int nCount = 256;
             StringBuilder buffer = new StringBuilder(nCount);
             if (GetPrivateProfileString(GetString(7978), GetString(8012), "", buffer, nCount, iniPath) > 0)
@@ -128,7 +128,7 @@ namespace AppDataStorage
                     try
                     {
                         int num = Convert.ToInt32(parts[1]);
-                        expectedInfo = (KeyTypes.NameAndCode?)new KeyTypes.NameAndCode
+                        expectedInfo = new KeyTypes.NameAndCode
                         {
                             Name = text,
                             Code = num
@@ -145,36 +145,36 @@ namespace AppDataStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SaveEntryToFolder(string applicationDirectory)
+        public static void SaveEntryToFolder(string folderPath)
         {
-            string iniPath = Path.Combine(applicationDirectory, GetString(7952));
+            string iniPath = Path.Combine(folderPath, GetString(7952));
             // Stores the cached data-folder icon, not this folder's own icon.
             KeyTypes.NameAndCode entry = GetCachedEntry();
             WritePrivateProfileString(GetString(7978), GetString(8040), string.Format(GetString(3758), entry.Name, entry.Code), iniPath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ClearEntryFromFolder(string applicationDirectory)
+        public static void ClearEntryFromFolder(string folderPath)
         {
-            string iniPath = Path.Combine(applicationDirectory, GetString(7952));
+            string iniPath = Path.Combine(folderPath, GetString(7952));
             // A null value removes the key from the section.
             WritePrivateProfileString(GetString(7978), GetString(8040), null, iniPath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void SaveResolvedEntry(string applicationDirectory)
+        public static void SaveResolvedEntry(string folderPath)
         {
-            string iniPath = Path.Combine(applicationDirectory, GetString(7952));
-            KeyTypes.NameAndCode entry = ResolveEntry(applicationDirectory);
+            string iniPath = Path.Combine(folderPath, GetString(7952));
+            KeyTypes.NameAndCode entry = ResolveEntry(folderPath);
             WritePrivateProfileString(GetString(7978), GetString(8040), string.Format(GetString(3758), entry.Name, entry.Code), iniPath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static KeyTypes.NameAndCode? ReadPipeDelimitedEntry(string applicationDirectory)
+        public static KeyTypes.NameAndCode? ReadPipeDelimitedEntry(string folderPath)
         {
             KeyTypes.NameAndCode? expectedInfo = null;
 
-            string iniPath = Path.Combine(applicationDirectory, GetString(7952));
+            string iniPath = Path.Combine(folderPath, GetString(7952));
             const int nCount = 256;
             StringBuilder buffer = new StringBuilder(nCount);
             if (GetPrivateProfileString(GetString(7978), GetString(8040), "", buffer, nCount, iniPath) > 0)
@@ -188,7 +188,7 @@ namespace AppDataStorage
                     try
                     {
                         int num = Convert.ToInt32(parts[1]);
-                        expectedInfo = (KeyTypes.NameAndCode?)new KeyTypes.NameAndCode
+                        expectedInfo = new KeyTypes.NameAndCode
                         {
                             Name = text,
                             Code = num
@@ -218,11 +218,11 @@ namespace AppDataStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static KeyTypes.NameAndCode ReadNativeEntry(string applicationDirectory)
+        public static KeyTypes.NameAndCode ReadNativeEntry(string folderPath)
         {
             // Name is the icon file the shell reports for the path and Code is the icon index
             // within that file.
-            SHGetFileInfo(applicationDirectory, 0, out ShellFileInfo entry, (uint) Marshal.SizeOf(typeof(ShellFileInfo)), ItemFlags.IconLocation);
+            SHGetFileInfo(folderPath, 0, out ShellFileInfo entry, (uint) Marshal.SizeOf(typeof(ShellFileInfo)), ItemFlags.IconLocation);
             return new KeyTypes.NameAndCode
             {
                 Name = entry.DisplayName,
@@ -231,21 +231,21 @@ namespace AppDataStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static KeyTypes.NameAndCode ResolveEntry(string applicationDirectory)
+        public static KeyTypes.NameAndCode ResolveEntry(string folderPath)
         {
-            KeyTypes.NameAndCode? info = ReadPipeDelimitedEntry(applicationDirectory);
+            KeyTypes.NameAndCode? info = ReadPipeDelimitedEntry(folderPath);
             // A stored entry is used only when its icon file exists, either as written or relative
             // to the folder; otherwise the shell's current location is returned.
-            if (InfoLegal(info, applicationDirectory))
+            if (EntryFileExists(info, folderPath))
             {
                 return info!.Value;
             }
 
-            return ReadNativeEntry(applicationDirectory);
+            return ReadNativeEntry(folderPath);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool InfoLegal(KeyTypes.NameAndCode? info, string appDir)
+        private static bool EntryFileExists(KeyTypes.NameAndCode? info, string folderPath)
         {
             var result = info.HasValue;
 
@@ -256,7 +256,7 @@ namespace AppDataStorage
                 result = File.Exists(fullIconPath);
                 if (!result)
                 {
-                    result = File.Exists(Path.Combine(appDir, fullIconPath));
+                    result = File.Exists(Path.Combine(folderPath, fullIconPath));
                 }
             }
             

@@ -30,8 +30,8 @@ namespace BinaryStorage
                 stream = new FileStream(desFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
                 formatter.Serialize(stream, src);
             }
-            catch (Exception e_a){
-                throw e_a;
+            catch (Exception ex){
+                throw ex;
             }
             finally{
                 if (stream != null)
@@ -43,11 +43,10 @@ namespace BinaryStorage
 
         public static IFormatter CreateFormatter()
         {
-            IFormatter formatter = new BinaryFormatter()
+            return new BinaryFormatter()
             {
                 Binder = new Serialization.SerializationTypeBinder()
             };
-            return formatter;
         }
     }
 }
@@ -58,8 +57,8 @@ namespace Serialization
     {
         public override Type BindToType(string srcAssemblyName, string srcTypeName)
         {
-            Assembly imageArchiver = Assembly.GetExecutingAssembly();
-            Type boundType = imageArchiver.GetType(srcTypeName);
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            Type boundType = assembly.GetType(srcTypeName);
             if (boundType == null)
             {
                 throw new System.Runtime.Serialization.SerializationException("Unexpected type in serialized data: " + srcTypeName);

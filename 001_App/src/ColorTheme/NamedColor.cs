@@ -37,9 +37,9 @@ namespace ColorTheme
             return color;
         }
 
-        public void SetColor(Color a)
+        public void SetColor(Color value)
         {
-            color = a;
+            color = value;
         }
 
         /// <summary>
@@ -50,10 +50,10 @@ namespace ColorTheme
             return (MethodBase.GetCurrentMethod().DeclaringType.FullName + StringTable.GetString(6594) + Name).GetHashCode();
         }
 
-        public override bool Equals(object a)
+        public override bool Equals(object obj)
         {
-            NamedColor b = a as NamedColor;
-            return b != null && b.Name == Name;
+            NamedColor other = obj as NamedColor;
+            return other != null && other.Name == Name;
         }
 
         /// <summary>
@@ -62,13 +62,13 @@ namespace ColorTheme
         /// </summary>
         public static bool ColorEquals(NamedColor a, NamedColor b)
         {
-            bool o = (object)a == (object)b || a == null && b == null;
-            if (o) return o;
+            bool equal = (object)a == (object)b || a == null && b == null;
+            if (equal) return equal;
             if (a != null && b != null)
             {
-                o = a.GetColor().R == b.GetColor().R && a.GetColor().G == b.GetColor().G && a.GetColor().B == b.GetColor().B;
+                equal = a.GetColor().R == b.GetColor().R && a.GetColor().G == b.GetColor().G && a.GetColor().B == b.GetColor().B;
             }
-            return o;
+            return equal;
         }
     }
 }

@@ -44,17 +44,15 @@ namespace Compilation
 
         public MethodInfo FindMethod(Type type, String methodName)
         {
-            MethodInfo mi = null;
-
-            foreach (MethodInfo menu_info in type.GetMethods())
+            foreach (MethodInfo method in type.GetMethods())
             {
-                if (menu_info.Name == methodName)
+                if (method.Name == methodName)
                 {
-                    return menu_info;
+                    return method;
                 }
                 else { continue; }
             }
-            return mi;
+            return null;
         }
 
         /// <summary>
@@ -97,26 +95,24 @@ namespace Compilation
         /// <returns>The wanted method or null.</returns>
         public MethodInfo FindMethodByTypeName(String typeName, String methodName)
         {
-            MethodInfo mi = null;
-
             if (compiledAssembly != null)
             {
                 Type type = FindType(typeName);
                 if (type == null)
                 {
-                    return mi;
+                    return null;
                 }
 
-                foreach (MethodInfo menu_info in type.GetMethods())
+                foreach (MethodInfo method in type.GetMethods())
                 {
-                    if (menu_info.Name == methodName)
+                    if (method.Name == methodName)
                     {
-                        return menu_info;
+                        return method;
                     }
                     else { continue; }
                 }
             }
-            return mi;
+            return null;
         }
     }
 }

@@ -5,18 +5,18 @@ namespace Configuration
 {
     public class AppSettingsHelper
     {
-        public static String GetAppSetting(String key, bool prevent_case = true)
+        public static String GetAppSetting(String key, bool ignoreCase = true)
         {
             if (key == null)
                 return null;
 
-            if (prevent_case)
+            if (ignoreCase)
             {
-                foreach (String i in ConfigurationManager.AppSettings)
+                foreach (String name in ConfigurationManager.AppSettings)
                 {
-                    if (i.ToLower() == key.ToLower())
+                    if (name.ToLower() == key.ToLower())
                     {
-                        return ConfigurationManager.AppSettings[i];
+                        return ConfigurationManager.AppSettings[name];
                     }
                 }
             }
@@ -27,35 +27,35 @@ namespace Configuration
             return null;
         }
 
-        public static void SetAppSetting(String key, String value, bool prevent_case = true)
+        public static void SetAppSetting(String key, String value, bool ignoreCase = true)
         {
-            bool has_key = false;
+            bool hasKey = false;
 
-            if (prevent_case)
+            if (ignoreCase)
             {
-                foreach (String i in ConfigurationManager.AppSettings)
+                foreach (String name in ConfigurationManager.AppSettings)
                 {
-                    if (i.ToLower() == key.ToLower())
+                    if (name.ToLower() == key.ToLower())
                     {
-                        has_key = true;
-                        key = i;
+                        hasKey = true;
+                        key = name;
                         break;
                     }
                 }
             }
             else
             {
-                has_key = ConfigurationManager.AppSettings[key] != null;
+                hasKey = ConfigurationManager.AppSettings[key] != null;
             }
 
-            var v = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            if (has_key)
+            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            if (hasKey)
             {
-                v.AppSettings.Settings.Remove(key);
+                config.AppSettings.Settings.Remove(key);
             }
 
-            v.AppSettings.Settings.Add(key, value);
-            v.Save(ConfigurationSaveMode.Modified);
+            config.AppSettings.Settings.Add(key, value);
+            config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection(Strings2.StringTable.GetString(10100));
         }
     }

@@ -35,10 +35,10 @@ namespace Cryptography2
 
         public static String Encrypt(String sourceString)
         {
-            var Encryptor = des.CreateEncryptor(keyBytes, ivBytes); //设置hash和密钥创建加密器
+            var encryptor = des.CreateEncryptor(keyBytes, ivBytes); //设置hash和密钥创建加密器
             var bytIn = System.Text.Encoding.UTF8.GetBytes(sourceString.ToString()); //取得待加密字符串的字节数组1
 
-            return Convert.ToBase64String(Encryptor.TransformFinalBlock(bytIn, 0, bytIn.Length));
+            return Convert.ToBase64String(encryptor.TransformFinalBlock(bytIn, 0, bytIn.Length));
         }
 
         public static String Decrypt(String encryptedString)

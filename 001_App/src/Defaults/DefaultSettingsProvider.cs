@@ -144,10 +144,8 @@ namespace Defaults
             List<LanguageEntry> dataSource = new List<LanguageEntry>();
 
             //新语言请按照以下格式
-            var c1 = DefaultLanguageItem();
-            dataSource.Add(c1);
-            var c2 = CreateLanguageItem();
-            dataSource.Add(c2);
+            dataSource.Add(DefaultLanguageItem());
+            dataSource.Add(CreateLanguageItem());
 
             return dataSource;
         }

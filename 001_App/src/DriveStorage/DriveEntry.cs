@@ -40,9 +40,9 @@ namespace DriveStorage
             return driveType;
         }
 
-        public void SetDriveType(DriveType a)
+        public void SetDriveType(DriveType value)
         {
-            driveType = a;
+            driveType = value;
         }
 
         public long GetTotalSize()
@@ -50,9 +50,9 @@ namespace DriveStorage
             return totalSize;
         }
 
-        public void SetTotalSize(long a)
+        public void SetTotalSize(long value)
         {
-            totalSize = a;
+            totalSize = value;
         }
 
         public long GetFreeSpace()
@@ -60,9 +60,9 @@ namespace DriveStorage
             return freeSpace;
         }
 
-        public void SetFreeSpace(long a)
+        public void SetFreeSpace(long value)
         {
-            freeSpace = a;
+            freeSpace = value;
         }
 
         public string GetVolumeLabel()
@@ -70,9 +70,9 @@ namespace DriveStorage
             return volumeLabel;
         }
 
-        public void SetVolumeLabel(string a)
+        public void SetVolumeLabel(string value)
         {
-            volumeLabel = a;
+            volumeLabel = value;
         }
 
         public string GetFileSystem()
@@ -80,31 +80,31 @@ namespace DriveStorage
             return fileSystem;
         }
 
-        public void SetFileSystem(string a)
+        public void SetFileSystem(string value)
         {
-            fileSystem = a;
+            fileSystem = value;
         }
 
         public string FullName
         {
             get
             {
-                string a = GetVolumeLabel();
+                string label = GetVolumeLabel();
                 // An empty label falls back to a fixed text for Fixed and CDRom drives only; other
                 // drive types keep the empty label.
-                if (string.IsNullOrEmpty(a))
+                if (string.IsNullOrEmpty(label))
                 {
                     switch (GetDriveType())
                     {
                         case DriveType.Fixed:
-                            a = StringTable.GetString(6600);
+                            label = StringTable.GetString(6600);
                             break;
                         case DriveType.CDRom:
-                            a = StringTable.GetString(6612);
+                            label = StringTable.GetString(6612);
                             break;
                     }
                 }
-                return string.Format(StringTable.GetString(6630), a, Name.Replace(StringTable.GetString(6652), ""));
+                return string.Format(StringTable.GetString(6630), label, Name.Replace(StringTable.GetString(6652), ""));
             }
         }
 
@@ -112,7 +112,7 @@ namespace DriveStorage
         {
             get
             {
-                return string.Format(StringTable.GetString(6658), ByteSizeFormatter.FormatSize((decimal)GetFreeSpace(), 1), ByteSizeFormatter.FormatSize((decimal)GetTotalSize(), 1));
+                return string.Format(StringTable.GetString(6658), ByteSizeFormatter.FormatSize(GetFreeSpace(), 1), ByteSizeFormatter.FormatSize(GetTotalSize(), 1));
             }
         }
 
@@ -123,8 +123,8 @@ namespace DriveStorage
                 // Percent used, truncated toward zero: 12.7% free gives 12, so 88 is returned. The
                 // division is in double, so a total size of zero yields NaN or infinity before the
                 // cast.
-                var tmp = (double)GetFreeSpace() / (double)GetTotalSize() * 100;
-                return 100 - (int)tmp;
+                var freePercent = (double)GetFreeSpace() / (double)GetTotalSize() * 100;
+                return 100 - (int)freePercent;
             }
         }
 

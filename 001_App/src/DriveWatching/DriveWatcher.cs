@@ -61,8 +61,8 @@ namespace DriveWatching {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetDrive(IntPtr lParam) {
-            char a = DriveLetterFromMask(((DeviceBroadcastVolume)Marshal.PtrToStructure(lParam, typeof(DeviceBroadcastVolume))).UnitMask);
-            return string.Format(Strings2.StringTable.GetString(10834), a);
+            char letter = DriveLetterFromMask(((DeviceBroadcastVolume)Marshal.PtrToStructure(lParam, typeof(DeviceBroadcastVolume))).UnitMask);
+            return string.Format(Strings2.StringTable.GetString(10834), letter);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

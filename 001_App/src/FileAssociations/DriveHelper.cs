@@ -44,8 +44,8 @@ namespace FileAssociations
                     throw new FileNotFoundException(StringTable.GetString(10422) + iconFilePath);
                 }
             }
-            String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
-            using (var key = RegistryHelper.CreateKey(RegistryHive.CurrentUser, desktopIni))
+            String driveIconKeyPath = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
+            using (var key = RegistryHelper.CreateKey(RegistryHive.CurrentUser, driveIconKeyPath))
                 key.SetValue(String.Empty, iconFilePath, RegistryValueKind.String);
             return true;
         }
@@ -102,11 +102,11 @@ namespace FileAssociations
         public static bool DeleteDriveIconKey(char driveLetter)
         {
             bool rv = false;
-            String desktopIni = StringTable.GetString(10444);
+            String driveIconsKeyPath = StringTable.GetString(10444);
 
-            if (RegistryHelper.KeyExists(RegistryHive.CurrentUser, desktopIni + driveLetter))
+            if (RegistryHelper.KeyExists(RegistryHive.CurrentUser, driveIconsKeyPath + driveLetter))
             {
-                using (var key = RegistryHelper.OpenWritableKey(RegistryHive.CurrentUser, desktopIni))
+                using (var key = RegistryHelper.OpenWritableKey(RegistryHive.CurrentUser, driveIconsKeyPath))
                     key.DeleteSubKeyTree(driveLetter.ToString());
                 rv = true;
             }
@@ -117,7 +117,7 @@ namespace FileAssociations
         {
             var kpv = ReadStoredValue(driveLetter);
             if (kpv == null)
-                kpv = OwnersetAutorun(driveLetter);
+                kpv = ReadRegistryDriveIcon(driveLetter);
             return kpv;
         }
 
@@ -127,13 +127,13 @@ namespace FileAssociations
         }
 
         // 通过自定义处理
-        private static NameAndCode? OwnersetAutorun(char driveLetter)
+        private static NameAndCode? ReadRegistryDriveIcon(char driveLetter)
         {
             NameAndCode? kpv = null;
-            String desktopIni = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
-            if (RegistryHelper.KeyExists(RegistryHive.CurrentUser, desktopIni))
+            String driveIconKeyPath = StringTable.GetString(10444) + driveLetter + StringTable.GetString(10572);
+            if (RegistryHelper.KeyExists(RegistryHive.CurrentUser, driveIconKeyPath))
             {
-                var key = RegistryHelper.OpenWritableKey(RegistryHive.CurrentUser, desktopIni);
+                var key = RegistryHelper.OpenWritableKey(RegistryHive.CurrentUser, driveIconKeyPath);
                 var v = key.GetValue(String.Empty);
                 key.Close();
                 if (v != null)
@@ -195,9 +195,9 @@ namespace FileAssociations
         public static List<DriveEntry> GetDriveInfos()
         {
             List<DriveEntry> rv = new List<DriveEntry>();
-            foreach (DriveInfo share in DriveInfo.GetDrives())
+            foreach (DriveInfo drive in DriveInfo.GetDrives())
             {
-                var dv = ToDriveEntry(share);
+                var dv = ToDriveEntry(drive);
                 rv.Add(dv);
             }
             return rv;
@@ -206,49 +206,49 @@ namespace FileAssociations
         /// <summary>
         /// 获取单个盘符
         /// </summary>
-        /// <param name="share"></param>
-        public static DriveEntry ToDriveEntry(DriveInfo share)
+        /// <param name="drive"></param>
+        public static DriveEntry ToDriveEntry(DriveInfo drive)
         {
-            var di = new DriveEntry();
-            di.Name = share.Name;
-            di.SetDriveType(share.DriveType);
-            if (share.IsReady)
+            var entry = new DriveEntry();
+            entry.Name = drive.Name;
+            entry.SetDriveType(drive.DriveType);
+            if (drive.IsReady)
             {
-                di.SetVolumeLabel(share.VolumeLabel);
-                di.SetTotalSize(share.TotalSize);
-                di.SetFreeSpace(share.TotalFreeSpace);
-                di.SetFileSystem(share.DriveFormat);
+                entry.SetVolumeLabel(drive.VolumeLabel);
+                entry.SetTotalSize(drive.TotalSize);
+                entry.SetFreeSpace(drive.TotalFreeSpace);
+                entry.SetFileSystem(drive.DriveFormat);
             }
-            return di;
+            return entry;
         }
 
         /// <summary>
         /// 将ManagementObject的属性赋值到新建的对象
         /// </summary>
-        /// <param name="share"></param>
-        private static T MapTo<T>(ManagementObject share) where T : class
+        /// <param name="wmiObject"></param>
+        private static T MapTo<T>(ManagementObject wmiObject) where T : class
         {
-            if (share == null)
+            if (wmiObject == null)
                 return null;
             T item = default(T);
             item = Activator.CreateInstance(typeof(T)) as T;
-            PropertyInfo[] tpys = item.GetType().GetProperties();
-            var iffs = share.Properties;
-            foreach (PropertyInfo pi in tpys)
+            PropertyInfo[] properties = item.GetType().GetProperties();
+            var wmiProperties = wmiObject.Properties;
+            foreach (PropertyInfo pi in properties)
             {
                 if (!pi.CanWrite)
                     continue;
-                bool b = false;
-                foreach (var p in iffs)
+                bool found = false;
+                foreach (var p in wmiProperties)
                 {
                     if (p.Name.Equals(pi.Name))
-                        b = true;
+                        found = true;
                 }
-                if (!b) // 若ManagementObject没有的属性，则不给默认赋值
+                if (!found) // 若ManagementObject没有的属性，则不给默认赋值
                     continue;
                 else
                 {
-                    var v = share[pi.Name];
+                    var v = wmiObject[pi.Name];
                     pi.SetValue(item, ConvertExtensions.ConvertToType(pi.PropertyType, v), null);
                 }
             }

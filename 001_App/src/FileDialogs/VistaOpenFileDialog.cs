@@ -126,7 +126,7 @@ namespace FileDialogs
         public DialogResult ShowDialog(IWin32Window owner = null)
         {
             // Without an owner the thread's active window is used, which can be IntPtr.Zero.
-            IntPtr intPtr = (owner != null) ? owner.Handle : ShellNative.GetActiveWindow();
+            IntPtr ownerHandle = (owner != null) ? owner.Handle : ShellNative.GetActiveWindow();
             IFileDialogNative fileOpenDialog = (IFileDialogNative)new FileOpenDialogCoClass();
             try
             {
@@ -135,16 +135,16 @@ namespace FileDialogs
                 // location.
                 if (!string.IsNullOrEmpty(Path))
                 {
-                    IntPtr intPtr2;
-                    uint num = 0U;
-                    if (ShellNative.SHILCreateFromPath(Path, out intPtr2, ref num) == 0)
+                    IntPtr pidl;
+                    uint attributes = 0U;
+                    if (ShellNative.SHILCreateFromPath(Path, out pidl, ref attributes) == 0)
                     {
                         IShellItemNative shellItem;
-                        if (ShellNative.SHCreateShellItem(IntPtr.Zero, IntPtr.Zero, intPtr2, out shellItem) == 0)
+                        if (ShellNative.SHCreateShellItem(IntPtr.Zero, IntPtr.Zero, pidl, out shellItem) == 0)
                         {
                             fileOpenDialog.SetFolder(shellItem);
                         }
-                        Marshal.FreeCoTaskMem(intPtr2);
+                        Marshal.FreeCoTaskMem(pidl);
                     }
                 }
                 // Both results are cleared before showing, so after Cancel or Abort they are null
@@ -153,36 +153,34 @@ namespace FileDialogs
                 SetSelectedPaths(null);
                 ShellNative.FileDialogOptions options = BuildOptions();
                 fileOpenDialog.SetOptions(options);
-                uint num2 = fileOpenDialog.Show(intPtr);
+                uint hr = fileOpenDialog.Show(ownerHandle);
                 // Show returns its HRESULT as a uint. This value is treated as the user
                 // cancelling, and any other nonzero value as an error.
-                if (num2 == 2147943623U)
+                if (hr == 2147943623U)
                 {
                     return DialogResult.Cancel;
                 }
-                if (num2 != 0U)
+                if (hr != 0U)
                 {
                     return DialogResult.Abort;
                 }
                 IShellItemArray shellItemArray;
                 fileOpenDialog.GetResults(out shellItemArray);
-                uint num3;
-                shellItemArray.GetCount(out num3);
+                uint count;
+                shellItemArray.GetCount(out count);
                 List<string> list = new List<string>();
                 // Each item becomes one entry, in result order. An item whose path cannot be read
                 // adds a null entry.
-                for (int i = 0; i < num3; i++)
+                for (int i = 0; i < count; i++)
                 {
-                    uint iIndex = (uint)i;
-                    IShellItemNative shellItem2;
-                    shellItemArray.GetItemAt(iIndex, out shellItem2);
-                    list.Add(VistaOpenFileDialog.GetItemPath(shellItem2));
+                    IShellItemNative item;
+                    shellItemArray.GetItemAt((uint)i, out item);
+                    list.Add(VistaOpenFileDialog.GetItemPath(item));
                 }
                 SetSelectedPaths(list);
                 // Path mirrors the first entry. With an empty result it stays null even though OK
                 // is returned.
-                bool flag = GetSelectedPaths().Count > 0;
-                if (flag)
+                if (GetSelectedPaths().Count > 0)
                 {
                     Path = GetSelectedPaths()[0];
                 }
@@ -203,14 +201,14 @@ namespace FileDialogs
         internal static string GetItemPath(IShellItemNative item)
         {
             string result = null;
-            IntPtr intPtr = IntPtr.Zero;
+            IntPtr namePtr = IntPtr.Zero;
 
             ShellNative.ShellItemDisplayType nameForParsing = ShellNative.ShellItemDisplayType.DesktopAbsoluteParsing;
 
-            if (item.GetDisplayName(nameForParsing, out intPtr) == 0 && intPtr != IntPtr.Zero)
+            if (item.GetDisplayName(nameForParsing, out namePtr) == 0 && namePtr != IntPtr.Zero)
             {
-                result = Marshal.PtrToStringAuto(intPtr);
-                Marshal.FreeCoTaskMem(intPtr);
+                result = Marshal.PtrToStringAuto(namePtr);
+                Marshal.FreeCoTaskMem(namePtr);
             }
             return result;
         }

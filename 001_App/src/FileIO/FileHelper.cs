@@ -60,11 +60,10 @@ namespace FileIO
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ReadAllText(string path)
         {
-            string empty = string.Empty;
             // A missing file yields an empty string rather than an exception.
             if (!File.Exists(path))
             {
-                return empty;
+                return string.Empty;
             }
             using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {

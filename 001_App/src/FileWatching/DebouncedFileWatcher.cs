@@ -38,7 +38,7 @@ namespace FileWatching
             watcher = new FileSystemWatcher();
             // Created disarmed (due time and period both -1). Only OnFileEvent arms it, so no
             // notice fires before the first file event.
-            timer = new Timer(OnTimerElapsed, null, -1, -1);
+            timer = new Timer(OnTimerElapsed, null, Timeout.Infinite, Timeout.Infinite);
             delayMilliseconds = delay;
             notifyHandler = handler;
         }
@@ -70,7 +70,7 @@ namespace FileWatching
             // Each event restarts the one-shot timer, so the handler runs only after
             // delayMilliseconds without events. With 1000 ms, events at 0, 400 and 900 ms give one
             // notice at about 1900 ms.
-            timer.Change(delayMilliseconds, -1);
+            timer.Change(delayMilliseconds, Timeout.Infinite);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

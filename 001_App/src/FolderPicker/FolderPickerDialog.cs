@@ -63,7 +63,7 @@ namespace FolderPicker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DialogResult ShowDialog(IWin32Window owner = null)
         {
-            IntPtr intPtr = (owner != null) ? owner.Handle : GetActiveWindow();
+            IntPtr ownerHandle = (owner != null) ? owner.Handle : GetActiveWindow();
             IFileOpenDialog fileOpenDialog = (IFileOpenDialog)new FileOpenDialogCoClass();
             try
             {
@@ -73,38 +73,38 @@ namespace FolderPicker
                 // location.
                 if (!string.IsNullOrEmpty(this.GetSelectedFolder()))
                 {
-                    IntPtr intPtr2;
-                    uint num2 = 0U;
-                    if (FolderPickerDialog.SHILCreateFromPath(this.GetSelectedFolder(), out intPtr2, ref num2) == 0)
+                    IntPtr pidl;
+                    uint attributes = 0U;
+                    if (FolderPickerDialog.SHILCreateFromPath(this.GetSelectedFolder(), out pidl, ref attributes) == 0)
                     {
-                        if (FolderPickerDialog.SHCreateShellItem(IntPtr.Zero, IntPtr.Zero, intPtr2, out shellItem) == 0)
+                        if (FolderPickerDialog.SHCreateShellItem(IntPtr.Zero, IntPtr.Zero, pidl, out shellItem) == 0)
                         {
                             fileOpenDialog.SetFolder(shellItem);
                         }
-                        Marshal.FreeCoTaskMem(intPtr2);
+                        Marshal.FreeCoTaskMem(pidl);
                     }
                 }
                 // FOS_FORCEFILESYSTEM limits the choice to file-system folders, so
                 // SIGDN_FILESYSPATH below can produce a path.
                 fileOpenDialog.SetOptions(ShellNative.FileDialogOptions.FOS_PICKFOLDERS | ShellNative.FileDialogOptions.FOS_FORCEFILESYSTEM);
-                uint num3 = fileOpenDialog.Show(intPtr);
+                uint hr = fileOpenDialog.Show(ownerHandle);
                 // Show returns its HRESULT as a uint. This value maps to Cancel and any other
                 // nonzero value maps to Abort. In both cases selectedFolder keeps its earlier
                 // value.
-                if (num3 == 2147943623U)
+                if (hr == 2147943623U)
                 {
                     return DialogResult.Cancel;
                 }
-                if (num3 != 0U)
+                if (hr != 0U)
                 {
                     return DialogResult.Abort;
                 }
-                string text;
+                string path;
                 // GetResult and GetDisplayName lack PreserveSig, so a failing HRESULT surfaces as
                 // a COMException rather than as a return code.
                 fileOpenDialog.GetResult(out shellItem);
-                shellItem.GetDisplayName(ShellNative.ShellItemDisplayType.FileSystemPath, out text);
-                this.SetSelectedFolder(text);
+                shellItem.GetDisplayName(ShellNative.ShellItemDisplayType.FileSystemPath, out path);
+                this.SetSelectedFolder(path);
                 return DialogResult.OK;
             }
             finally

@@ -8,10 +8,9 @@ namespace ObjectCloning
         public static T Copy<T>(this T obj) where T : class
         {
             // The copy keeps only what the JSON round trip carries over.
-            var data = (JsonStorage.JsonHelper.SerializeToJson((object)obj, false));
-            JsonStorage.JsonHelper.DeserializeJson<T>(data);
+            var data = JsonStorage.JsonHelper.SerializeToJson(obj, false);
 
-            return (JsonStorage.JsonHelper.DeserializeJson<T>(data));
+            return JsonStorage.JsonHelper.DeserializeJson<T>(data);
         }
     }
 }

@@ -18,14 +18,14 @@ namespace Observable
             var propertyDescriptor = TypeDescriptor.GetProperties(this)[propertyName];
         }
 
-        protected virtual void OnPropertyChanged(string v)
+        protected virtual void OnPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(v));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
             // This runs even when no handler is subscribed.
-            PropertyChangedCompleted(v);
+            PropertyChangedCompleted(propertyName);
         }
         public void RaisePropertyChanged<T>(Expression<Func<T>> expr)
         {

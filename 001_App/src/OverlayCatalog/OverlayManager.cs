@@ -115,7 +115,7 @@ namespace OverlayCatalog
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static OverlayIcon FindOverlay(OverlayIconKind overlayId)
+        public static OverlayIcon FindOverlay(OverlayIconKind kind)
         {
             // Loaded on the first lookup only, so lists saved later are not seen here.
             if (cachedOverlays == null)
@@ -127,7 +127,7 @@ namespace OverlayCatalog
                 while (enumerator.MoveNext())
                 {
                     OverlayIcon current = enumerator.Current;
-                    if (current.OverlayIconType == overlayId)
+                    if (current.OverlayIconType == kind)
                     {
                         return current;
                     }
@@ -138,9 +138,9 @@ namespace OverlayCatalog
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Bitmap GetOverlayBitmap(OverlayIconKind overlayId)
+        private static Bitmap GetOverlayBitmap(OverlayIconKind kind)
         {
-            return IconCache.GetIconBitmap(overlayId);
+            return IconCache.GetIconBitmap(kind);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

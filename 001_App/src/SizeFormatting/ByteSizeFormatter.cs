@@ -11,75 +11,75 @@ namespace SizeFormatting
         /// <summary>
         /// 换算为K
         /// </summary>
-        const decimal requarK = 1024;
+        const decimal BytesPerKB = 1024;
         /// <summary>
         /// 换算为M
         /// </summary>
-        const decimal requarM = requarK * 1024;
+        const decimal BytesPerMB = BytesPerKB * 1024;
         /// <summary>
         /// 换算为G
         /// </summary>
-        const decimal requarG = requarM * 1024;
+        const decimal BytesPerGB = BytesPerMB * 1024;
         /// <summary>
         /// 换算为T
         /// </summary>
-        const decimal requarT = requarG * 1024;
+        const decimal BytesPerTB = BytesPerGB * 1024;
 
         /// <summary>
         /// 将净数字转换为含K、M、G、T的数字
         /// </summary>
-        /// <param name="NumberByte"></param>
-        /// <param name="decimalCountsInt">小数位</param>
+        /// <param name="byteCount"></param>
+        /// <param name="decimals">小数位</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string FormatSize(decimal NumberByte, int decimalCountsInt = 2)
+        public static string FormatSize(decimal byteCount, int decimals = 2)
         {
-            if (NumberByte < requarK)
+            if (byteCount < BytesPerKB)
             {
-                return Math.Round(NumberByte, decimalCountsInt) + Strings2.StringTable.GetString(11574);
+                return Math.Round(byteCount, decimals) + Strings2.StringTable.GetString(11574);
             }
-            else if (NumberByte < requarM)
+            else if (byteCount < BytesPerMB)
             {
-                return Math.Round(NumberByte / requarK, decimalCountsInt) + Strings2.StringTable.GetString(11580);
+                return Math.Round(byteCount / BytesPerKB, decimals) + Strings2.StringTable.GetString(11580);
             }
-            else if (NumberByte < requarG)
+            else if (byteCount < BytesPerGB)
             {
-                return Math.Round(NumberByte / requarM, decimalCountsInt) + Strings2.StringTable.GetString(11588);
+                return Math.Round(byteCount / BytesPerMB, decimals) + Strings2.StringTable.GetString(11588);
             }
-            else if (NumberByte < requarT)
+            else if (byteCount < BytesPerTB)
             {
-                return Math.Round(NumberByte / requarG, decimalCountsInt) + Strings2.StringTable.GetString(11596);
+                return Math.Round(byteCount / BytesPerGB, decimals) + Strings2.StringTable.GetString(11596);
             }
             else
             {
-                return Math.Round(NumberByte / requarT, decimalCountsInt) + Strings2.StringTable.GetString(11604);
+                return Math.Round(byteCount / BytesPerTB, decimals) + Strings2.StringTable.GetString(11604);
             }
         }
 
         /// <summary>
         /// 将净数字转换为含K、M、G、T的数字
         /// </summary>
-        /// <param name="oldSize"></param>
-        /// <param name="subFixIndex"></param>
-        /// <param name="decimalCountsInt">小数位</param>
+        /// <param name="byteCount"></param>
+        /// <param name="unit"></param>
+        /// <param name="decimals">小数位</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string FormatSizeInUnit(decimal oldSize, Placement.Alignment subFixIndex, int decimalCountsInt = 2)
+        public static string FormatSizeInUnit(decimal byteCount, Placement.Alignment unit, int decimals = 2)
         {
-            switch (subFixIndex)
+            switch (unit)
             {
                 case Placement.Alignment.Unspecified:
-                    return Math.Round(oldSize, decimalCountsInt) + Strings2.StringTable.GetString(11574);
+                    return Math.Round(byteCount, decimals) + Strings2.StringTable.GetString(11574);
                 case Placement.Alignment.KB:
-                    return Math.Round(oldSize / requarK, decimalCountsInt) + Strings2.StringTable.GetString(11580);
+                    return Math.Round(byteCount / BytesPerKB, decimals) + Strings2.StringTable.GetString(11580);
                 case Placement.Alignment.MB:
-                    return Math.Round(oldSize / requarM, decimalCountsInt) + Strings2.StringTable.GetString(11588);
+                    return Math.Round(byteCount / BytesPerMB, decimals) + Strings2.StringTable.GetString(11588);
                 case Placement.Alignment.GB:
-                    return Math.Round(oldSize / requarG, decimalCountsInt) + Strings2.StringTable.GetString(11596);
+                    return Math.Round(byteCount / BytesPerGB, decimals) + Strings2.StringTable.GetString(11596);
                 case Placement.Alignment.TB:
-                    return Math.Round(oldSize / requarT, decimalCountsInt) + Strings2.StringTable.GetString(11604);
+                    return Math.Round(byteCount / BytesPerTB, decimals) + Strings2.StringTable.GetString(11604);
                 default:
-                    return Math.Round(oldSize, decimalCountsInt) + Strings2.StringTable.GetString(11574);
+                    return Math.Round(byteCount, decimals) + Strings2.StringTable.GetString(11574);
             }
         }
     }

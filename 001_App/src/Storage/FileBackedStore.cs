@@ -32,7 +32,7 @@ namespace Storage
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void Initialize()
         {
-            // Loads first, because CreateWatcher may create an empty file and MyChanged reloads
+            // Loads first, because CreateWatcher may create an empty file and OnFileChanged reloads
             // from it on each change.
             Refresh();
             CreateWatcher();
@@ -52,12 +52,12 @@ namespace Storage
                 // handle so later saves can open the file.
                 File.Create(fileFullName).Dispose();
             }
-            DebouncedFileWatcher myFileWatcher = new DebouncedFileWatcher(MyChanged, 5);
-            myFileWatcher.StartWatching(dirPath, fileName);
+            DebouncedFileWatcher watcher = new DebouncedFileWatcher(OnFileChanged, 5);
+            watcher.StartWatching(dirPath, fileName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void MyChanged(object sender, FileSystemEventArgs e)
+        private void OnFileChanged(object sender, FileSystemEventArgs e)
         {
             try
             {
@@ -88,7 +88,7 @@ namespace Storage
         }
 
         /// <summary>
-        /// Kept out of MyChanged so that only a failed reload loads WPF's Application: Mono,
+        /// Kept out of OnFileChanged so that only a failed reload loads WPF's Application: Mono,
         /// which has no WPF, cannot compile a method that names it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -103,8 +103,7 @@ namespace Storage
             // Exact match only, so a path that is not lower-cased misses and yields null.
             if (ContainsPath(path))
             {
-                T result = innerDic[path];
-                return result;
+                return innerDic[path];
             }
             return default(T);
         }
@@ -151,10 +150,10 @@ namespace Storage
             {
                 return;
             }
-            foreach (T lnk in elements)
+            foreach (T item in elements)
             {
                 // Each add skips its own write, and the whole set is saved once below.
-                Add(lnk, false);
+                Add(item, false);
             }
             IEnumerable<T> elements2 = (from t in innerDic
                                         select t.Value).ToList();
@@ -178,21 +177,21 @@ namespace Storage
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
         public bool RemoveRange(List<string> paths)
         {
-            bool flag = false;
+            bool removedAny = false;
             // A null or empty list returns false and leaves the file untouched.
             if (paths == null || paths.Count == 0)
             {
-                return flag;
+                return removedAny;
             }
             foreach (string path in paths)
             {
                 // The result is true if any path was removed.
-                flag |= RemoveByKey(path.ToLower(), false);
+                removedAny |= RemoveByKey(path.ToLower(), false);
             }
             IEnumerable<T> elements = from t in innerDic
                                       select t.Value;
             WriteToFile(elements);
-            return flag;
+            return removedAny;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -20,12 +20,12 @@ namespace StringEncoding
             byte[] raw = Encoding.UTF8.GetBytes(src);
             for (int i = 0; i < raw.Length; i++)
                 raw[i] = (byte)(raw[i] ^ key);
-            byte[] pure = new byte[raw.Length + 2];
-            Array.Copy(raw, pure, raw.Length);
-            pure[raw.Length] = 1;
-            pure[raw.Length + 1] = key;
+            byte[] encoded = new byte[raw.Length + 2];
+            Array.Copy(raw, encoded, raw.Length);
+            encoded[raw.Length] = 1;
+            encoded[raw.Length + 1] = key;
 
-            return Convert.ToBase64String(pure);
+            return Convert.ToBase64String(encoded);
         }
         /// <summary>
         /// 使用固定密钥进行编码
@@ -47,18 +47,18 @@ namespace StringEncoding
         /// 用于解码初步编码后的数据
         /// （类似还原原来的字节）
         /// </summary>
-        public static string Decode(string ndsrc)
+        public static string Decode(string encoded)
         {
-            if (String.IsNullOrEmpty(ndsrc))
+            if (String.IsNullOrEmpty(encoded))
                 return null;
-            var bytesrc = Convert.FromBase64String(ndsrc);
-            if (bytesrc[bytesrc.Length - 2] == 1)
+            var bytes = Convert.FromBase64String(encoded);
+            if (bytes[bytes.Length - 2] == 1)
             {
-                byte key = bytesrc[bytesrc.Length - 1];
-                for (int i = bytesrc.Length - 3; i >= 0; i--)
-                    bytesrc[i] = (byte)(bytesrc[i] ^ key);
+                byte key = bytes[bytes.Length - 1];
+                for (int i = bytes.Length - 3; i >= 0; i--)
+                    bytes[i] = (byte)(bytes[i] ^ key);
 
-                return Encoding.UTF8.GetString(bytesrc, 0, bytesrc.Length - 2);
+                return Encoding.UTF8.GetString(bytes, 0, bytes.Length - 2);
             }
 
             return null;

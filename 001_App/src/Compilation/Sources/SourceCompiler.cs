@@ -10,13 +10,13 @@ namespace Compilation.Sources
     {
         public SourceCompiler() : this(null, null) { }
 
-        public SourceCompiler(String src, String[] assemblyes)
+        public SourceCompiler(String src, String[] assemblies)
         {
-            if (assemblyes != null && assemblyes.Length > 0)
+            if (assemblies != null && assemblies.Length > 0)
             {
-                foreach (String a in assemblyes)
+                foreach (String assembly in assemblies)
                 {
-                    compilerParameters.ReferencedAssemblies.Add(a);
+                    compilerParameters.ReferencedAssemblies.Add(assembly);
                 }
             }
             CompileFromSource(src);

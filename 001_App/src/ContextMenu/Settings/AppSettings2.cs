@@ -30,12 +30,12 @@ namespace ContextMenu.Settings
         CloseType closeType;
         String ownerIconCachePath;
         Boolean systemDefault;
-        Boolean useOverlayIcon;
-        String overlayIconName;
-        Boolean contextMenuItemApplyAnimation;
+        Boolean iconOverlay;
+        String iconOverlayPath;
+        Boolean applyAnimation;
         LanguageEntry selectLanguageItem;
         List<HotKeySettings> hotKeyList;
-        List<ListItem> fileIconTypeList;
+        List<ListItem> fileIconList;
         ColorTheme2 colorsManager;
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace ContextMenu.Settings
         {
             this.checkUpdate = true;
             this.closeType = CloseType.Hide;
-            this.contextMenuItemApplyAnimation = true;
+            this.applyAnimation = true;
             // This runs through the property setters, so change notifications fire while the
             // object is still being built.
             this.ResetDefaults();
@@ -63,14 +63,13 @@ namespace ContextMenu.Settings
         {
             this.SynchronizeRename = false;
             this.VipEffect = true;
-            // IconOverlay is stored in the useOverlayIcon field.
             this.IconOverlay = false;
             this.CheckUpdate = true;
             this.AutoRun = false;
             this.IconLocalType = IconLocalType.Cache;
             // These two are written to the fields directly, so bound views get no change
             // notification for them.
-            this.overlayIconName = null;
+            this.iconOverlayPath = null;
             this.systemDefault = false;
         }
 
@@ -208,35 +207,34 @@ namespace ContextMenu.Settings
         public Boolean IconOverlay
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => this.useOverlayIcon;
+            get => this.iconOverlay;
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.useOverlayIcon = value; this.NotifyExpressionChanged(() => this.IconOverlay); }
+            set { this.iconOverlay = value; this.NotifyExpressionChanged(() => this.IconOverlay); }
         }
 
         /// <summary>
-        /// Saved under the key "IconOverlayPath" but held in overlayIconName. The setter raises no
-        /// change notification.
+        /// The setter raises no change notification.
         /// </summary>
         [JsonProperty(PropertyName = "IconOverlayPath")]
         public String IconOverlayPath
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => this.overlayIconName;
+            get => this.iconOverlayPath;
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set => this.overlayIconName = value;
+            set => this.iconOverlayPath = value;
         }
 
         /// <summary>
-        /// The JSON key "ApplyAnimation" differs from the field name. This defaults to true,
-        /// ResetDefaults does not touch it, and the setter raises no notification.
+        /// This defaults to true, ResetDefaults does not touch it, and the setter raises no
+        /// notification.
         /// </summary>
         [JsonProperty(PropertyName = "ApplyAnimation")]
         public Boolean ApplyAnimation
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => this.contextMenuItemApplyAnimation;
+            get => this.applyAnimation;
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set => this.contextMenuItemApplyAnimation = value;
+            set => this.applyAnimation = value;
         }
 
         /// <summary>
@@ -259,9 +257,9 @@ namespace ContextMenu.Settings
         public List<ListItem> FileIconList
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => this.fileIconTypeList;
+            get => this.fileIconList;
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set => this.fileIconTypeList = value;
+            set => this.fileIconList = value;
         }
 
         /// <summary>
