@@ -66,12 +66,12 @@ namespace FileEntries
             {
                 // GetFileName gives an empty string when Path ends in a separator, e.g. "C:\\", so
                 // the whole Path is shown. A null Path gives null.
-                string a = System.IO.Path.GetFileName(Path);
-                if (string.IsNullOrEmpty(a))
+                string name = System.IO.Path.GetFileName(Path);
+                if (string.IsNullOrEmpty(name))
                 {
-                    a = Path;
+                    name = Path;
                 }
-                return a;
+                return name;
             }
         }
 

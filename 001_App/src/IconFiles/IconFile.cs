@@ -136,7 +136,7 @@ namespace IconFiles
 			bitmap.Dispose();
 			IconFile.IconEntry entry = new IconFile.IconEntry();
 			memoryStream.Position = 14L;
-			entry.SetData(new byte[memoryStream.Length - 14L + (long)((area.Width + 31) / 32 * 4 * area.Height)]);
+			entry.SetData(new byte[memoryStream.Length - 14L + (area.Width + 31) / 32 * 4 * area.Height]);
 			memoryStream.Read(entry.GetData(), 0, entry.GetData().Length);
 			entry.Width = (byte)area.Width;
 			entry.Height = (byte)area.Height;
@@ -540,13 +540,13 @@ namespace IconFiles
 					byte green = content[offset + 1];
 					byte red = content[offset + 2];
 					byte alpha = content[offset + 3];
-					this.Palette.Add(Color.FromArgb((int)alpha, (int)red, (int)green, (int)blue));
+					this.Palette.Add(Color.FromArgb(alpha, red, green, blue));
 					offset += 4;
 				}
-				long rows = (long)(this.height / 2u);
+				long rows = this.height / 2u;
 				long available = (long)content.Length - (long)offset;
 				long pixelRowBytes = Math.Max(4L, (long)this.bitCount * (long)this.width / 8L);
-				long maskRowBytes = Math.Max(4L, (long)(this.width / 8u));
+				long maskRowBytes = Math.Max(4L, this.width / 8u);
 				if (this.width > (uint)int.MaxValue || (rows != 0L && pixelRowBytes + maskRowBytes > available / rows))
 				{
 					throw new InvalidDataException("Image dimensions exceed the available image data.");
@@ -572,7 +572,7 @@ namespace IconFiles
 					this.ReadPixelRow(this.bitmap, y - 1, row);
 				}
 				int maskLength = (int)((this.width + 31u) / 32u * 4u);
-				if ((double)maskLength < (double)(this.width / 8u))
+				if (maskLength < this.width / 8u)
 				{
 					maskLength++;
 				}
@@ -678,8 +678,8 @@ namespace IconFiles
 				case 4:
 					for (int j = 0; j != row.Length; j++)
 					{
-						int high = (int)(row[j] >> 4);
-						int low = (int)row[j] - (high << 4);
+						int high = row[j] >> 4;
+						int low = row[j] - (high << 4);
 						if (x >= target.Width)
 						{
 							return;
@@ -701,7 +701,7 @@ namespace IconFiles
 						{
 							return;
 						}
-						target.SetPixel(x, y, this.Palette[(int)row[m]]);
+						target.SetPixel(x, y, this.Palette[row[m]]);
 						x++;
 					}
 					return;
@@ -712,7 +712,7 @@ namespace IconFiles
 						{
 							return;
 						}
-						target.SetPixel(l, y, Color.FromArgb(0, (int)row[x + 2], (int)row[x + 1], (int)row[x]));
+						target.SetPixel(l, y, Color.FromArgb(0, row[x + 2], row[x + 1], row[x]));
 						x += 3;
 					}
 					return;
@@ -723,7 +723,7 @@ namespace IconFiles
 						{
 							return;
 						}
-						target.SetPixel(k, y, Color.FromArgb((int)row[x + 3], (int)row[x + 2], (int)row[x + 1], (int)row[x]));
+						target.SetPixel(k, y, Color.FromArgb(row[x + 3], row[x + 2], row[x + 1], row[x]));
 						x += 4;
 					}
 					return;
@@ -744,7 +744,7 @@ namespace IconFiles
 					Color pixel = target.GetPixel(x, y);
 					if (this.bitCount != 32 && !bitArray[i - i % 8 + 7 - i % 8])
 					{
-						target.SetPixel(x, y, Color.FromArgb(255, (int)pixel.R, (int)pixel.G, (int)pixel.B));
+						target.SetPixel(x, y, Color.FromArgb(255, pixel.R, pixel.G, pixel.B));
 					}
 					x++;
 				}

@@ -23,21 +23,21 @@ namespace IconKit
             if (!File.Exists(file))
                 return list;
 
-            IconEntry iu = new IconEntry("0x2260");
-            iu.Read(file);
+            IconEntry entry = new IconEntry("0x2260");
+            entry.Read(file);
 
             list = new List<IconImage>();
-            var ui = IconExtractor.GroupByWidth(iu);
+            var imagesByWidth = IconExtractor.GroupByWidth(entry);
             if (sizes == null || sizes.Count==0)
             {
-                list = ui.Select(item => item.Value).ToList();
+                list = imagesByWidth.Select(item => item.Value).ToList();
             }
             else
             {
                 foreach (var item in sizes)
                 {
-                    if (ui.Keys.Contains(item))
-                        list.Add(ui[item]);
+                    if (imagesByWidth.Keys.Contains(item))
+                        list.Add(imagesByWidth[item]);
                 }
             }
             return list;
@@ -46,27 +46,27 @@ namespace IconKit
         /// <summary>
         /// 读取Icon文件并生成带叠加图层的图标
         /// </summary>
-        public static Icon FileToIcon(String fileName, OverlayIconKind iterator)
+        public static Icon FileToIcon(String fileName, OverlayIconKind kind)
         {
-            return BuildIconFile(fileName, iterator).ToIcon();
+            return BuildIconFile(fileName, kind).ToIcon();
         }
 
-        public static IconEntry BuildIconFile(String fileName, OverlayIconKind iterator)
+        public static IconEntry BuildIconFile(String fileName, OverlayIconKind kind)
         {
             List<int> sizes = new List<int>() { 256, 48, 32, 16 };
 
             var icons = ReadImages(fileName, sizes);
-            var newIconUtil = new IconEntry(IconCache.GetIconName(iterator));
+            var entry = new IconEntry(IconCache.GetIconName(kind));
             foreach (var icon in icons)
             {
-                var bitmap = AddUnderline(icon.GetImage());
-                newIconUtil.AddImage(bitmap);
+                var bitmap = ToOverlayImage(icon.GetImage());
+                entry.AddImage(bitmap);
             }
 
-            return newIconUtil;
+            return entry;
         }
 
-        public static IconEntry BuildIconFileFromImage(String picName, OverlayIconKind iterator)
+        public static IconEntry BuildIconFileFromImage(String picName, OverlayIconKind kind)
         {
             var bitmap = new Bitmap(picName);
             //resize drawing size
@@ -83,41 +83,41 @@ namespace IconKit
             }
             bitmap.Dispose();
 
-            var  newIconUtil = new IconEntry(IconCache.GetIconName(iterator));
+            var  entry = new IconEntry(IconCache.GetIconName(kind));
             foreach (var mBitmap in bitmaps)
             {
-                var newBitmap = AddUnderline(mBitmap);
-                newIconUtil.AddImage(newBitmap);
+                var newBitmap = ToOverlayImage(mBitmap);
+                entry.AddImage(newBitmap);
                 mBitmap.Dispose();
             }
-            newIconUtil.Sort((a, b) => a.GetImage().Width.CompareTo(b.GetImage().Width));
+            entry.Sort((a, b) => a.GetImage().Width.CompareTo(b.GetImage().Width));
 
-            return newIconUtil;
+            return entry;
         }
 
-        public static Icon ImageFileToIcon(String picName, OverlayIconKind iterator)
+        public static Icon ImageFileToIcon(String picName, OverlayIconKind kind)
         {
-            return BuildIconFileFromImage(picName, iterator).ToIcon();
+            return BuildIconFileFromImage(picName, kind).ToIcon();
         }
 
-        public static Icon ImagesToIcon(List<String> pics, int iterator)
+        public static Icon ImagesToIcon(List<String> pics, int kind)
         {
-            var newIconUtil = new IconEntry(IconCache.GetIconName((OverlayIconKind)iterator));
+            var entry = new IconEntry(IconCache.GetIconName((OverlayIconKind)kind));
             foreach (var mBitmap in pics.Select(p => new Bitmap(p)))
             {
-                var newBitmap = AddUnderline(mBitmap);
-                newIconUtil.AddImage(newBitmap);
+                var newBitmap = ToOverlayImage(mBitmap);
+                entry.AddImage(newBitmap);
                 mBitmap.Dispose();
             }
-            newIconUtil.Sort((a, b) => a.GetImage().Width.CompareTo(b.GetImage().Width));
+            entry.Sort((a, b) => a.GetImage().Width.CompareTo(b.GetImage().Width));
 
-            return newIconUtil.ToIcon();
+            return entry.ToIcon();
         }
 
         /// <summary>
         /// 将原图缩小一半绘制在透明画布的左下角，生成叠加图层
         /// </summary>
-        private static Bitmap AddUnderline(Bitmap original)
+        private static Bitmap ToOverlayImage(Bitmap original)
         {
             //原始的宽度有时会变化，添加这段代码保证宽度不超过256
             int rawSize = original.Width;
@@ -128,9 +128,9 @@ namespace IconKit
             int width = rawSize, height = rawSize;
             //Create a bitmap object: this will hold the resulting image.
             //The highest resolution for icon images
-            Bitmap textOverlay = new Bitmap(width, height);
+            Bitmap overlay = new Bitmap(width, height);
             //Create a graphics element to put on the picture
-            Graphics graphicsImage = Graphics.FromImage(textOverlay);
+            Graphics graphicsImage = Graphics.FromImage(overlay);
 
             //Clear the overlay
             graphicsImage.Clear(Color.Transparent);
@@ -142,12 +142,12 @@ namespace IconKit
 
 
             //Draw graphics object on the original background 
-            graphicsImage.DrawImage(original, new Rectangle(0, rawSize / 2, (int)(rawSize / 2), (int)(rawSize / 2)));
+            graphicsImage.DrawImage(original, new Rectangle(0, rawSize / 2, rawSize / 2, rawSize / 2));
             graphicsImage.Save();
             graphicsImage.Dispose();
             //Return drawn on the original image
-            textOverlay.MakeTransparent(Color.Transparent);
-            return textOverlay;
+            overlay.MakeTransparent(Color.Transparent);
+            return overlay;
         }
         /// <summary>
         /// 将图标集文件转换为Icon文件
@@ -175,14 +175,14 @@ namespace IconKit
         /// </summary>
         public static void SaveImagesAsIcon(IEnumerable<String> pics, String iconName, string strTag="" )
         {
-            IconEntry iu = new IconEntry(strTag);
-            iu.AddTag(strTag);
+            IconEntry entry = new IconEntry(strTag);
+            entry.AddTag(strTag);
             foreach (var pic in pics)
             {
                 if (File.Exists(pic))
                 {
-                    using (Bitmap b = new Bitmap(pic))
-                        iu.AddImage(new Bitmap(b));
+                    using (Bitmap bitmap = new Bitmap(pic))
+                        entry.AddImage(new Bitmap(bitmap));
                 }
             }
             if (String.IsNullOrEmpty(iconName))
@@ -192,43 +192,43 @@ namespace IconKit
             {
                 Directory.CreateDirectory(dir);
             }
-            iu.Save(iconName);
+            entry.Save(iconName);
         }
 
         /// <summary>
         /// 合并文件夹中的图标文件
         /// </summary>
-        public static void MergeIconSetsFromDirectory(String picDir,String exeName=null,String format="*.icl")
+        public static void MergeIconSetsFromDirectory(String picDir,String exeName=null,String searchPattern="*.icl")
         {
             if (!Directory.Exists(picDir))
                 return;
             if (String.IsNullOrEmpty(exeName))
                 exeName = Path.GetFileName(picDir);
-            MergeIconSets(Directory.GetFiles(picDir, format), exeName);
+            MergeIconSets(Directory.GetFiles(picDir, searchPattern), exeName);
         }
 
         public static void MergeIconSets(string[] iconlist, string exeName)
         {
-            List<IconCollection> us = new List<IconCollection>();
+            List<IconCollection> collections = new List<IconCollection>();
             foreach (var icon in iconlist)
             {
                 if (File.Exists(icon))
                 {
-                    IconCollection iu = new IconCollection();
-                    iu.LoadFromFile(icon);
-                    us.Add(iu);
+                    IconCollection collection = new IconCollection();
+                    collection.LoadFromFile(icon);
+                    collections.Add(collection);
                 }
             }
             IconCollection iconTotal = new IconCollection();
             int i = 1;
-            foreach (var pu in us)
+            foreach (var collection in collections)
             {
-                foreach (var item in pu)
+                foreach (var item in collection)
                 {
                     item.AddTag(i.ToString());
                     i ++;
                 }
-                iconTotal.AddRange(pu);
+                iconTotal.AddRange(collection);
             }
             if (String.IsNullOrEmpty(exeName))
                 exeName = "data.ico";
@@ -257,18 +257,18 @@ namespace IconKit
 
         public static void ConvertFilesToIconSet(string[] iconlist, string exeName, Dictionary<string,string> nameDic=null)
         {
-            IconCollection iu = new IconCollection();
+            IconCollection collection = new IconCollection();
             foreach (var icon in iconlist)
             {
-                var kkkk = Path.GetFileNameWithoutExtension(icon);
-                if (nameDic != null && nameDic.Keys.Contains(kkkk))
+                var name = Path.GetFileNameWithoutExtension(icon);
+                if (nameDic != null && nameDic.Keys.Contains(name))
                 {
-                    kkkk = nameDic[kkkk];
+                    name = nameDic[name];
                 }
-                IconEntry iut = new IconEntry(kkkk);
-                iut.Read(icon);
-                iut.AddTag(kkkk);
-                iu.Add(iut);
+                IconEntry entry = new IconEntry(name);
+                entry.Read(icon);
+                entry.AddTag(name);
+                collection.Add(entry);
             }
             if (String.IsNullOrEmpty(exeName))
                 exeName = "data.ico";
@@ -283,7 +283,7 @@ namespace IconKit
             else if (exType.ToLower().Equals(".icl"))
                 iconType = CollectionFormat.Icl;
 
-            iu.SaveToFile(exeName, iconType);
+            collection.SaveToFile(exeName, iconType);
         }
 
         public static void ExtractIconSet(String src, String target, Dictionary<string, string> nameDic = null)
@@ -292,16 +292,16 @@ namespace IconKit
                 return;
             if (!Directory.Exists(target))
                 Directory.CreateDirectory(target);
-            IconCollection iu = new IconCollection();
-            iu.LoadFromFile(src);
-            foreach (var item in iu)
+            IconCollection collection = new IconCollection();
+            collection.LoadFromFile(src);
+            foreach (var item in collection)
             {
-                var kkkk = item.GetTag();
-                if (nameDic != null && nameDic.Keys.Contains(kkkk))
+                var name = item.GetTag();
+                if (nameDic != null && nameDic.Keys.Contains(name))
                 {
-                    kkkk = nameDic[kkkk];
+                    name = nameDic[name];
                 }
-                item.Save(Path.Combine(target, kkkk + ".ico"));
+                item.Save(Path.Combine(target, name + ".ico"));
             }
         }
     }

@@ -51,35 +51,35 @@ namespace IconPalette
             {
                 // This writes the cached default list, the same instance GetDefaultIcons returns
                 // later.
-                SaveDate(GetDefaultIcons());
+                SaveData(GetDefaultIcons());
             }
 
             if (!File.Exists(Path.Combine(AppPaths.AppDataFolder, "OpenIconGroup.json")))
             {
-                SaveGroupDate(GetDefaultGroups());
+                SaveGroupData(GetDefaultGroups());
             }
         }
 
         /// <summary>
         /// 保存分组中的颜色
         /// </summary>
-        public static void SaveItems(IEnumerable<ItemGroup> a)
+        public static void SaveItems(IEnumerable<ItemGroup> groups)
         {
-            List<IconInfo> tempMultiColorHelperModels = new List<IconInfo>();
-            foreach (ItemGroup multiColorHelperGroup in a)
+            List<IconInfo> icons = new List<IconInfo>();
+            foreach (ItemGroup group in groups)
             {
                 // Items in the "Building" group are not written out. The file is replaced by the
                 // items of the other groups only.
-                if (!multiColorHelperGroup.GropId.Equals("Building"))
+                if (!group.GropId.Equals("Building"))
                 {
-                    foreach (ProgramItem item in multiColorHelperGroup.Items)
+                    foreach (ProgramItem item in group.Items)
                     {
-                        tempMultiColorHelperModels.Add(item as IconInfo);
+                        icons.Add(item as IconInfo);
                     }
                 }
             }
 
-            SaveDate(tempMultiColorHelperModels);
+            SaveData(icons);
         }
 
         /// <summary>
@@ -87,15 +87,15 @@ namespace IconPalette
         /// </summary>
         public static void WriteDefaults()
         {
-            SaveDate(GetDefaultIcons());
-            SaveGroupDate(GetDefaultGroups());
+            SaveData(GetDefaultIcons());
+            SaveGroupData(GetDefaultGroups());
         }
 
         /// <summary>
         /// 保存颜色模型
         /// </summary>
         /// <param name="items"></param>
-        public static void SaveDate(
+        public static void SaveData(
             IEnumerable<IconInfo> items)
         {
             string savePath = Path.Combine(AppPaths.AppDataFolder, "OpenIconColor.json");
@@ -108,7 +108,7 @@ namespace IconPalette
         /// 保存分组
         /// </summary>
         /// <param name="items"></param>
-        public static void SaveGroupDate(
+        public static void SaveGroupData(
             IEnumerable<ItemGroup> items)
         {
             string savePath = Path.Combine(AppPaths.AppDataFolder, "OpenIconGroup.json");
@@ -363,13 +363,13 @@ namespace IconPalette
         /// <summary>
         /// 按条目类型取分组样式
         /// </summary>
-        /// <param name="entryEnum"></param>
+        /// <param name="target"></param>
         /// <returns></returns>
-        public static BitFlags MapKindToStyle(IconTarget entryEnum)
+        public static BitFlags MapKindToStyle(IconTarget target)
         {
             // Any IconTarget other than File, Directory or Drive maps to None.
             BitFlags groupStyleType = BitFlags.None;
-            switch (entryEnum)
+            switch (target)
             {
                 case IconTarget.File:
                     groupStyleType = BitFlags.File;

@@ -39,7 +39,7 @@ namespace IconSources
             return bitmap;
         }
 
-        public static Bitmap LoadIconOrDefault(IconInfo icon, Bitmap svg)
+        public static Bitmap LoadIconOrDefault(IconInfo icon, Bitmap baseIcon)
         {
             Bitmap ret = null;
             // The local copy is tried only when ShouldCheckIconExtension allows it; otherwise, or
@@ -47,11 +47,11 @@ namespace IconSources
             if (icon.ShouldCheckIconExtension())
                 ret = GetLocalIcon(icon);
             if (ret == null)
-                ret = LoadIcon(icon, svg);
+                ret = LoadIcon(icon, baseIcon);
             return ret;
         }
 
-        public static Bitmap LoadIcon(IconInfo icon, Bitmap svg)
+        public static Bitmap LoadIcon(IconInfo icon, Bitmap baseIcon)
         {
             Bitmap bitmap = null;
             if (icon == null) return bitmap;
@@ -69,11 +69,11 @@ namespace IconSources
                 {
                     return null;
                 }
-                if (svg == null)
+                if (baseIcon == null)
                 {
-                    svg = ShellIcons2.DefaultIcon;
+                    baseIcon = ShellIcons2.DefaultIcon;
                 }
-                bitmap = ImageFilters.ToneBitmap(svg, col);
+                bitmap = ImageFilters.ToneBitmap(baseIcon, col);
             }
 
 
@@ -112,10 +112,10 @@ namespace IconSources
                 return ShellIcons2.LoadIconFromFile(path, true);
             } 
 
-            NameAndCode? ExeInfoModel = ParseIconLocation(path);
-            if (ExeInfoModel.HasValue)
+            NameAndCode? location = ParseIconLocation(path);
+            if (location.HasValue)
             {
-                var img = IconExtractor.LoadFromFile(ExeInfoModel.Value.Name, ExeInfoModel.Value.Code);
+                var img = IconExtractor.LoadFromFile(location.Value.Name, location.Value.Code);
                 if (img == null) return null;
                 
                 return IconExtractor.GetBitmap(img);
@@ -128,14 +128,14 @@ namespace IconSources
         {
             // The last separator splits the path, so earlier separators stay in the file part:
             // text ending in the separator and 3 gives the trimmed text before it with Code 3.
-            var icoIndex = path.LastIndexOf(StringTable.GetString(5312));
-            if (icoIndex != -1)
+            var separatorIndex = path.LastIndexOf(StringTable.GetString(5312));
+            if (separatorIndex != -1)
             {
-                int y;
-                bool isInt = int.TryParse(path.Substring(icoIndex + 1, path.Length - icoIndex - 1),
-                    out y);
+                int index;
+                bool isInt = int.TryParse(path.Substring(separatorIndex + 1, path.Length - separatorIndex - 1),
+                    out index);
 
-                var exepath = path.Substring(0, icoIndex).Trim();
+                var exepath = path.Substring(0, separatorIndex).Trim();
                 // A non-integer tail gives null even when the whole string names an existing file;
                 // TryParse also accepts a sign and surrounding spaces, so negative indexes pass
                 // through.
@@ -144,7 +144,7 @@ namespace IconSources
                     return new NameAndCode()
                     {
                         Name = exepath,
-                        Code = y
+                        Code = index
                     };
                 }
             }

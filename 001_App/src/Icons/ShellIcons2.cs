@@ -128,7 +128,7 @@ namespace Icons {
                         entry.Code = -32;
                     }
 
-                    result = new NameAndCode?(entry);
+                    result = entry;
                 }
             }
 
@@ -151,102 +151,102 @@ namespace Icons {
                 entry.Code = 8;
             }
 
-            return new NameAndCode?(entry);
+            return entry;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static System.Drawing.Bitmap CreateBlankIcon() {
             // A 16x16 transparent bitmap marked only by a short line at the top-left corner, in a
             // colour read from the string table.
-            System.Drawing.Bitmap a = new System.Drawing.Bitmap(16, 16);
-            System.Drawing.Graphics b = System.Drawing.Graphics.FromImage((System.Drawing.Image)a);
-            b.Clear(System.Drawing.Color.Transparent);
-            b.DrawLine(new System.Drawing.Pen((System.Drawing.Brush)new System.Drawing.SolidBrush(System.Drawing.ColorTranslator.FromHtml(StringTable.GetString(8928)))), new System.Drawing.PointF(0f, 0f), new System.Drawing.PointF(0f, 1f));
-            b.Save();
-            b.Dispose();
-            a.MakeTransparent(System.Drawing.Color.Transparent);
-            return a;
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(16, 16);
+            System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
+            graphics.Clear(System.Drawing.Color.Transparent);
+            graphics.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(System.Drawing.ColorTranslator.FromHtml(StringTable.GetString(8928)))), new System.Drawing.PointF(0f, 0f), new System.Drawing.PointF(0f, 1f));
+            graphics.Save();
+            graphics.Dispose();
+            bitmap.MakeTransparent(System.Drawing.Color.Transparent);
+            return bitmap;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ImageSource BitmapToImageSource(System.Drawing.Bitmap a) {
-            if (a == null) {
+        public static ImageSource BitmapToImageSource(System.Drawing.Bitmap bitmap) {
+            if (bitmap == null) {
                 return null;
             }
 
             // GetHbitmap creates a GDI handle owned by the caller. WPF copies the pixels, so the
             // handle is deleted straight after. A failed delete throws Win32Exception even though
             // the conversion succeeded.
-            IntPtr o = a.GetHbitmap();
-            ImageSource b = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(o, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            if (!DeleteObject(o)) {
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            ImageSource source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            if (!DeleteObject(hBitmap)) {
                 throw new Win32Exception();
             }
 
-            return b;
+            return source;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static BitmapSource BitmapToBitmapSource(System.Drawing.Bitmap a) {
-            BitmapSource b = null;
-            if (a == null) {
-                return b;
+        public static BitmapSource BitmapToBitmapSource(System.Drawing.Bitmap bitmap) {
+            BitmapSource source = null;
+            if (bitmap == null) {
+                return source;
             }
 
             try {
                 // The handle is freed in finally even when conversion fails, and any exception is
                 // swallowed, so callers get null both for null input and for failure.
-                IntPtr o = a.GetHbitmap();
+                IntPtr hBitmap = bitmap.GetHbitmap();
                 try {
-                    b = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(o, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 } finally {
-                    DeleteObject(o);
+                    DeleteObject(hBitmap);
                 }
             } catch {
             }
 
-            return b;
+            return source;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static System.Drawing.Bitmap LoadIconFromFile(string a, bool b = true) {
-            // A missing file returns null. When b is true the extractor path is used; false takes
-            // the file's associated icon instead.
-            if (!File.Exists(a)) {
+        public static System.Drawing.Bitmap LoadIconFromFile(string path, bool useExtractor = true) {
+            // A missing file returns null. When useExtractor is true the extractor path is used;
+            // false takes the file's associated icon instead.
+            if (!File.Exists(path)) {
                 return null;
             }
 
-            System.Drawing.Bitmap o = null;
-            if (b) {
-                o = IconExtractor.GetBitmap(IconExtractor.FromString(a));
+            System.Drawing.Bitmap bitmap = null;
+            if (useExtractor) {
+                bitmap = IconExtractor.GetBitmap(IconExtractor.FromString(path));
             } else {
-                using (Icon c = System.Drawing.Icon.ExtractAssociatedIcon(a)) {
-                    o = c.ToBitmap();
+                using (Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(path)) {
+                    bitmap = icon.ToBitmap();
                 }
             }
 
-            return o;
+            return bitmap;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static System.Windows.Media.ImageSource IconToImageSource(Icon a) {
+        public static System.Windows.Media.ImageSource IconToImageSource(Icon icon) {
             // Uses the icon's own handle, so nothing is created here that needs freeing.
-            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(a.Handle, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(icon.Handle, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static System.Windows.Media.ImageSource IconToImageSourceViaBitmap(Icon a) {
+        public static System.Windows.Media.ImageSource IconToImageSourceViaBitmap(Icon icon) {
             // Same handle ownership as BitmapToImageSource: the GDI handle is released after the
             // copy.
-            System.Drawing.Bitmap c = a.ToBitmap();
-            IntPtr o = c.GetHbitmap();
-            c.Dispose();
-            System.Windows.Media.ImageSource b = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(o, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            if (!DeleteObject(o)) {
+            System.Drawing.Bitmap bitmap = icon.ToBitmap();
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            bitmap.Dispose();
+            System.Windows.Media.ImageSource source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            if (!DeleteObject(hBitmap)) {
                 throw new Win32Exception();
             }
 
-            return b;
+            return source;
         }
     }
 }

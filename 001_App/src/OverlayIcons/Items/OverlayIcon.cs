@@ -16,22 +16,22 @@ namespace OverlayIcons.Items
     [JsonObject(MemberSerialization.OptOut)]
     public class OverlayIcon : Common2.ObservableObject
     {
-        string overlayIconName;
-        OverlayKinds.OverlayIconKind overlayIconKey;
+        string overlayName;
+        OverlayKinds.OverlayIconKind overlayIconType;
         bool selected;
-        Bitmap overlayIconOrignal;
-        Bitmap overlayIconOrignalHover;
+        Bitmap bitmap;
+        Bitmap normalBitmap;
 
         [JsonProperty(PropertyName = "OverlayIconType")]
-        public OverlayKinds.OverlayIconKind OverlayIconType { [MethodImpl(MethodImplOptions.NoInlining)] get=> this.overlayIconKey; [MethodImpl(MethodImplOptions.NoInlining)] set => this.overlayIconKey = value; }
+        public OverlayKinds.OverlayIconKind OverlayIconType { [MethodImpl(MethodImplOptions.NoInlining)] get=> this.overlayIconType; [MethodImpl(MethodImplOptions.NoInlining)] set => this.overlayIconType = value; }
 
         [JsonProperty(PropertyName = "OverlayName")]
         public string OverlayName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => this.overlayIconName;
+            get => this.overlayName;
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { this.overlayIconName = value; this.NotifyExpressionChanged(()=> this.OverlayName); }
+            set { this.overlayName = value; this.NotifyExpressionChanged(()=> this.OverlayName); }
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace OverlayIcons.Items
         /// so Image is re-read.
         /// </summary>
         [JsonIgnore]
-        public Bitmap Bitmap { [MethodImpl(MethodImplOptions.NoInlining)] get=> this.overlayIconOrignal; [MethodImpl(MethodImplOptions.NoInlining)] set => this.overlayIconOrignal = value; }
+        public Bitmap Bitmap { [MethodImpl(MethodImplOptions.NoInlining)] get=> this.bitmap; [MethodImpl(MethodImplOptions.NoInlining)] set => this.bitmap = value; }
 
         /// <summary>
         /// Only Image is announced. Views bound to NormalImage are not refreshed by this call.
@@ -70,7 +70,7 @@ namespace OverlayIcons.Items
         }
 
         [JsonIgnore]
-        public Bitmap NormalBitmap { [MethodImpl(MethodImplOptions.NoInlining)] get=> this.overlayIconOrignalHover; [MethodImpl(MethodImplOptions.NoInlining)] set => this.overlayIconOrignalHover = value; }
+        public Bitmap NormalBitmap { [MethodImpl(MethodImplOptions.NoInlining)] get=> this.normalBitmap; [MethodImpl(MethodImplOptions.NoInlining)] set => this.normalBitmap = value; }
 
         /// <summary>
         /// A new ImageSource is converted from Bitmap on every read, so repeated gets return
