@@ -24,7 +24,7 @@ namespace ResourceGroups
         [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
         public RecordKind GetKind()
         {
-            return (RecordKind) ((uint) (this.TypeCode & 0xff));
+            return (RecordKind) (this.TypeCode & 0xff);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
